@@ -1,0 +1,178 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class FAchievement
+{
+	public string name;
+
+	public string description;
+
+	public string achievementId;
+
+	public bool gplay_incremental;
+
+	public bool unlockAfterMeters;
+
+	public float metersToUnlock;
+
+	public bool completed;
+
+	public float actualPercentage;
+
+	/// <summary>
+	/// Reads progress from Google Play when connected and the achievement is known there. Otherwise
+	/// it uses the percentage stored in PlayerPrefs under the achievement id.
+	/// </summary>
+	public void Setup()
+	{
+		bool flag = false;
+		if (GooglePlayConnection.State == GPConnectionState.STATE_CONNECTED)
+		{
+			flag = true;
+			// Removing before adding keeps a single subscription when Setup runs more than once.
+			GooglePlayManager.ActionAchievementsLoaded -= GPlayAchUpdate;
+			GooglePlayManager.ActionAchievementsLoaded += GPlayAchUpdate;
+			GooglePlayManager.ActionAchievementUpdated -= GPlayHandleOnAchievementsProgress;
+			GooglePlayManager.ActionAchievementUpdated += GPlayHandleOnAchievementsProgress;
+			GPAchievement achievement = SA_Singleton<GooglePlayManager>.Instance.GetAchievement(achievementId);
+			if (achievement != null)
+			{
+				GPlayAndroid_CheckGPAchievementUnlock(achievement);
+			}
+			else
+			{
+				actualPercentage = PlayerPrefs.GetFloat(achievementId);
+			}
+		}
+		if (!flag)
+		{
+			actualPercentage = PlayerPrefs.GetFloat(achievementId);
+		}
+		// The 99.9 threshold leaves room for float rounding of a computed 100 percent.
+		completed = actualPercentage >= 99.9f;
+	}
+
+	private void GPlayAchUpdate(GooglePlayResult res)
+	{
+		// The handler unsubscribes itself, so it handles one load result only.
+		GooglePlayManager.ActionAchievementsLoaded -= GPlayAchUpdate;
+		if (!res.IsSucceeded)
+		{
+			return;
+		}
+		GPAchievement achievement = SA_Singleton<GooglePlayManager>.Instance.GetAchievement(achievementId);
+		if (achievement != null)
+		{
+			GPlayAndroid_CheckGPAchievementUnlock(achievement);
+		}
+		else
+		{
+			Debug.LogError("Achievement " + name + " id: " + achievementId + " not found!");
+			actualPercentage = PlayerPrefs.GetFloat(achievementId);
+		}
+		completed = actualPercentage >= 99.9f;
+	}
+
+	private void GPlayHandleOnAchievementsProgress(GP_AchievementResult obj)
+	{
+		// It unsubscribes before the id is checked, so only the first update event reaches this
+		// handler.
+		GooglePlayManager.ActionAchievementUpdated -= GPlayHandleOnAchievementsProgress;
+		if (obj.IsSucceeded && obj.achievementId == achievementId)
+		{
+			GPAchievement achievement = SA_Singleton<GooglePlayManager>.Instance.GetAchievement(achievementId);
+			if (achievement != null)
+			{
+				GPlayAndroid_CheckGPAchievementUnlock(achievement);
+			}
+		}
+		else if (obj.IsFailed)
+		{
+			actualPercentage = PlayerPrefs.GetFloat(achievementId);
+			completed = actualPercentage >= 100f;
+		}
+	}
+
+	private void GPlayAndroid_CheckGPAchievementUnlock(GPAchievement ach)
+	{
+		if (ach.Type == GPAchievementType.TYPE_INCREMENTAL)
+		{
+			// A step count converts to a percentage, e.g. 45 of 60 steps gives 75.
+			actualPercentage = 100f * (float)ach.CurrentSteps / (float)ach.TotalSteps;
+			Debug.Log("FAchievement GPlayAndroid_CheckGPAchievementUnlock " + name + " (incremental) " + achievementId + " actualPerc = " + actualPercentage);
+		}
+		else
+		{
+			actualPercentage = PlayerPrefs.GetFloat(achievementId);
+			Debug.Log("FAchievement GPlayAndroid_CheckGPAchievementUnlock " + name + " (standard) " + achievementId + " actualPerc = " + actualPercentage);
+		}
+		completed = actualPercentage >= 99.9f;
+		// The unlock is sent only when the service does not already report the achievement as
+		// unlocked.
+		if (ach.State != GPAchievementState.STATE_UNLOCKED && completed)
+		{
+			Complete();
+		}
+	}
+
+	private void GCAchUpdate(ISN_Result res)
+	{
+	}
+
+	private void HandleOnAchievementsProgress(GK_AchievementProgressResult obj)
+	{
+		if (obj.IsSucceeded && obj.Achievement.Id == achievementId)
+		{
+			actualPercentage = obj.Achievement.Progress;
+			completed = obj.Achievement.Progress >= 100f;
+		}
+		else if (obj.IsFailed)
+		{
+			actualPercentage = PlayerPrefs.GetFloat(achievementId);
+			completed = actualPercentage >= 100f;
+		}
+	}
+
+	public void Complete()
+	{
+		Debug.Log("FAchievement: GPlay Android: COMPLETING name:" + name + " id: " + achievementId);
+		SA_Singleton<GooglePlayManager>.Instance.UnlockAchievementById(achievementId);
+		// Stores 100 locally, so reads that fall back to PlayerPrefs also see it completed.
+		PlayerPrefs.SetFloat(achievementId, 100f);
+		completed = true;
+	}
+
+	public void ReportProgress(float vl)
+	{
+		// Distance becomes a percentage of metersToUnlock, e.g. with 500 m, 125 gives 25 and 750
+		// clamps to 100.
+		vl = Mathf.Clamp(vl, 0f, metersToUnlock);
+		float num = vl / metersToUnlock;
+		num *= 100f;
+		if (gplay_incremental)
+		{
+			Mathf.Clamp(num, 0f, 100f);
+			float @float = PlayerPrefs.GetFloat(achievementId, 0f);
+			// The increment is the whole-percent gain over the stored value, e.g. stored 24.6 and
+			// new 40.2 give 40 - 25 = 15.
+			int num2 = Mathf.RoundToInt(num) - Mathf.RoundToInt(@float);
+			// Nothing is sent when progress did not grow.
+			if (num2 > 0)
+			{
+				Debug.Log("FAchievement: GPlay Android: INCREMENTING name:" + name + " id: " + achievementId + " by " + num2 + " pts");
+				SA_Singleton<GooglePlayManager>.Instance.IncrementAchievementById(achievementId, num2);
+			}
+		}
+		else if (num >= 99.9f)
+		{
+			Complete();
+		}
+		// The stored percentage is replaced by this run's value even when that value is lower.
+		PlayerPrefs.SetFloat(achievementId, num);
+		if (num >= 99.9f)
+		{
+			completed = true;
+		}
+	}
+}

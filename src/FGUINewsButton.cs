@@ -1,0 +1,71 @@
+using UnityEngine;
+using System.Collections;
+using UnityEngine.UI;
+
+public class FGUINewsButton : MonoBehaviour {
+
+
+	public FNews actualnews;
+	public RawImage image;
+	public GameObject loadingGUI;
+
+	public void SetNews(FNews news)
+	{
+		actualnews = news;
+		if (loadingGUI) {
+			loadingGUI.SetActive(true);
+		}
+		StartCoroutine (LoadImage ());
+		image.gameObject.SetActive (false);
+	}
+
+	/// <summary>
+	/// Uses the cached local file when present; otherwise downloads from imageUrl and saves the
+	/// result.
+	/// </summary>
+	IEnumerator LoadImage()
+	{
+		string cPath = string.Empty;
+		bool hasToSave = false;
+		if (!string.IsNullOrEmpty(actualnews.localImagePath)) {
+			cPath = "file://" + actualnews.localImagePath;
+		}
+		else{
+			cPath = actualnews.imageUrl;
+			hasToSave = true;
+		}
+
+		WWW www = new WWW (cPath);
+		// Waits one frame at a time until the request finishes.
+		while(!www.isDone)
+		{
+			yield return null;
+		}
+		
+		Texture2D txt = www.texture;
+		
+		if (txt != null) {
+			if(hasToSave)
+				actualnews.SaveImage(txt);
+			image.texture = txt;
+
+		}
+		else{
+			Debug.LogError("Could Not Load News Image at path " + cPath);
+		}
+		if (loadingGUI) {
+			loadingGUI.SetActive(false);
+		}
+		// The image is shown even after a failed load, with whatever texture it had.
+		image.gameObject.SetActive (true);
+	}
+
+	public void NewsClicked()
+	{
+		if(!string.IsNullOrEmpty(actualnews.externalUrl))
+		{
+			Application.OpenURL(actualnews.externalUrl);
+		}
+	}
+	
+}

@@ -1,0 +1,460 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using System; 
+	
+/// <summary>
+/// Static registry of layered audio objects plus one shared controller that holds the per-layer
+/// prototypes. Most static members read sharedController, so an instance must have run Awake before
+/// they are called.
+/// </summary>
+public class FMainAudioController : MonoBehaviour {
+
+	public static List<FAudioLayerObject> audioObjects; //all the registered objects
+	public static FMainAudioController sharedController;
+
+	public static FMusicController musicController;
+	public FAudioLayerPrototype[] layerPrototypes;
+
+	public bool eventsRegistered =  false;
+	public List<FAudioLayerObject> audioObjectsTEMP;
+
+
+	[HideInInspector]
+	public float musicVolume = 0f;
+	public static float generalVolume = 0f;
+
+	public static bool ready = false;
+
+	public static bool rcP3 = false;
+	public static float generalDoppler;
+	public float _dopplerPrototype = 0.05f;
+
+
+	void RegisterEvents()
+	{
+		if(eventsRegistered)
+		{
+			return;
+		}
+
+
+
+
+
+		eventsRegistered =  true;
+	}
+
+	void DeRegisterEvents()
+	{
+		if (!eventsRegistered)
+		{
+			return;
+		}
+
+
+		eventsRegistered = false;
+
+	}
+
+
+
+	public static void ReadWind()
+	{
+	}
+
+
+
+
+	public static void RegisterAudioSource(FAudioLayer ly, AudioSource src)
+	{ 
+		// The list is created lazily, so sources can register before any controller has woken.
+		if(audioObjects == null) audioObjects = new List<FAudioLayerObject>(); 
+		FAudioLayerObject ao = new FAudioLayerObject(ly, src); 
+		audioObjects.Add(ao); 
+		// A new source gets its layer volume applied at once. The FSuperImposeTrack overload does
+		// not do this.
+		UpdateVolumes(ly); 
+	}
+	public static void RegisterAudioSource(FAudioLayer ly, FSuperImposeTrack obj)
+	{ 
+		if(audioObjects == null) audioObjects = new List<FAudioLayerObject>(); 
+		FAudioLayerObject ao = new FAudioLayerObject(ly, obj); 
+		audioObjects.Add(ao); 
+	}
+
+	public static void RegisterAudioSource(FAudioLayer ly, AudioSource src, FGeneralSoundEmitter emt)
+	{ 
+		if(audioObjects == null) audioObjects = new List<FAudioLayerObject>(); 
+		FAudioLayerObject ao = new FAudioLayerObject(ly, src, emt); 
+		audioObjects.Add(ao); 
+		UpdateVolumes(ly); 
+	}
+	public static void DeRegisterAudioSource(FAudioLayer ly, AudioSource src)
+	{ 
+		if(audioObjects == null) return;
+		// Only the first matching entry is removed. Breaking right after RemoveAt means the
+		// shifted indices are never used.
+		for(int i= 0; i < audioObjects.Count; ++i)
+		{
+			if (audioObjects[i] == null)
+				continue;
+			if (audioObjects[i].layer == ly && audioObjects[i].source == src)
+			{
+				audioObjects[i].source = null;
+				audioObjects.RemoveAt(i);
+				break;
+			}
+		}
+	}
+
+	public static void DeRegisterLayer(FAudioLayer ly)
+	{
+		if (audioObjects == null)
+			return;
+
+
+        for (var i = 0; i < audioObjects.Count; i++)
+        {
+            if (i < 0)
+                continue;
+
+            if (audioObjects[i] == null)
+                continue;
+
+
+            if (audioObjects[i].layer == ly)
+            {
+                audioObjects.RemoveAt(i);
+                // Step back after RemoveAt so the element that shifted into slot i is still
+                // checked.
+                i--;
+            }
+        }
+
+	}
+	
+	public static void DeRegisterAudioSource(FAudioLayer ly, FSuperImposeTrack cmp)
+	{ 
+		if(audioObjects == null) return;
+		for(int i= 0; i < audioObjects.Count; ++i)
+		{
+			if (audioObjects[i] == null)
+				continue;
+			if (audioObjects[i].layer == ly && audioObjects[i].imposeObj == cmp)
+			{
+				audioObjects.RemoveAt(i);
+				break;
+			}
+		}
+	}
+
+	public static void RemoveAll()
+	{ 
+		if(audioObjects == null) return; 
+
+	}
+
+	public static void SetMasterVolume(float vl)
+	{ 
+		generalVolume = vl; 
+		// AudioListener.volume scales all output, so layer volumes multiply underneath this value.
+		AudioListener.volume = generalVolume;
+	}
+
+	public static void SetVolume(FAudioLayer ly, float vl)
+	{ 
+		GetLayerPrototype(ly).layerVolume = vl;
+		sharedController.layerPrototypes[(int)ly].layerVolume = vl;
+
+		UpdateVolumes();
+
+	}
+
+	 
+	
+	public static void UpdateVolumes()
+	{
+		if(audioObjects == null) return;
+
+		for(int i = 0; i < audioObjects.Count; ++i)
+		{
+			if (audioObjects[i] == null)
+				continue;
+			// Engines, AiEngines, Wind and DirectWind are skipped here. They get volumes only
+			// through UpdateVolumes(layer): on registration, on prefs load and on toggles.
+			if (audioObjects[i].layer != FAudioLayer.Engines && audioObjects[i].layer != FAudioLayer.AiEngines
+			    && audioObjects[i].layer != FAudioLayer.Wind && audioObjects[i].layer != FAudioLayer.DirectWind)
+					{
+				audioObjects[i].UpdateVolume();
+			}
+		}
+	}
+	
+	public static void UpdateVolumes(FAudioLayer ly)
+	{ 
+		if(audioObjects == null || audioObjects.Count == 0) return;
+		for(int i= 0; i < audioObjects.Count; ++i)
+		{ 
+			if (audioObjects[i] == null)
+				continue;
+			if (audioObjects[i].layer == ly)
+			{
+				audioObjects[i].UpdateVolume();
+			}
+		}
+	}
+
+
+	/// <summary>
+	/// Prefs are reloaded on every level load as well as in Start.
+	/// </summary>
+	void OnLevelWasLoaded()
+	{
+			LoadGeneralVolumePrefs();
+			LoadAllPrefs();
+	}
+
+	void Start()
+	{
+		LoadGeneralVolumePrefs();
+		LoadAllPrefs();
+		audioObjectsTEMP =  audioObjects;
+
+		ready = true;
+		generalDoppler = _dopplerPrototype;
+	}
+
+	void Awake()
+	{
+		RegisterEvents();
+
+
+		// The first instance to wake becomes the shared controller; later ones do not replace it.
+		if(sharedController == null)
+		{
+			sharedController = this;
+		}
+	}
+
+
+
+	void OnDestroy()
+	{
+		if(sharedController == this)
+		{
+			sharedController = null;
+		}
+
+
+		DeRegisterEvents();
+	}
+
+
+
+	public static void PlayClipAtPosition(AudioClip clip, Vector3 position, FAudioLayer layer, float wVolume = 1f)
+	{
+		// Final volume is the layer volume times wVolume, e.g. 0.8 × 0.5 = 0.4.
+		float vl = GetLayerPrototype(layer).GetVolume() *wVolume;
+		if (clip != null)
+			AudioSource.PlayClipAtPoint(clip, position,vl);
+		else
+			Debug.LogError ("FMainAudioController PlayClipAtPosition ERROR, clip is NULL !!!");
+	}
+
+	public static void PlayClipAtPositionWithCustomProperties (AudioSourceProps props)
+	{
+		if (props.clip != null) 
+		{
+			float vl = GetLayerPrototype (props.audioLayer).GetVolume () * props.wVolume;
+			GameObject go = new GameObject ();
+			AudioSource currentaudioSource = go.AddComponent<AudioSource> ();
+            AudioReverbFilter reverbFilter = go.AddComponent<AudioReverbFilter>();
+            reverbFilter.reverbPreset = AudioReverbPreset.Room;
+			if (props.sound.rolloffType == FSound.rolloff.Linear) {
+				currentaudioSource.rolloffMode = AudioRolloffMode.Linear;
+			}
+			if (props.sound.rolloffType == FSound.rolloff.Logarithmic) {
+				currentaudioSource.rolloffMode = AudioRolloffMode.Logarithmic;
+			}
+
+			currentaudioSource.gameObject.transform.position = props.position;
+			currentaudioSource.volume = vl;
+			// A zero distance keeps the AudioSource default.
+			if (props.sound.rolloffmindistance != 0) {
+				currentaudioSource.minDistance = props.sound.rolloffmindistance;
+			
+			}
+			if (props.sound.rolloffmaxdistance != 0) {
+				currentaudioSource.maxDistance = props.sound.rolloffmaxdistance;
+			
+			}
+			currentaudioSource.playOnAwake = false;
+			if (props.sound.needs_random_pitch) 
+			{
+				currentaudioSource.pitch = UnityEngine.Random.Range (props.sound.minpitch, props.sound.maxpitch);
+			}
+				
+			
+			currentaudioSource.dopplerLevel = props.doppler;
+			currentaudioSource.clip = props.clip;
+			currentaudioSource.Play ();
+			
+			// The temporary object lives for the clip's length in seconds, then is destroyed.
+			UnityEngine.Object.Destroy (go,props.clip.length);
+		}
+		else
+			Debug.LogError ("PlayClipAtPositionWithCustomProperties props.clip == null");
+	}
+
+
+	public static void ToggleLayer (FAudioLayer ly, bool state)
+	{
+		if(!state)
+		{
+			GetLayerPrototype(ly).ToggleZeroMode(true);
+		}
+		else
+		{
+			GetLayerPrototype(ly).ToggleZeroMode(false);
+		}
+
+		UpdateVolumes(ly);
+	}
+
+	public static void TogglePlayerSounds (bool state)
+	{
+		if(!state)
+		{
+			GetLayerPrototype(FAudioLayer.Effects).ToggleZeroMode(true);
+			GetLayerPrototype(FAudioLayer.Wind).ToggleZeroMode(true);
+			GetLayerPrototype(FAudioLayer.Ambiental).ToggleZeroMode(true);
+            GetLayerPrototype(FAudioLayer.DirectWind).ToggleZeroMode(true);
+            GetLayerPrototype(FAudioLayer.Voip).ToggleZeroMode(true);
+            GetLayerPrototype(FAudioLayer.ServoMotors).ToggleZeroMode(true);
+		}
+		else
+		{
+			GetLayerPrototype(FAudioLayer.Effects).ToggleZeroMode(false);
+
+			// this ones only for RC only
+			if(rcP3)
+			{
+				GetLayerPrototype(FAudioLayer.Wind).ToggleZeroMode(false);
+			}
+			GetLayerPrototype(FAudioLayer.Ambiental).ToggleZeroMode(false);
+            GetLayerPrototype(FAudioLayer.DirectWind).ToggleZeroMode(false);
+            GetLayerPrototype(FAudioLayer.Voip).ToggleZeroMode(false);
+            GetLayerPrototype(FAudioLayer.ServoMotors).ToggleZeroMode(false);
+			
+		}
+		
+		UpdateVolumes(FAudioLayer.Effects);
+		UpdateVolumes(FAudioLayer.Wind);
+		UpdateVolumes(FAudioLayer.DirectWind);
+		UpdateVolumes(FAudioLayer.Ambiental);
+        UpdateVolumes(FAudioLayer.Voip);
+        UpdateVolumes(FAudioLayer.ServoMotors);
+	}
+
+
+
+	/// <summary>
+	/// An unknown layer logs an error and gets a new prototype appended to the array, so the next
+	/// lookup finds it. With no shared controller, the new prototype is returned but not stored.
+	/// </summary>
+	public static FAudioLayerPrototype GetLayerPrototype(FAudioLayer ly)
+	{ 
+		if(sharedController != null)
+		{
+			for(int i = 0; i < sharedController.layerPrototypes.Length; ++i)
+			{ 
+				if(sharedController.layerPrototypes[i].layer == ly) return sharedController.layerPrototypes[i]; 
+			} 
+		}
+		Debug.LogError("Inexistant audio layer prototype for layer: "+ly);
+		FAudioLayerPrototype np = new FAudioLayerPrototype(ly);
+
+		if(sharedController != null && sharedController.layerPrototypes != null)
+		{
+			Array.Resize<FAudioLayerPrototype>(ref sharedController.layerPrototypes, sharedController.layerPrototypes.Length+1);
+			sharedController.layerPrototypes[sharedController.layerPrototypes.Length-1] = np;
+		}
+		return np;
+	}
+
+	public static void SetAllLayersVolumes(float vl)
+	{
+		SetVolume(FAudioLayer.Engines , vl);
+		SetVolume(FAudioLayer.Effects , vl);
+		SetVolume(FAudioLayer.GUI , vl);
+		SetVolume(FAudioLayer.Ambiental , vl);
+		SetVolume(FAudioLayer.Wind, vl);
+        SetVolume(FAudioLayer.DirectWind, vl);
+        SetVolume(FAudioLayer.Voip, vl);
+        SetVolume(FAudioLayer.AiEngines, vl);
+        SetVolume(FAudioLayer.ServoMotors, vl);
+ 
+
+	}
+
+	public static void SaveAllPrefs()
+	{
+		for(int i= 0; i < sharedController.layerPrototypes.Length; ++i) 
+		{
+			sharedController.layerPrototypes[i].Save ();
+		}  
+		SaveGeneralVolumePrefs();
+	}
+
+	public static void LoadAllPrefs()
+	{
+
+
+		for(int i= 0; i < sharedController.layerPrototypes.Length; ++i) 
+		{
+			sharedController.layerPrototypes[i].Load ();
+			UpdateVolumes(sharedController.layerPrototypes[i].layer);
+		}
+
+ 
+	}
+	public static void SaveGeneralVolumePrefs()
+	{
+		PlayerPrefs.SetFloat ("GeneralVolume", generalVolume);
+	}
+
+	/// <summary>
+	/// A missing key defaults to 1 but leaves AudioListener.volume untouched.
+	/// </summary>
+	public static void LoadGeneralVolumePrefs()
+	{
+		if (PlayerPrefs.HasKey ("GeneralVolume"))
+		{
+			generalVolume  = PlayerPrefs.GetFloat ("GeneralVolume");
+			AudioListener.volume = generalVolume;
+		}
+		else
+		{
+			generalVolume = 1f;
+		}
+		
+	}
+
+	
+	
+	/// <summary>
+	/// Moves volume toward 0 by speed per second, then stops the source. With the default 2.5, a
+	/// full-volume source takes 0.4 s.
+	/// </summary>
+	public static IEnumerator SourceFade(AudioSource asrc, float speed = 2.5f)
+	{ 
+		while(asrc.volume > 0f)
+		{ 
+			asrc.volume = Mathf.MoveTowards(asrc.volume, 0f,  speed * Time.deltaTime); 
+			yield return null; 
+		}
+			asrc.Stop();
+		 
+	} 
+}

@@ -1,0 +1,41 @@
+using UnityEngine;
+
+public class RecordPlayer : MonoBehaviour {
+
+	public FObjectRotator[] rotators;
+	public bool on;
+	public AudioSource thisAudioSource;
+	// Use this for initialization
+	public void Start ()
+	{
+		for(int i=0; i<rotators.Length; i++)
+		{
+			rotators[i].enabled = on;
+		}
+	}
+	
+	/// <summary>
+	/// A state it already has is ignored. Start applies the inspector value of on.
+	/// </summary>
+	public void ToggleEngine(bool st)	
+	{
+		if(st == on)
+			return;
+		on = st;
+		for(int i=0; i<rotators.Length; i++)
+		{
+			rotators[i].enabled = st;
+		}
+	}
+
+	public void EnableEngine()
+	{
+		ToggleEngine(true);
+	}
+
+	public void DisableEngine()
+	{
+		ToggleEngine(false);
+	}
+
+}

@@ -1,0 +1,105 @@
+using UnityEngine;
+
+public class SpawnSurfaceController : FTrigger
+{
+	public Transform[] safeSpawnTransform;
+
+	public Transform levelTarget;
+	
+	float nextTriggerTime;
+	
+	/// <summary>
+	/// Records this surface as the last respawn point. Only a knight, or a mimic biped whose target
+	/// is a knight, counts.
+	/// </summary>
+	public override void Triggered(GameObject obj)
+	{
+		if (this.disableAfterTrigger && this.triggered)
+		{
+			return;
+		}
+		
+		// A 2 s cooldown is checked before base.Triggered, so triggers inside the cooldown do not
+		// change the trigger state.
+		if (Time.time < nextTriggerTime) return;
+		
+		base.Triggered(obj);
+		
+		KnightController knightController = obj.GetComponentInParent<KnightController>();
+		
+		if(knightController==null){
+			MimicBiped bi=obj.GetComponentInParent<MimicBiped>();
+			if(bi!=null && bi.target!=null){
+				knightController=bi.target.transform.GetComponentInParent<KnightController>();
+				if(knightController==null)return;
+			}else{
+				return;
+			}
+		}
+		
+		nextTriggerTime=Time.time+2f;
+		
+		GameController.lastSpawnableSurface=this;
+		
+		if(Debug.isDebugBuild){
+			Debug.LogWarning("SpawnSurfaceController Set Spawnable Surface", this);
+			Debug.LogWarning("SpawnSurfaceController Set Spawnable Surface due to object= "+obj.name, obj);
+		}
+	}
+	
+	void OnDestroy(){
+		
+		// Clears the static reference only if it still points here, so a newer surface is not
+		// unset.
+		if(GameController.lastSpawnableSurface==this){
+			GameController.lastSpawnableSurface=null;
+		}
+	}
+	
+	public Transform GetClosestSpawnPosition(Vector3 wPos){
+		if(safeSpawnTransform!=null){
+			int id=0;
+			// Inactive spawn points are skipped. If all are inactive, or none is within 9999
+			// units, index 0 is returned anyway.
+			float cDist=9999;
+			for(int i=0; i<safeSpawnTransform.Length;i++){
+				if(safeSpawnTransform[i].gameObject.activeSelf){
+					Vector3 tVec=wPos-safeSpawnTransform[i].position;
+					float magn=tVec.magnitude;
+					if(magn<cDist){
+						cDist=magn;
+						id=i;
+					}
+				}
+			}
+			
+
+			return safeSpawnTransform[id];
+		}
+		return null;
+	}
+	
+	[ContextMenu("DropSpawnPositions")]
+	void DropSpawnPositions(){
+
+		if(safeSpawnTransform!=null)
+		{
+			for(int i=0; i<safeSpawnTransform.Length; i++)
+			{
+				// Casts down from 1 unit above each point over a 10-unit range onto "PlayGround".
+				// Points that miss are deactivated, which also drops them from
+				// GetClosestSpawnPosition.
+				Vector3 top=safeSpawnTransform[i].TransformPoint(0,1.0f,0);
+				RaycastHit rt;
+				LayerMask lm=LayerMask.GetMask(new string[]{"PlayGround"});
+				if(Physics.Raycast(top, -Vector3.up, out rt, 10f, lm)){
+					safeSpawnTransform[i].position=rt.point;
+				}else{
+					Debug.LogError("WARNING : safeSpawnTransform["+i+"] failed raycast check for playground !!!");
+					safeSpawnTransform[i].gameObject.SetActive(false);
+				}
+			}
+		}
+	}
+	
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+/// <summary>
+/// Both Unity callbacks are empty, so this component has no runtime effect.
+/// </summary>
+public class WindReactiveRigidbody : MonoBehaviour {
+
+	void Start () {
+	
+	}
+	
+
+	void Update () 
+	{
+
+	}
+}
