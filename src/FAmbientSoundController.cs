@@ -95,7 +95,7 @@ public class FAmbientSoundController : MonoBehaviour
        
         for(a =  0; a < soundLibrary.soundLibrary.Length; a++)
         {
-            if (soundLibrary.soundLibrary[a].Check() == FAmbientSound.state.Play)
+            if (soundLibrary.soundLibrary[a].Check() == FAmbientSound.state.Ready)
             {
                 if (soundLibrary.soundLibrary[a].clip != null)
                     PlayClip(soundLibrary.soundLibrary[a]);

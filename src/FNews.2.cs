@@ -1,35 +1,8 @@
 using UnityEngine;
 
-[System.Serializable]
-public class FNews {
+public partial class FNews {
 	public NewsData data;
 	public TextMesh txt;
-
-	public FNews (FNewsType _type, string _txt, string _txt2, int _nID, int _ord, string _imageUserPath, FNewsLinkType _linkType, string _linkUserPath, string _store, string _game, string _version, string _androidPath, string _iOSPath)
-	{
-		data = new NewsData ();
-		data.type = _type;
-		data.txt = _txt;
-		data.txt2 = _txt2;
-		data.ord = _ord;
-		data.newsID = _nID;
-		data.iOSDirectoryPath = _iOSPath;
-		data.androidDirectoryPath = _androidPath;
-		data.imageUserDirectoryPath = _imageUserPath;
-		data.gameLinkType = _linkType;
-		data.gameLinkUserDirectoryPath = _linkUserPath;
-		data.storeLink = _store;
-		data.gameName = _game;
-		data.version = _version;
-	}
-	/// <summary>
-	/// Writes the same attributes ParseNewsInfo reads; values are inserted without XML escaping.
-	/// </summary>
-	public override string ToString ()
-	{
-		string retString = "<n i=\"" + data.newsID + "\" o=\"" + data.ord + "\" t=\"" + data.txt + "\" tn=\"" + ((int)data.type) + "\" tl=\"" + ((int)data.gameLinkType) + "\" gm=\"" + data.gameName + "\" s=\"" + data.storeLink + "\" vh=\"" + data.version + "\" iu=\"" + data.imageUserDirectoryPath + "\" xu=\"" + data.gameLinkUserDirectoryPath + "\" lip=\"" + data.iOSDirectoryPath + "\" bt=\"" + data.androidDirectoryPath + "\">" + data.txt2 + "</n>";
-		return retString;
-	}
 }
 [System.Serializable]
 public class NewsData {
@@ -70,5 +43,5 @@ public enum FNewsType{
 /// Stored as an int in the tl attribute; the member order must match the numbers the server sends.
 /// </summary>
 public enum FNewsLinkType{
-	Url, Store, Notification, Product, Timeline
+	Url, Store, Notification, Product, Timeline, GameItem
 }

@@ -6,7 +6,7 @@ using System.IO;
 /// image.
 /// </summary>
 [System.Serializable]
-public class FNews
+public partial class FNews
 {
     // STUFF TO SHOW
     public FNewsType newsType;

@@ -1,0 +1,94 @@
+// The host program: it does Unity's part for the game's scripts. It registers the scenes and prefabs,
+// starts the Loader scene, then reads one command a line from standard input (see README.md).
+using System;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Example
+{
+    public static class Program
+    {
+        public static void Main()
+        {
+            Scenes.RegisterAll();
+            EngineHost.LoadScene("Loader");
+            string scene = Application.loadedLevelName;
+            string line;
+            while (!Application.quitRequested && (line = Console.ReadLine()) != null)
+            {
+                string[] a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                if (a.Length == 0 || a[0].StartsWith("#")) continue;
+                if (a[0] == "quit") break;
+                try { Run(a); }
+                catch (Exception e) when (e is FormatException || e is IndexOutOfRangeException || e is ArgumentException) { Console.WriteLine("bad arguments: " + line); }
+                if (Application.loadedLevelName != scene) { scene = Application.loadedLevelName; Console.WriteLine("Scene loaded: " + scene); }
+            }
+        }
+
+        static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+        /// <summary>The first active object of that name that has a T, if any.</summary>
+        static T Find<T>(string name) where T : Component
+        {
+            return EngineHost.AllObjects().Where(g => g.name == name && g.activeInHierarchy).Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
+        }
+        static GameObject FindObject(string name)
+        {
+            GameObject go = EngineHost.AllObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+            if (go == null) Console.WriteLine("no active object " + name);
+            return go;
+        }
+
+        public static void Run(string[] a)
+        {
+            switch (a[0])
+            {
+                case "wait": EngineHost.Run(F(a[1])); break;
+                case "click":
+                    Button b = EngineHost.AllObjects().Where(g => g.name == a[1] && g.activeInHierarchy).Select(g => g.GetComponent<Button>()).FirstOrDefault(x => x != null && x.interactable);
+                    if (b == null) { Console.WriteLine("no active button " + a[1]); break; }
+                    b.onClick.Invoke();
+                    EngineHost.Step();
+                    break;
+                case "down":
+                case "up":
+                    GameObject p = FindObject(a[1]);
+                    if (p == null) break;
+                    if (!(a[0] == "down" ? PointerInput.Down(p) : PointerInput.Up(p))) Console.WriteLine("no pointer handler on " + a[1]);
+                    EngineHost.Step();
+                    break;
+                case "set":
+                    Slider slider = Find<Slider>(a[1]);
+                    Toggle toggle = Find<Toggle>(a[1]);
+                    if (slider != null) slider.value = F(a[2]);
+                    else if (toggle != null) toggle.isOn = a[2] == "1" || a[2].ToLowerInvariant() == "true" || a[2] == "on";
+                    else { Console.WriteLine("no active slider or toggle " + a[1]); break; }
+                    EngineHost.Step();
+                    break;
+                case "touch": EngineHost.Tap(new Vector2(F(a[1]), F(a[2]))); EngineHost.RunInput(); break;
+                case "swipe":
+                    EngineHost.Swipe(new Vector2(F(a[1]), F(a[2])), new Vector2(F(a[3]), F(a[4])), a.Length > 5 ? F(a[5]) : 0.2f);
+                    EngineHost.RunInput();
+                    break;
+                case "key":
+                    EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true));
+                    EngineHost.Step();
+                    break;
+                case "tilt": EngineHost.SetAcceleration(new Vector3(F(a[1]), F(a[2]), F(a[3]))); break;
+                case "enter":
+                case "exit":
+                    GameObject first = FindObject(a[1]), second = FindObject(a[2]);
+                    if (first == null || second == null) break;
+                    if (a[0] == "exit") EngineHost.Exit(first, second);
+                    else EngineHost.Enter(first, second, a.Length > 5 ? new Vector3(F(a[3]), F(a[4]), F(a[5])) : (Vector3?)null);
+                    EngineHost.Step();
+                    break;
+                case "screen": Console.Write(Screens.Describe()); break;
+                default: Console.WriteLine("unknown command " + a[0]); break;
+            }
+        }
+    }
+}

@@ -1,0 +1,6 @@
+public enum FGeneralGOHandling
+{
+	None,
+	Activate,
+	Disable
+}

@@ -1,0 +1,5 @@
+public enum FGeneralObjMessageType
+{
+	Simple,
+	Value
+}

@@ -1,0 +1,189 @@
+// Stand-in for Unity's legacy Animation (Animation, AnimationState, AnimationClip, PlayMode) and Mecanim's Animator
+// (parameters, Play, AnimatorStateInfo). Nothing moves: Animation plays a clip by name for its length on the
+// simulated game clock (looping wrap modes play until stopped); Animator keeps its parameters and its current state,
+// which, as a controller's exit-time transition would, goes back to the default state once its length has run.
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
+
+    public sealed class AnimationClip : Object
+    {
+        readonly Dictionary<string, AnimationCurve> curves = new Dictionary<string, AnimationCurve>();
+        float fixedLength = -1f;
+
+        public AnimationClip() { }
+        // The stand-in's own: a clip of the given length, as an imported clip would be.
+        public AnimationClip(string name, float length) { this.name = name; fixedLength = length; }
+
+        public WrapMode wrapMode { get; set; } = WrapMode.Default;
+        public float frameRate { get; set; } = 60f;
+        public float length
+        {
+            get
+            {
+                if (fixedLength >= 0f) return fixedLength;
+                float end = 0f;
+                foreach (AnimationCurve c in curves.Values)
+                    if (c != null && c.length > 0) end = Mathf.Max(end, c.keys[c.length - 1].time);
+                return end;
+            }
+        }
+        public void SetCurve(string relativePath, System.Type type, string propertyName, AnimationCurve curve)
+        {
+            string key = relativePath + "|" + type?.Name + "|" + propertyName;
+            if (curve == null) curves.Remove(key); else curves[key] = curve;
+        }
+        public void ClearCurves() { curves.Clear(); }
+    }
+
+    public sealed class AnimationState
+    {
+        internal Animation owner;
+        internal bool playing;
+        internal float startClock, startTime;
+
+        public string name { get; set; }
+        public AnimationClip clip { get; internal set; }
+        public float length { get { return clip != null ? clip.length : 0f; } }
+        public float speed { get; set; } = 1f;
+        public float weight { get; set; }
+        public int layer { get; set; }
+        public WrapMode wrapMode { get; set; } = WrapMode.Default;
+        public bool enabled { get { owner.Refresh(); return playing; } set { if (value) Start(time); else playing = false; } }
+        WrapMode Wrap { get { WrapMode w = wrapMode != WrapMode.Default ? wrapMode : owner.wrapMode; return w != WrapMode.Default ? w : (clip != null ? clip.wrapMode : w); } }
+        internal bool Ended { get { WrapMode w = Wrap; return (w == WrapMode.Default || w == WrapMode.Once) && Raw >= length; } }
+        float Raw { get { return playing ? startTime + (Time.time - startClock) * speed : startTime; } }
+        public float time
+        {
+            get
+            {
+                float t = Raw, len = length;
+                if (len <= 0f) return t;
+                WrapMode w = Wrap;
+                if (w == WrapMode.Loop) return t % len;
+                if (w == WrapMode.PingPong) return Mathf.PingPong(t, len);
+                return t;
+            }
+            set { startTime = value; startClock = Time.time; }
+        }
+        public float normalizedTime { get { float len = length; return len > 0f ? time / len : 0f; } set { time = value * length; } }
+        internal void Start(float from) { playing = true; startTime = from; startClock = Time.time; weight = 1f; }
+    }
+
+    public sealed class Animation : Behaviour, IEnumerable
+    {
+        List<AnimationState> states = new List<AnimationState>();
+
+        public AnimationClip clip { get; set; }
+        public bool playAutomatically { get; set; } = true;
+        public bool animatePhysics { get; set; }
+        public WrapMode wrapMode { get; set; } = WrapMode.Default;
+
+        public AnimationState this[string name] { get { return states.FirstOrDefault(s => s.name == name); } }
+        public IEnumerator GetEnumerator() { return states.ToList().GetEnumerator(); }
+        public int GetClipCount() { return states.Count; }
+        public AnimationClip GetClip(string name) { return this[name]?.clip; }
+        public void AddClip(AnimationClip clip, string newName)
+        {
+            RemoveClip(newName);
+            states.Add(new AnimationState { owner = this, name = newName, clip = clip });
+        }
+        public void RemoveClip(string clipName) { states.RemoveAll(s => s.name == clipName); }
+        public void RemoveClip(AnimationClip clip) { states.RemoveAll(s => s.clip == clip); }
+
+        internal void Refresh() { foreach (AnimationState s in states) if (s.playing && s.Ended) s.playing = false; }
+        public bool isPlaying { get { Refresh(); return states.Any(s => s.playing); } }
+        public bool IsPlaying(string name) { Refresh(); AnimationState s = this[name]; return s != null && s.playing; }
+
+        // Play() plays the default clip, taking it into the list as Unity's inspector would have.
+        public bool Play() { return Play(PlayMode.StopSameLayer); }
+        public bool Play(PlayMode mode)
+        {
+            if (clip == null) return false;
+            AnimationState s = states.FirstOrDefault(x => x.clip == clip) ?? this[clip.name];
+            if (s == null) { AddClip(clip, clip.name); s = this[clip.name]; }
+            return Play(s.name, mode);
+        }
+        public bool Play(string animation) { return Play(animation, PlayMode.StopSameLayer); }
+        public bool Play(string animation, PlayMode mode)
+        {
+            AnimationState s = this[animation];
+            if (s == null)
+            {
+                Debug.LogWarning("The animation state " + animation + " could not be played because it couldn't be found!");
+                return false;
+            }
+            foreach (AnimationState other in states)
+                if (other != s && (mode == PlayMode.StopAll || other.layer == s.layer)) other.playing = false;
+            s.Start(0f);
+            return true;
+        }
+        public void CrossFade(string animation) { Play(animation); }
+        public void CrossFade(string animation, float fadeLength) { Play(animation); }
+        public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
+        public void Stop() { foreach (AnimationState s in states) { s.playing = false; s.startTime = 0f; } }
+        public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.playing = false; s.startTime = 0f; } }
+
+        void OnEnable() { if (playAutomatically && clip != null && !isPlaying) Play(); }
+    }
+
+    public struct AnimatorStateInfo
+    {
+        internal string stateName;
+        public float length { get; internal set; }
+        public float normalizedTime { get; internal set; }
+        public bool IsName(string name) { return name == stateName || name == "Base Layer." + stateName; }
+    }
+
+    public sealed class Animator : Behaviour
+    {
+        readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
+        string state;
+        float stateTime;
+
+        // The stand-in's own: the state the controller rests in and the length of each state (1 s unless given).
+        public string defaultState { get; set; } = "Idle";
+        public Dictionary<string, float> stateLengths = new Dictionary<string, float>();
+        public float defaultStateLength { get; set; } = 1f;
+        public string currentState { get { return state ?? defaultState; } }
+
+        public bool animatePhysics { get; set; }
+        public bool applyRootMotion { get; set; }
+        public float speed { get; set; } = 1f;
+
+        T Get<T>(string name) { return parameters.TryGetValue(name, out object v) && v is T t ? t : default(T); }
+        public void SetBool(string name, bool value) { parameters[name] = value; }
+        public bool GetBool(string name) { return Get<bool>(name); }
+        public void SetFloat(string name, float value) { parameters[name] = value; }
+        public float GetFloat(string name) { return Get<float>(name); }
+        public void SetInteger(string name, int value) { parameters[name] = value; }
+        public int GetInteger(string name) { return Get<int>(name); }
+        public void SetTrigger(string name) { parameters[name] = true; }
+        public void ResetTrigger(string name) { parameters[name] = false; }
+
+        float LengthOf(string s) { return stateLengths.TryGetValue(s, out float l) ? l : defaultStateLength; }
+        public void Play(string stateName) { Play(stateName, -1, 0f); }
+        public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
+        public void Play(string stateName, int layer, float normalizedTime)
+        {
+            state = stateName;
+            stateTime = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime * LengthOf(stateName);
+        }
+        public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
+        {
+            string s = currentState;
+            float len = LengthOf(s);
+            return new AnimatorStateInfo { stateName = s, length = len, normalizedTime = len > 0f ? stateTime / len : 0f };
+        }
+
+        void Update()
+        {
+            stateTime += Time.deltaTime * speed;
+            if (state != null && state != defaultState && stateTime >= LengthOf(state)) { state = null; stateTime = 0f; }
+        }
+    }
+}
