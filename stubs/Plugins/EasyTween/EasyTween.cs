@@ -1,9 +1,11 @@
 // Stand-in for the EasyTween uGUI animation component (EasyTween, UITween.AnimationParts): open/close state, the
 // animated object switched on when opening and off when a close ends, an animation time counted on unscaled time by a
-// hidden runner, and an end event raised when the time is over (after opening and after closing).
+// hidden runner, and an end event (a UnityEvent, so Instantiate keeps its wiring) raised when that time is over, after
+// opening and after closing.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.Events;
 
 namespace UITween
 {
@@ -20,7 +22,7 @@ public class EasyTween : MonoBehaviour
 {
 	public RectTransform rectTransform;
 	public UITween.AnimationParts animationParts = new UITween.AnimationParts();
-	public event Action onAnimationEnd;
+	public UnityEvent onAnimationEnd = new UnityEvent();
 
 	// 0 = start (closed) values, 1 = end (open) values.
 	public float openAmount { get; private set; }
@@ -87,7 +89,7 @@ public class EasyTween : MonoBehaviour
 		running = false;
 		active.Remove(this);
 		if (!opening) Animated.SetActive(false);
-		if (onAnimationEnd != null) onAnimationEnd();
+		onAnimationEnd.Invoke();
 	}
 }
 
