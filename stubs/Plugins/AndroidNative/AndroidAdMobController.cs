@@ -1,6 +1,6 @@
 // Stand-in for Android Native's AdMob (AndroidAdMobController, GoogleMobileAdBanner, GADBannerSize).
 // Nothing is fetched or drawn: a banner created with a banner unit id loads on the next frame (and is on screen), an interstitial request
-// with an interstitial unit id loads on the next frame, and showing a loaded interstitial opens it on the next frame and closes it on the one after.
+// with an interstitial unit id loads on the next frame, and showing a loaded interstitial shows it on the next frame.
 // Without a unit id the load fails, as the real SDK does.
 using System;
 using System.Collections.Generic;
@@ -55,8 +55,6 @@ public class AndroidAdMobController : SA_Singleton<AndroidAdMobController>
 {
 	public event Action OnInterstitialLoaded;
 	public event Action OnInterstitialFailedLoading;
-	public event Action OnInterstitialOpened;
-	public event Action OnInterstitialClosed;
 
 	string bannersUnitId, interstitialUnitId;
 	bool interstitialLoaded;
@@ -113,7 +111,6 @@ public class AndroidAdMobController : SA_Singleton<AndroidAdMobController>
 	{
 		if (!interstitialLoaded) { Debug.Log("AndroidAdMobController: ShowInterstitialAd with no interstitial loaded"); return; }
 		interstitialLoaded = false;
-		Later(() => { Debug.Log("AndroidAdMobController: interstitial shown"); if (OnInterstitialOpened != null) OnInterstitialOpened(); });
-		Later(() => { Debug.Log("AndroidAdMobController: interstitial closed"); if (OnInterstitialClosed != null) OnInterstitialClosed(); }, 2);
+		Later(() => Debug.Log("AndroidAdMobController: interstitial shown"));
 	}
 }

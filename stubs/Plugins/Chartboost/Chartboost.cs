@@ -1,7 +1,6 @@
 // Stand-in for the Chartboost SDK (ChartboostSDK.Chartboost, CBLocation, CBImpressionError).
-// Nothing is fetched or drawn: cacheInterstitial caches on the next frame (didCacheInterstitial), hasInterstitial tells whether one is cached,
-// and showInterstitial of a cached one displays it on the next frame (didDisplayInterstitial) and dismisses and closes it on the one after;
-// showing with nothing cached fails with NoAdFound.
+// Nothing is fetched or drawn: cacheInterstitial caches on the next frame (didCacheInterstitial),
+// and showInterstitial of a cached one displays it on the next frame (didDisplayInterstitial); showing with nothing cached fails with NoAdFound.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -23,8 +22,6 @@ namespace ChartboostSDK
 		public static event Action<CBLocation> didCacheInterstitial;
 		public static event Action<CBLocation, CBImpressionError> didFailToLoadInterstitial;
 		public static event Action<CBLocation> didDisplayInterstitial;
-		public static event Action<CBLocation> didDismissInterstitial;
-		public static event Action<CBLocation> didCloseInterstitial;
 
 		static Chartboost runner;
 		readonly HashSet<CBLocation> cached = new HashSet<CBLocation>();
@@ -45,7 +42,7 @@ namespace ChartboostSDK
 			}
 		}
 
-		static void Later(Action a, int frames = 1) { Runner.pending.Add(new KeyValuePair<int, Action>(Runner.frame + frames, a)); }
+		static void Later(Action a) { Runner.pending.Add(new KeyValuePair<int, Action>(Runner.frame + 1, a)); }
 
 		void Update()
 		{
@@ -65,8 +62,6 @@ namespace ChartboostSDK
 			});
 		}
 
-		public static bool hasInterstitial(CBLocation location) { return Runner.cached.Contains(location); }
-
 		public static void showInterstitial(CBLocation location)
 		{
 			if (!Runner.cached.Remove(location))
@@ -79,12 +74,6 @@ namespace ChartboostSDK
 				return;
 			}
 			Later(() => { Debug.Log("Chartboost: interstitial shown at " + location); if (didDisplayInterstitial != null) didDisplayInterstitial(location); });
-			Later(() =>
-			{
-				Debug.Log("Chartboost: interstitial closed at " + location);
-				if (didDismissInterstitial != null) didDismissInterstitial(location);
-				if (didCloseInterstitial != null) didCloseInterstitial(location);
-			}, 2);
 		}
 	}
 }
