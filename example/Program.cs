@@ -49,7 +49,12 @@ namespace Example
                 case "wait": EngineHost.Run(F(a[1])); break;
                 case "click":
                     Button b = EngineHost.AllObjects().Where(g => g.name == a[1] && g.activeInHierarchy).Select(g => g.GetComponent<Button>()).FirstOrDefault(x => x != null && x.interactable);
-                    if (b == null) { Console.WriteLine("no active button " + a[1]); break; }
+                    if (b == null)
+                    {
+                        GameObject clicked = EngineHost.AllObjects().FirstOrDefault(g => g.name == a[1] && g.activeInHierarchy && g.GetComponent<Collider>() != null);
+                        if (clicked != null) EngineHost.Click(clicked); else Console.WriteLine("no active button " + a[1]);
+                        break;
+                    }
                     b.onClick.Invoke();
                     EngineHost.Step();
                     break;

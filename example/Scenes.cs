@@ -1,23 +1,71 @@
-// The host's scene data: what Unity's scene and prefab files held for the game's two scenes.
+// The host's scene data: what Unity's scene and prefab files held for the game's two scenes. Main is split by part:
+// this file (the scene's systems and the helpers), ScenesMenu.cs (the menu GUI) and ScenesGame.cs (GameController's
+// course and level data, the in-game GUI, the treadmill knight and the ogre).
+using System;
+using System.Linq;
 using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 namespace Example
 {
-    public static class Scenes
+    public static partial class Scenes
     {
         public static void RegisterAll()
         {
+            LayerMask.SetLayerName(8, "Player");
             EngineHost.RegisterScene("Loader", BuildLoader);
             EngineHost.RegisterScene("Main", BuildMain);
         }
 
         /// <summary>A new object under parent with the components named, in order.</summary>
-        public static GameObject Make(string name, Transform parent, params System.Type[] components)
+        public static GameObject Make(string name, Transform parent, params Type[] components)
         {
             var go = new GameObject(name, components);
             if (parent != null) go.transform.SetParent(parent, false);
             return go;
         }
+        static T Add<T>(string name, Transform parent, params Type[] more) where T : Component
+        {
+            return Make(name, parent, new[] { typeof(T) }.Concat(more).ToArray()).GetComponent<T>();
+        }
+        /// <summary>A GUI object (with a RectTransform).</summary>
+        static T Ui<T>(string name, Transform parent, params Type[] more) where T : Component
+        {
+            return Add<T>(name, parent, new[] { typeof(RectTransform) }.Concat(more).ToArray());
+        }
+        /// <summary>A GUI panel, hidden unless shown is set.</summary>
+        static T Panel<T>(string name, Transform parent, bool shown = false) where T : Component
+        {
+            T panel = Ui<T>(name, parent);
+            panel.gameObject.SetActive(shown);
+            return panel;
+        }
+        static Transform Group(string name, Transform parent) { return Ui<RectTransform>(name, parent); }
+        static Text Label(string name, Transform parent, string text = "")
+        {
+            Text t = Ui<Text>(name, parent);
+            t.text = text;
+            return t;
+        }
+        /// <summary>A button whose click calls onClick, with a text child of the same name showing label (else the name).</summary>
+        static Button Button(Transform parent, string name, UnityAction onClick, string label = null)
+        {
+            Button b = Ui<Button>(name, parent, typeof(Image));
+            b.onClick.AddListener(onClick);
+            Label(name, b.transform, label ?? name);
+            return b;
+        }
+        static Text LabelOf(Button b) { return b.GetComponentInChildren<Text>(true); }
+        static Slider Slider(Transform parent, string name, float min, float max)
+        {
+            Slider s = Ui<Slider>(name, parent);
+            s.minValue = min;
+            s.maxValue = max;
+            return s;
+        }
+        static Toggle Toggle(Transform parent, string name) { return Ui<Toggle>(name, parent); }
 
         public static void BuildLoader()
         {
@@ -26,8 +74,90 @@ namespace Example
             loader.waitTime = 1f;
         }
 
+        /// <summary>The single game scene. Objects wake in the order made, so those that others look up in Awake come first.</summary>
         public static void BuildMain()
         {
+            Make("EventSystem", null, typeof(EventSystem));
+            Add<FMonoTools>("MonoTools", null);
+            Add<FCoroutiner>("Coroutiner", null);
+            Add<FUnityLogCallbackController>("LogCallback", null);
+            BuildSceneEffects();
+            var db = Add<FGameDB>("GameDB", null);
+            db.fetchDataAtStart = false;
+            db.GameIdentifier = "knights";
+
+            var camera = Add<GameCameraController>("MainCamera", null, typeof(Camera), typeof(FxPro), typeof(AudioListener));
+            camera.gameObject.tag = "MainCamera";
+            camera.thisCamera = camera.GetComponent<Camera>();
+            camera.layerInfos = new GameCameraController.LayerClipInfo[0];
+            FxPro fxPro = camera.GetComponent<FxPro>();
+
+            var device = Add<FDeviceSetup_android>("DeviceSetup", null);
+            device.devices = new[] { GenericPhone() };
+            device.actualDevice = GenericPhone();
+            device.fxPro = fxPro;
+            device.wantedPlatform = RuntimePlatform.Android;
+            device.wantedGameDBPlatform = FGameDB.Platform.Android;
+
+            Add<AccellerometerController>("Accelerometer", null);
+            Add<FAdsManager>("AdsManager", null);
+            FGameModePlaylistManager menuMusic = BuildAudio();
+            HumanEngine treadmill = BuildTreadmill(menuMusic.musicController);
+            GameController game = BuildGameController(camera, fxPro, menuMusic, treadmill);
+            BuildOgre();
+            MenuGUIController menu = BuildMenuGUI(treadmill, menuMusic);
+            GameGUIController hud = BuildGameGUI(camera.thisCamera);
+            game.toResizeGUI = new GUIController[] { menu, hud };
+            Add<FPerfWatchDog>("PerfWatchDog", null);
+        }
+
+        /// <summary>The profile of a phone not in the device list: it keeps the player's quality level (-1) and offers performance mode.</summary>
+        static FDeviceInfo_android GenericPhone()
+        {
+            return new FDeviceInfo_android
+            {
+                name = "Generic phone", unityQualityId = -1, allowsPerformanceMode = true, toggleFxPro = true, bannerHeight = 50,
+                fxProQuality = FxProNS.EffectsQuality.Normal, customQualitySettingsInfo = new FDeviceCustomQualitySettingsInfo(), postEffects = new string[0],
+            };
+        }
+
+        static void BuildSceneEffects()
+        {
+            var effects = Add<SceneEffectsController>("SceneEffects", null);
+            ParticleSystem Effect(string name) { var p = Add<ParticleSystem>(name, effects.transform); p.gameObject.SetActive(false); return p; }
+            effects.deathEffect_1 = Effect("DeathEffect");
+            effects.dartDeathEffect_1 = Effect("DartDeathEffect");
+            effects.onFireEffect = Effect("OnFire");
+            effects.waterSplash = Effect("WaterSplash");
+            effects.waterStaySplash = Effect("WaterStaySplash");
+            effects.soupSplash = Effect("SoupSplash");
+            effects.soupStaySplash = Effect("SoupStaySplash");
+        }
+
+        /// <summary>The audio objects: layer volumes, the music player, GUI sounds and the menu playlist.</summary>
+        static FGameModePlaylistManager BuildAudio()
+        {
+            var audio = Add<FMainAudioController>("Audio", null);
+            audio.layerPrototypes = Enum.GetValues(typeof(FAudioLayer)).Cast<FAudioLayer>().Select(l => new FAudioLayerPrototype(l)).ToArray();
+            var music = Add<FMusicController>("Music", audio.transform, typeof(AudioSource));
+            music.playlist = Playlist("");
+            music.vinylFXSource = Add<AudioSource>("VinylFx", music.transform);
+            var gui = Add<GuiSoundController>("GuiSounds", audio.transform);
+            gui.audio_sources = Enumerable.Range(1, 3).Select(i => Add<AudioSource>("GuiSource" + i, gui.transform)).ToArray();
+            gui.cliplist = new FSound[0];
+            var menuMusic = Add<FGameModePlaylistManager>("MenuMusic", audio.transform);
+            menuMusic.playlist = new[] { Playlist("Menu", "MenuTheme") };
+            menuMusic.actualPlaylist = "Menu";
+            menuMusic.musicController = music;
+            return menuMusic;
+        }
+        static FPlaylist Playlist(string name, params string[] tracks)
+        {
+            return new FPlaylist
+            {
+                playlist_name = name, songs_played = new System.Collections.Generic.List<int>(),
+                playlist_songs = tracks.Select(t => new FMusicTrack { resource_name = t, loop = true }).ToArray(),
+            };
         }
     }
 }

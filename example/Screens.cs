@@ -1,4 +1,5 @@
-// What the host's `screen` command prints: each shown panel and the active texts under it.
+// What the host's `screen` command prints: each shown panel, the active texts under it and the values of its sliders
+// and toggles (and, for the settings panel, the quality level).
 using System.Linq;
 using System.Text;
 using UnityEngine;
@@ -10,6 +11,15 @@ namespace Example
     {
         static bool IsPanel(GameObject g) { return g.GetComponent<FUGUIBasePanel>() != null || g.GetComponent<FGUIBasePanel>() != null || g.GetComponent<BasePanel>() != null; }
 
+        /// <summary>Whether c is shown as part of panel (active, and not inside a panel nested in it).</summary>
+        static bool Under(Component c, GameObject panel)
+        {
+            if (!c.gameObject.activeInHierarchy) return false;
+            Transform owner = c.transform;
+            while (owner != panel.transform && !IsPanel(owner.gameObject)) owner = owner.parent;
+            return owner == panel.transform;
+        }
+
         public static string Describe()
         {
             var sb = new StringBuilder();
@@ -17,11 +27,12 @@ namespace Example
             {
                 sb.AppendLine("[" + panel.name + "]");
                 foreach (Text t in panel.GetComponentsInChildren<Text>())
-                {
-                    Transform owner = t.transform;
-                    while (owner != panel.transform && !IsPanel(owner.gameObject)) owner = owner.parent;
-                    if (owner == panel.transform && t.enabled && !string.IsNullOrEmpty(t.text)) sb.AppendLine("  " + t.gameObject.name + ": " + t.text.Replace("\n", " / "));
-                }
+                    if (Under(t, panel) && t.enabled && !string.IsNullOrEmpty(t.text)) sb.AppendLine("  " + t.gameObject.name + ": " + t.text.Replace("\n", " / "));
+                foreach (Slider s in panel.GetComponentsInChildren<Slider>())
+                    if (Under(s, panel)) sb.AppendLine("  " + s.name + " = " + s.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
+                foreach (Toggle t in panel.GetComponentsInChildren<Toggle>())
+                    if (Under(t, panel)) sb.AppendLine("  " + t.name + " = " + (t.isOn ? "on" : "off"));
+                if (panel.GetComponent<SettingsPanel>() != null) sb.AppendLine("  quality level = " + QualitySettings.names[QualitySettings.GetQualityLevel()]);
             }
             return sb.ToString();
         }

@@ -171,6 +171,7 @@ namespace UnityEngine
                 Time.EndFixed();
             }
             RunStarts();
+            SendMouseEvents();
             Broadcast("Update");
             RunInvokes();
             Resume(y => !(y is WaitForEndOfFrame || y is WaitForFixedUpdate));
@@ -182,6 +183,16 @@ namespace UnityEngine
             Input.EndFrame();
             inFrame = false;
             if (levelToLoad != null) { string name = levelToLoad; levelToLoad = null; LoadLevel(name); }
+        }
+
+        // OnMouseDown/Over/Up to the object the host put under the mouse, if it has a collider, as Unity sends them before Update.
+        static void SendMouseEvents()
+        {
+            GameObject g = Input.mouseOver;
+            if (g == null || !g.activeInHierarchy || g.GetComponent<Collider>() == null) return;
+            if (Input.GetMouseButtonDown(0)) SendTo(g, "OnMouseDown", null);
+            SendTo(g, "OnMouseOver", null);
+            if (Input.GetMouseButtonUp(0)) SendTo(g, "OnMouseUp", null);
         }
 
         // ---- Invoke ----

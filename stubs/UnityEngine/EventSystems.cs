@@ -38,15 +38,8 @@ namespace UnityEngine.EventSystems
         public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
         public int pointerId { get; set; } = -1;
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public int clickCount { get; set; }
-        public float clickTime { get; set; }
         public InputButton button { get; set; }
-        public GameObject pointerEnter { get; set; }
         public GameObject pointerPress { get; set; }
-        public bool eligibleForClick { get; set; }
-        public bool dragging { get; set; }
     }
 
     public interface IEventSystemHandler { }
@@ -92,11 +85,8 @@ namespace UnityEngine.EventSystems
 
     public static class PointerInput
     {
-        public static bool Enter(GameObject go) { return Send<IPointerEnterHandler>(go, (h, e) => h.OnPointerEnter(e)); }
-        public static bool Exit(GameObject go) { return Send<IPointerExitHandler>(go, (h, e) => h.OnPointerExit(e)); }
         public static bool Down(GameObject go) { return Send<IPointerDownHandler>(go, (h, e) => h.OnPointerDown(e)); }
         public static bool Up(GameObject go) { return Send<IPointerUpHandler>(go, (h, e) => h.OnPointerUp(e)); }
-        public static bool Click(GameObject go) { return Send<IPointerClickHandler>(go, (h, e) => h.OnPointerClick(e)); }
 
         // The first object from go upwards with an active handler of that kind receives the event on all such handlers.
         static bool Send<T>(GameObject go, Action<T, PointerEventData> call) where T : class, IEventSystemHandler
@@ -107,7 +97,7 @@ namespace UnityEngine.EventSystems
                 var handlers = t.gameObject.GetComponents<Component>()
                     .Where(c => c is T && (!(c is Behaviour b) || b.isActiveAndEnabled)).Cast<T>().ToList();
                 if (handlers.Count == 0) continue;
-                var data = new PointerEventData(EventSystem.current) { pointerId = -1, pointerPress = t.gameObject, pointerEnter = t.gameObject, eligibleForClick = true, clickCount = 1 };
+                var data = new PointerEventData(EventSystem.current) { pointerId = -1, pointerPress = t.gameObject };
                 foreach (T h in handlers) call(h, data);
                 return true;
             }

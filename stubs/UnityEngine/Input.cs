@@ -1,5 +1,5 @@
 // Stand-in for Unity's Input: touches, keys and the accelerometer come from the host, frame by frame;
-// the mouse follows the first touch as on a phone.
+// the mouse follows the first touch as on a phone; the host names the collider under the mouse.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -25,6 +25,8 @@ namespace UnityEngine
         static readonly Queue<Touch[]> touchFrames = new Queue<Touch[]>();
         static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
         static Vector3 lastMouse;
+        // No raycasting here: the host names the object whose collider is under the mouse (EngineHost.Click).
+        internal static GameObject mouseOver;
 
         public static Vector3 acceleration { get; set; } = new Vector3(0f, 0f, -1f);
         public static bool multiTouchEnabled { get; set; } = true;
@@ -56,6 +58,6 @@ namespace UnityEngine
             if (touchFrames.Count > 0) { Touch[] t = touchFrames.Dequeue(); if (t.Length > 0) lastMouse = t[0].position; }
             keys.Clear();
         }
-        internal static void Reset() { touchFrames.Clear(); keys.Clear(); acceleration = new Vector3(0f, 0f, -1f); lastMouse = Vector3.zero; }
+        internal static void Reset() { touchFrames.Clear(); keys.Clear(); acceleration = new Vector3(0f, 0f, -1f); lastMouse = Vector3.zero; mouseOver = null; }
     }
 }

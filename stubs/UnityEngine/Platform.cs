@@ -1,8 +1,9 @@
 // Stand-in for Unity's platform classes: Screen and Resolution, SystemInfo and DeviceType, QualitySettings, and the
 // Android JNI bridge (AndroidJavaObject, AndroidJavaClass, AndroidJNI, AndroidJavaRunnable). They keep the values they
-// are given and do nothing else. SystemInfo answers from settings (environment variables DEVICE_MODEL, DEVICE_NAME,
-// DEVICE_TYPE, GRAPHICS_DEVICE_NAME, GRAPHICS_DEVICE_ID, GRAPHICS_DEVICE_VENDOR_ID, SYSTEM_MEMORY_SIZE), else plain
-// defaults; the Java bridge reaches no Java and answers defaults (a blank object where an object is asked for).
+// are given and do nothing else; the quality level is kept in PlayerPrefs, as Unity's player keeps it. SystemInfo
+// answers from settings (environment variables DEVICE_MODEL, DEVICE_NAME, DEVICE_TYPE, GRAPHICS_DEVICE_NAME,
+// GRAPHICS_DEVICE_ID, GRAPHICS_DEVICE_VENDOR_ID, SYSTEM_MEMORY_SIZE), else plain defaults; the Java bridge reaches no
+// Java and answers defaults (a blank object where an object is asked for).
 using System;
 
 namespace UnityEngine
@@ -53,12 +54,13 @@ namespace UnityEngine
     public sealed class QualitySettings
     {
         static readonly string[] levelNames = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
-        static int level = 3;
+        // As Unity's player does, the level set is kept in PlayerPrefs under UnityGraphicsQuality and is the level of the next start.
+        const string levelKey = "UnityGraphicsQuality";
 
         public static string[] names { get { return (string[])levelNames.Clone(); } }
-        public static int GetQualityLevel() { return level; }
+        public static int GetQualityLevel() { return PlayerPrefs.GetInt(levelKey, 3); }
         public static void SetQualityLevel(int index) { SetQualityLevel(index, true); }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = Mathf.Clamp(index, 0, levelNames.Length - 1); }
+        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { PlayerPrefs.SetInt(levelKey, Mathf.Clamp(index, 0, levelNames.Length - 1)); }
 
         public static int masterTextureLimit { get; set; }
         public static AnisotropicFiltering anisotropicFiltering { get; set; } = AnisotropicFiltering.Enable;
