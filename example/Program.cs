@@ -30,16 +30,32 @@ namespace Example
 
         static float F(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
 
+        /// <summary>Whether g is called name, or is a copy of a prefab of that name (a level, a knight).</summary>
+        static bool Named(GameObject g, string name) { return g.name == name || g.name == name + "(Clone)"; }
         /// <summary>The first active object of that name that has a T, if any.</summary>
         static T Find<T>(string name) where T : Component
         {
-            return EngineHost.AllObjects().Where(g => g.name == name && g.activeInHierarchy).Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
+            return EngineHost.AllObjects().Where(g => Named(g, name) && g.activeInHierarchy).Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
         }
         static GameObject FindObject(string name)
         {
-            GameObject go = EngineHost.AllObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
+            GameObject go = EngineHost.AllObjects().FirstOrDefault(g => Named(g, name) && g.activeInHierarchy);
             if (go == null) Console.WriteLine("no active object " + name);
             return go;
+        }
+
+        /// <summary>What the physics would have done to a body that lands: go's rigidbodies, and those of its ragdoll copy, come to
+        /// rest (at the point given).</summary>
+        static void Stop(GameObject go, Vector3? at)
+        {
+            foreach (GameObject g in EngineHost.AllObjects())
+            {
+                MimicBiped ragdoll = g.transform.root.GetComponent<MimicBiped>();
+                Rigidbody r = g.GetComponent<Rigidbody>();
+                if (r == null || !g.transform.IsChildOf(go.transform) && (ragdoll == null || ragdoll.target == null || !ragdoll.target.transform.IsChildOf(go.transform))) continue;
+                r.velocity = r.angularVelocity = Vector3.zero;
+                if (at.HasValue) r.position = at.Value;
+            }
         }
 
         public static void Run(string[] a)
@@ -48,7 +64,7 @@ namespace Example
             {
                 case "wait": EngineHost.Run(F(a[1])); break;
                 case "click":
-                    Button b = EngineHost.AllObjects().Where(g => g.name == a[1] && g.activeInHierarchy).Select(g => g.GetComponent<Button>()).FirstOrDefault(x => x != null && x.interactable);
+                    Button b = EngineHost.AllObjects().Where(g => Named(g, a[1]) && g.activeInHierarchy).Select(g => g.GetComponent<Button>()).FirstOrDefault(x => x != null && x.interactable);
                     if (b == null)
                     {
                         GameObject clicked = EngineHost.AllObjects().FirstOrDefault(g => g.name == a[1] && g.activeInHierarchy && g.GetComponent<Collider>() != null);
@@ -89,6 +105,11 @@ namespace Example
                     if (first == null || second == null) break;
                     if (a[0] == "exit") EngineHost.Exit(first, second);
                     else EngineHost.Enter(first, second, a.Length > 5 ? new Vector3(F(a[3]), F(a[4]), F(a[5])) : (Vector3?)null);
+                    EngineHost.Step();
+                    break;
+                case "stop":
+                    GameObject body = FindObject(a[1]);
+                    if (body != null) Stop(body, a.Length > 4 ? new Vector3(F(a[2]), F(a[3]), F(a[4])) : (Vector3?)null);
                     EngineHost.Step();
                     break;
                 case "screen": Console.Write(Screens.Describe()); break;

@@ -17,6 +17,7 @@ namespace Example
             LayerMask.SetLayerName(8, "Player");
             EngineHost.RegisterScene("Loader", BuildLoader);
             EngineHost.RegisterScene("Main", BuildMain);
+            RegisterGolfPrefabs();
         }
 
         /// <summary>A new object under parent with the components named, in order.</summary>
@@ -104,9 +105,10 @@ namespace Example
             FGameModePlaylistManager menuMusic = BuildAudio();
             HumanEngine treadmill = BuildTreadmill(menuMusic.musicController);
             GameController game = BuildGameController(camera, fxPro, menuMusic, treadmill);
-            BuildOgre();
+            OgreTalkController ogre = BuildOgre();
             MenuGUIController menu = BuildMenuGUI(treadmill, menuMusic);
             GameGUIController hud = BuildGameGUI(camera.thisCamera);
+            BuildGolf(game, ogre, hud);
             game.toResizeGUI = new GUIController[] { menu, hud };
             Add<FPerfWatchDog>("PerfWatchDog", null);
         }

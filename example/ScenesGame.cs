@@ -14,7 +14,11 @@ namespace Example
 
         static Level Lvl(string name, int id, string res, string saveName = null)
         {
-            return new Level { name = name, id = id, levelRes = res, imageRes = res, saveName = saveName ?? "", noLock = saveName == null, inApp = new InApp() };
+            return new Level
+            {
+                name = name, id = id, levelRes = res, imageRes = res, saveName = saveName ?? "", noLock = saveName == null || id == 0, inApp = new InApp(),
+                androidScoreboardId = saveName == null ? "" : "CgkI4Kn1qYkQEAIQ_" + saveName,
+            };
         }
         static GameController.GolfCourseInfo Course(int id, string name, string description, string save, InApp inApp, params Level[] levels)
         {
@@ -31,10 +35,10 @@ namespace Example
             game.golfCourses = new[]
             {
                 Course(0, "Castle Green", "Two gentle holes around the castle walls.", "GC1", new InApp(),
-                    Lvl("Castle Gate", 0, "Golf_Castle_1"), Lvl("Castle Moat", 1, "Golf_Castle_2", "GC1_L2")),
+                    Lvl("Castle Gate", 0, "Golf_Castle_1", "GC1_L1"), Lvl("Castle Moat", 1, "Golf_Castle_2", "GC1_L2")),
                 Course(1, "Ogre Swamp", "Two holes through the ogre's swamp: water, soup and sharks.", "GC2",
                     new InApp { purchaseId = Course2InApp, name = "Ogre Swamp", description = "Unlock the Ogre Swamp golf course.", psave = "IAP_course2" },
-                    Lvl("Swamp Edge", 0, "Golf_Swamp_1"), Lvl("Shark Pond", 1, "Golf_Swamp_2", "GC2_L2")),
+                    Lvl("Swamp Edge", 0, "Golf_Swamp_1", "GC2_L1"), Lvl("Shark Pond", 1, "Golf_Swamp_2", "GC2_L2")),
             };
             game.levelInfos = game.golfCourses[0].levels;
             game.darts_levelInfos = new[] { Lvl("Tavern Board", 0, "Darts_Tavern"), Lvl("Castle Yard", 1, "Darts_Yard") };
@@ -80,13 +84,14 @@ namespace Example
             return treadmill;
         }
 
-        static void BuildOgre()
+        static OgreTalkController BuildOgre()
         {
             var ogre = Add<OgreTalkController>("Ogre", null, typeof(AudioSource));
             var mumbles = ogre.ogreRandomSounds = Add<FAmbientSoundController>("OgreMumbles", ogre.transform, typeof(AudioSource));
             mumbles.audio_sources = new[] { new FAudioSource { source = mumbles.GetComponent<AudioSource>() } };
             mumbles.soundLibraries = new[] { new AmbientSoundLibrary { soundLibrary = new FAmbientSound[0] } };
             mumbles.generalVolume = 1f;
+            return ogre;
         }
 
         /// <summary>The in-game GUI: score pop-ups, bars and the HUD panels, all hidden in the menu.</summary>

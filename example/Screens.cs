@@ -1,5 +1,5 @@
-// What the host's `screen` command prints: each shown panel, the active texts under it and the values of its sliders
-// and toggles (and, for the settings panel, the quality level).
+// What the host's `screen` command prints: each shown panel (and each canvas with texts outside its panels), the active
+// texts under it and the values of its sliders and toggles (and, for the settings panel, the quality level).
 using System.Linq;
 using System.Text;
 using UnityEngine;
@@ -9,7 +9,8 @@ namespace Example
 {
     public static class Screens
     {
-        static bool IsPanel(GameObject g) { return g.GetComponent<FUGUIBasePanel>() != null || g.GetComponent<FGUIBasePanel>() != null || g.GetComponent<BasePanel>() != null; }
+        // A canvas counts too, for the texts on it outside any panel (the in-game messages, score pop-ups and hints).
+        static bool IsPanel(GameObject g) { return g.GetComponent<FUGUIBasePanel>() != null || g.GetComponent<FGUIBasePanel>() != null || g.GetComponent<BasePanel>() != null || g.GetComponent<Canvas>() != null; }
 
         /// <summary>Whether c is shown as part of panel (active, and not inside a panel nested in it).</summary>
         static bool Under(Component c, GameObject panel)
@@ -25,7 +26,7 @@ namespace Example
             var sb = new StringBuilder();
             foreach (GameObject panel in EngineHost.AllObjects().Where(g => g.activeInHierarchy && IsPanel(g)))
             {
-                sb.AppendLine("[" + panel.name + "]");
+                int start = sb.Length;
                 foreach (Text t in panel.GetComponentsInChildren<Text>())
                     if (Under(t, panel) && t.enabled && !string.IsNullOrEmpty(t.text)) sb.AppendLine("  " + t.gameObject.name + ": " + t.text.Replace("\n", " / "));
                 foreach (Slider s in panel.GetComponentsInChildren<Slider>())
@@ -33,6 +34,7 @@ namespace Example
                 foreach (Toggle t in panel.GetComponentsInChildren<Toggle>())
                     if (Under(t, panel)) sb.AppendLine("  " + t.name + " = " + (t.isOn ? "on" : "off"));
                 if (panel.GetComponent<SettingsPanel>() != null) sb.AppendLine("  quality level = " + QualitySettings.names[QualitySettings.GetQualityLevel()]);
+                if (sb.Length > start || panel.GetComponent<Canvas>() == null) sb.Insert(start, "[" + panel.name + "]" + System.Environment.NewLine);
             }
             return sb.ToString();
         }

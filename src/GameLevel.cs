@@ -454,8 +454,8 @@ public class GameLevel : MonoBehaviour {
 			chain_cache ++;
 			chain_pts +=vl * chain_cache;
 
-			// actualScore is overwritten with the running chain total. Perfect-launch points
-			// already added to actualScore are lost here unless chain_pts also holds them.
+			// actualScore is overwritten with the running chain total, which also holds the
+			// perfect-launch points.
 			actualScore = chain_pts;
 		}else{
 			
@@ -490,7 +490,8 @@ public class GameLevel : MonoBehaviour {
 	}
 
 	public void PerfectLaunch(){
-		// This adds to actualScore directly, not to chain_pts.
+		// The points go to the chain total too, so the next score does not drop them.
+		chain_pts+=perfectLaunchScore;
 		actualScore+=perfectLaunchScore;
 		
 		string str = "Perfect Launch ! \n" + perfectLaunchScore + " pts";

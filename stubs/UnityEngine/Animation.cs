@@ -1,7 +1,8 @@
 // Stand-in for Unity's legacy Animation (Animation, AnimationState, AnimationClip, PlayMode) and Mecanim's Animator
 // (parameters, Play, AnimatorStateInfo). Nothing moves: Animation plays a clip by name for its length on the
 // simulated game clock (looping wrap modes play until stopped); Animator keeps its parameters and its current state,
-// which, as a controller's exit-time transition would, goes back to the default state once its length has run.
+// which, as a controller's exit-time transition would, goes back to the default state once its length has run; a trigger
+// set can start a state (a transition) and a state's animation events are sent to the object as its time passes them.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -139,6 +140,12 @@ namespace UnityEngine
         public bool IsName(string name) { return name == stateName || name == "Base Layer." + stateName; }
     }
 
+    public sealed class AnimationEvent
+    {
+        public string functionName { get; set; }
+        public float time { get; set; }
+    }
+
     public sealed class Animator : Behaviour
     {
         readonly Dictionary<string, object> parameters = new Dictionary<string, object>();
@@ -150,6 +157,9 @@ namespace UnityEngine
         public Dictionary<string, float> stateLengths = new Dictionary<string, float>();
         public float defaultStateLength { get; set; } = 1f;
         public string currentState { get { return state ?? defaultState; } }
+        // The stand-in's own: the state a set trigger starts (the trigger is used up), and each state's animation events.
+        public Dictionary<string, string> triggerStates = new Dictionary<string, string>();
+        public Dictionary<string, AnimationEvent[]> stateEvents = new Dictionary<string, AnimationEvent[]>();
 
         public bool animatePhysics { get; set; }
         public bool applyRootMotion { get; set; }
@@ -182,7 +192,12 @@ namespace UnityEngine
 
         void Update()
         {
+            foreach (var t in triggerStates) if (GetBool(t.Key)) { ResetTrigger(t.Key); Play(t.Value); }
+            float before = stateTime;
             stateTime += Time.deltaTime * speed;
+            if (stateEvents.TryGetValue(currentState, out AnimationEvent[] events))
+                foreach (AnimationEvent e in events)
+                    if (e.time >= before && e.time < stateTime) gameObject.SendMessage(e.functionName, SendMessageOptions.DontRequireReceiver);
             if (state != null && state != defaultState && stateTime >= LengthOf(state)) { state = null; stateTime = 0f; }
         }
     }
