@@ -37,9 +37,11 @@ namespace Example
         {
             return EngineHost.AllObjects().Where(g => Named(g, name) && g.activeInHierarchy).Select(g => g.GetComponent<T>()).FirstOrDefault(c => c != null);
         }
+        /// <summary>The active object of that name; of several (the darts of a turn), the one in flight (its body not kinematic).</summary>
         static GameObject FindObject(string name)
         {
-            GameObject go = EngineHost.AllObjects().FirstOrDefault(g => Named(g, name) && g.activeInHierarchy);
+            var all = EngineHost.AllObjects().Where(g => Named(g, name) && g.activeInHierarchy).ToList();
+            GameObject go = all.FirstOrDefault(g => g.GetComponent<Rigidbody>() is Rigidbody r && !r.isKinematic) ?? all.FirstOrDefault();
             if (go == null) Console.WriteLine("no active object " + name);
             return go;
         }
@@ -104,7 +106,13 @@ namespace Example
                     GameObject first = FindObject(a[1]), second = FindObject(a[2]);
                     if (first == null || second == null) break;
                     if (a[0] == "exit") EngineHost.Exit(first, second);
-                    else EngineHost.Enter(first, second, a.Length > 5 ? new Vector3(F(a[3]), F(a[4]), F(a[5])) : (Vector3?)null);
+                    else
+                    {
+                        // At a point, B is first put there, as the physics would have carried it (a dart onto the board).
+                        Vector3? at = a.Length > 5 ? new Vector3(F(a[3]), F(a[4]), F(a[5])) : (Vector3?)null;
+                        if (at.HasValue) second.transform.position = at.Value;
+                        EngineHost.Enter(first, second, at);
+                    }
                     EngineHost.Step();
                     break;
                 case "stop":

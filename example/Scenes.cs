@@ -1,6 +1,6 @@
 // The host's scene data: what Unity's scene and prefab files held for the game's two scenes. Main is split by part:
-// this file (the scene's systems and the helpers), ScenesMenu.cs (the menu GUI) and ScenesGame.cs (GameController's
-// course and level data, the in-game GUI, the treadmill knight and the ogre).
+// this file (the scene's systems and the helpers), ScenesMenu.cs (the menu GUI), ScenesGame.cs (GameController's
+// course and level data, the in-game GUI, the treadmill knight and the ogre), ScenesGolf.cs and ScenesDarts.cs.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -18,6 +18,7 @@ namespace Example
             EngineHost.RegisterScene("Loader", BuildLoader);
             EngineHost.RegisterScene("Main", BuildMain);
             RegisterGolfPrefabs();
+            RegisterDartsPrefabs();
         }
 
         /// <summary>A new object under parent with the components named, in order.</summary>
@@ -109,6 +110,7 @@ namespace Example
             MenuGUIController menu = BuildMenuGUI(treadmill, menuMusic);
             GameGUIController hud = BuildGameGUI(camera.thisCamera);
             BuildGolf(game, ogre, hud);
+            BuildDartsGUI(hud);
             game.toResizeGUI = new GUIController[] { menu, hud };
             Add<FPerfWatchDog>("PerfWatchDog", null);
         }

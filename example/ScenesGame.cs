@@ -41,8 +41,10 @@ namespace Example
                     Lvl("Swamp Edge", 0, "Golf_Swamp_1", "GC2_L1"), Lvl("Shark Pond", 1, "Golf_Swamp_2", "GC2_L2")),
             };
             game.levelInfos = game.golfCourses[0].levels;
-            game.darts_levelInfos = new[] { Lvl("Tavern Board", 0, "Darts_Tavern"), Lvl("Castle Yard", 1, "Darts_Yard") };
-            game.knightToss_levelInfos = new[] { Lvl("Moat Toss", 0, "Toss_Moat"), Lvl("Tower Toss", 1, "Toss_Tower") };
+            game.darts_levelInfos = new[] { Lvl("Tavern Board", 0, "Darts_Tavern", "DT_L1"), Lvl("Castle Yard", 1, "Darts_Yard", "DT_L2") };
+            game.knightToss_levelInfos = new[] { Lvl("Moat Toss", 0, "Toss_Moat", "KT_L1"), Lvl("Tower Toss", 1, "Toss_Tower", "KT_L2") };
+            // Darts and toss levels are all open; their save names key the best scores and name the scoreboards.
+            foreach (Level l in game.darts_levelInfos.Concat(game.knightToss_levelInfos)) l.noLock = true;
             game.removeAdsInApp = new InApp { purchaseId = RemoveAdsInApp, name = "Remove Ads", description = "No more ads between levels.", psave = "IAP_noads" };
             game.fxPro = fxPro;
             game.menuMusicPlaylist = menuMusic;

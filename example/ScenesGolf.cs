@@ -125,7 +125,7 @@ namespace Example
             main.knightLifesRoot = Group("LivesArea", m).gameObject;
             KnightLivesDisplay lives = hud.livesDisplay;
             lives.transform.SetParent(main.knightLifesRoot.transform, false);
-            lives.knightsIcons = Enumerable.Range(1, 5).Select(i => { var t = Ui<EasyTween>("Life" + i, lives.transform, typeof(Text)); t.GetComponent<Text>().text = "knight"; t.gameObject.SetActive(false); return t; }).ToArray();
+            lives.knightsIcons = Enumerable.Range(1, 6).Select(i => { var t = Ui<EasyTween>("Life" + i, lives.transform, typeof(Text)); t.GetComponent<Text>().text = "knight"; t.gameObject.SetActive(false); return t; }).ToArray();
             lives.deathEffect = Add<ParticleSystem>("LifeLost", lives.transform);
             main.launchGUIRoot = Group("LaunchGUI", m).gameObject;
             Transform launch = Group("LaunchPanel", main.launchGUIRoot.transform), meter = Group("PowerMeter", launch);

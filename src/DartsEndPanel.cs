@@ -50,9 +50,10 @@ public class DartsEndPanel : FUGUIBasePanel{
 
 		// Sorts a copy so the caller's player array keeps its order.
 		List<DartsGameMode.DartPlayer> actualList = new List<DartsGameMode.DartPlayer>(players);
-		// The comparer never returns 0, so players with equal scores come out in no fixed order.
+		// Highest first. The comparer never returns 0, so players with equal scores come out in
+		// no fixed order.
 		actualList.Sort( delegate(DartsGameMode.DartPlayer a, DartsGameMode.DartPlayer b) {
-			if(a.score>b.score)
+			if(a.score<b.score)
 			{
 				return 1;
 			}

@@ -202,7 +202,7 @@ public class DartsGameMode : MonoBehaviour
         this.currentPlayerId = 0;
         this.StartGameModeForPlayer(this.currentPlayers[0]);
         // The best score is read after StartGameModeForPlayer, so the first player is compared
-        // against it only at session end.
+        // against it only at session end; each new record raises it for the players after.
         this.bestScore = PlayerPrefs.GetInt(this.saveString + "_BstSc");
         if (this.playlistManager != null)
             {
@@ -510,6 +510,7 @@ public class DartsGameMode : MonoBehaviour
         if (this.currentPlayer.score > this.bestScore)
             {
             this.newScoreRecord = true;
+            this.bestScore = this.currentPlayer.score;
             PlayerPrefs.SetInt(this.saveString + "_BstSc", Mathf.RoundToInt(this.currentPlayer.score));
             }
         if (this.knightTossMode)

@@ -17,23 +17,23 @@ public class DartsPlayerSelectPanel : FUGUIBasePanel {
 
 	public void StartSolo()
 	{
-		HidePanel ();
 		nPlayer = 1;
+		HidePanel ();
 	}
 	public void Start2P()
 	{
-		HidePanel ();
 		nPlayer = 2;
+		HidePanel ();
 	}
 	public void Start3P()
 	{
-		HidePanel ();
 		nPlayer = 3;
+		HidePanel ();
 	}
 	public void Start4P()
 	{
-		HidePanel ();
 		nPlayer = 4;
+		HidePanel ();
 	}
 
 	public void BackButton()

@@ -97,7 +97,7 @@ public class GridObjectPlacer : MonoBehaviour {
     public Vector3 GetPositionOfCell(int id) {
         // Cells are numbered row by row: with xRes 3, id 7 is row 2, column 1.
         int yId = Mathf.FloorToInt(((float)id+0f) / (float)xRes);
-        int xId = Mathf.FloorToInt(((((float)id+0f) / (float)xRes) - Mathf.FloorToInt((float)id / (float)xRes)) * xRes);
+        int xId = id % xRes;
         // Local offset is from the grid origin, not from mainGridRect.x/y, and ignores gridHeight.
         Vector3 p = new Vector3((float)xId*cellSize+cellSize/2f, 0, (float)yId*cellSize+cellSize/2f);
         return transform.TransformPoint(p);
