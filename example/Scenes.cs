@@ -1,6 +1,7 @@
 // The host's scene data: what Unity's scene and prefab files held for the game's two scenes. Main is split by part:
 // this file (the scene's systems and the helpers), ScenesMenu.cs (the menu GUI), ScenesGame.cs (GameController's
-// course and level data, the in-game GUI, the treadmill knight and the ogre), ScenesGolf.cs and ScenesDarts.cs.
+// course and level data, the in-game GUI, the treadmill knight and the ogre), ScenesGolf.cs, ScenesDarts.cs and
+// ScenesAudio.cs (the audio objects and the sounds of the levels and knights).
 using System;
 using System.Linq;
 using UnityEngine;
@@ -54,7 +55,7 @@ namespace Example
         /// <summary>A button whose click calls onClick, with a text child of the same name showing label (else the name).</summary>
         static Button Button(Transform parent, string name, UnityAction onClick, string label = null)
         {
-            Button b = Ui<Button>(name, parent, typeof(Image));
+            Button b = Ui<Button>(name, parent, typeof(Image), typeof(FUGUIButtonSound));
             b.onClick.AddListener(onClick);
             Label(name, b.transform, label ?? name);
             return b;
@@ -136,32 +137,6 @@ namespace Example
             effects.waterStaySplash = Effect("WaterStaySplash");
             effects.soupSplash = Effect("SoupSplash");
             effects.soupStaySplash = Effect("SoupStaySplash");
-        }
-
-        /// <summary>The audio objects: layer volumes, the music player, GUI sounds and the menu playlist.</summary>
-        static FGameModePlaylistManager BuildAudio()
-        {
-            var audio = Add<FMainAudioController>("Audio", null);
-            audio.layerPrototypes = Enum.GetValues(typeof(FAudioLayer)).Cast<FAudioLayer>().Select(l => new FAudioLayerPrototype(l)).ToArray();
-            var music = Add<FMusicController>("Music", audio.transform, typeof(AudioSource));
-            music.playlist = Playlist("");
-            music.vinylFXSource = Add<AudioSource>("VinylFx", music.transform);
-            var gui = Add<GuiSoundController>("GuiSounds", audio.transform);
-            gui.audio_sources = Enumerable.Range(1, 3).Select(i => Add<AudioSource>("GuiSource" + i, gui.transform)).ToArray();
-            gui.cliplist = new FSound[0];
-            var menuMusic = Add<FGameModePlaylistManager>("MenuMusic", audio.transform);
-            menuMusic.playlist = new[] { Playlist("Menu", "MenuTheme") };
-            menuMusic.actualPlaylist = "Menu";
-            menuMusic.musicController = music;
-            return menuMusic;
-        }
-        static FPlaylist Playlist(string name, params string[] tracks)
-        {
-            return new FPlaylist
-            {
-                playlist_name = name, songs_played = new System.Collections.Generic.List<int>(),
-                playlist_songs = tracks.Select(t => new FMusicTrack { resource_name = t, loop = true }).ToArray(),
-            };
         }
     }
 }

@@ -66,9 +66,7 @@ namespace Example
         static DartsGameMode GameMode(string res, Vector3 launch, Quaternion aim, float minForce, float maxForce)
         {
             var mode = Add<DartsGameMode>(res, null);
-            var music = mode.playlistManager = Add<FGameModePlaylistManager>("LevelMusic", mode.transform);
-            music.playlist = new[] { Playlist("Gameplay", "DartsTheme") };
-            music.gameplay_playlist = "Gameplay";
+            mode.playlistManager = LevelMusic(mode.transform, "DartsTheme", false);
             var launcher = mode.dartLauncher = Place<FSwipeLauncher>("Launcher", mode.transform, launch);
             launcher.launchTransform = Make("LaunchSpot", launcher.transform).transform;
             launcher.launchTransform.localRotation = aim;

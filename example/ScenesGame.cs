@@ -90,9 +90,7 @@ namespace Example
         {
             var ogre = Add<OgreTalkController>("Ogre", null, typeof(AudioSource));
             var mumbles = ogre.ogreRandomSounds = Add<FAmbientSoundController>("OgreMumbles", ogre.transform, typeof(AudioSource));
-            mumbles.audio_sources = new[] { new FAudioSource { source = mumbles.GetComponent<AudioSource>() } };
-            mumbles.soundLibraries = new[] { new AmbientSoundLibrary { soundLibrary = new FAmbientSound[0] } };
-            mumbles.generalVolume = 1f;
+            OgreSounds(mumbles);
             return ogre;
         }
 

@@ -2,7 +2,8 @@
 // ogre's launch wiring, the golf HUD (launch buttons wired through EventTrigger entries, in-flight slider, skip, pause,
 // hint, bird's-eye, level end, level fail and course end panels), the tutorial with its hints, and the prefabs the
 // course data names: GameLevels/<levelRes> (intro spline, knights, finish, pickups, a camp fire with a bucket of water,
-// a drum that lowers a gate, the ground with its respawn points, the deadly floor) and Knights/<name>.
+// a drum that lowers a gate, the ground with its respawn points, the deadly floor; its music and what a knight can hit
+// come from ScenesAudio.cs) and Knights/<name>.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -280,11 +281,8 @@ namespace Example
             level.ogreRestPosition = Spot("OgreRest", l, new Vector3(-4f, 0f, -3f));
             level.firstLevelStep = Spot("Flag", l, new Vector3(0f, 0f, 40f));
 
-            var music = Add<FGameModePlaylistManager>("LevelMusic", l);
-            music.playlist = new[] { Playlist("Gameplay", "GolfTheme"), Playlist("End", "Success", "Fail") };
-            music.gameplay_playlist = "Gameplay";
-            music.gameEndPlaylist = "End";
-            music.playMusicAtStart = music.stopMusicAtEnd = true;
+            LevelMusic(l, "GolfTheme", true);
+            Hittables(l);
 
             // The intro: a camera mover flying over the course along a spline to the launch spot; its end starts the game.
             level.introPathRoot = Make("Intro", l);
@@ -371,6 +369,7 @@ namespace Example
             sound.fallVoices = new AudioClip[0];
             sound.onFireClip = new AudioClip("Burning", 2f);
             sound.die_snd = new FSound { name = "Die", clip = new AudioClip("Die", 1f) };
+            ImpactSounds(sound);
             return knight.gameObject;
         }
     }

@@ -1,5 +1,7 @@
 // What the host's `screen` command prints: each shown panel (and each canvas with texts outside its panels), the active
-// texts under it and the values of its sliders and toggles (and, for the settings panel, the quality level).
+// texts under it and the values of its sliders and toggles (and, for the settings panel, the quality level); last, the
+// music track and the volume it is heard at (the music source's volume times the main volume), or that it is stopped
+// (none with no track loaded).
 using System.Linq;
 using System.Text;
 using UnityEngine;
@@ -36,6 +38,9 @@ namespace Example
                 if (panel.GetComponent<SettingsPanel>() != null) sb.AppendLine("  quality level = " + QualitySettings.names[QualitySettings.GetQualityLevel()]);
                 if (sb.Length > start || panel.GetComponent<Canvas>() == null) sb.Insert(start, "[" + panel.name + "]" + System.Environment.NewLine);
             }
+            AudioSource music = FMusicController.instance != null ? FMusicController.instance.audio_source : null;
+            if (music != null)
+                sb.AppendLine("Music: " + (music.clip == null ? "none" : music.clip.name + (music.isPlaying ? ", volume " + (music.volume * AudioListener.volume).ToString("0.##", System.Globalization.CultureInfo.InvariantCulture) : ", stopped")));
             return sb.ToString();
         }
     }

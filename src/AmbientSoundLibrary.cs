@@ -11,5 +11,7 @@ public class AmbientSoundLibrary{
 	
 	public void SetupFResourcesLibrary()
 	{
+		// Sounds kept loaded are loaded now; the others load when they are first due.
+		foreach (FAmbientSound s in soundLibrary) if (s.needsPermanentLoad) s.Load();
 	}
 }

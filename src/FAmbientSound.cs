@@ -86,7 +86,7 @@ public class FAmbientSound {
 	{
 		if(clip==null && string.IsNullOrEmpty(name))
 			return;
-		
+		ClipLoaded(Resources.Load("Sounds/" + name));
 	}
 	public void LoadAsync()
 	{
@@ -95,7 +95,8 @@ public class FAmbientSound {
 		
 		if(clip==null && string.IsNullOrEmpty(name))
 			return;
-		
+		loading=true;
+		ClipLoaded(Resources.LoadAsync("Sounds/" + name).asset);
 	}
 	public void ClipLoaded(UnityEngine.Object cl)
 	{

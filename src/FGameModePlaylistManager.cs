@@ -94,7 +94,8 @@ public class FGameModePlaylistManager : FPlaylistManager
             if (!playMusicAtStart && !was_playing)
                 return;
 
-            Play();
+            // The set playlist plays on from where Stop left it (Play would ask for it by name, which does nothing).
+            musicController.PlayMusic();
         }
     }
 

@@ -245,8 +245,7 @@ public class FGeneralSoundEmitter : MonoBehaviour {
     public void Load()
     {
         if (clip == null && String.IsNullOrEmpty(sound_name)) return;
-
-
+        if (clip == null) clip = Resources.Load("Sounds/" + sound_name) as AudioClip;
     }
 
     public void UnloadClip()

@@ -27,7 +27,7 @@ public class FPlaylistManager : MonoBehaviour
 			return;
 		}
 
- 
+		if (needs_pause_event) GameController.onGamePause += GamePaused;
 
 		eventsRegistered =  true;
 	}
@@ -39,7 +39,7 @@ public class FPlaylistManager : MonoBehaviour
 			return;
 		}
 		
- 
+		GameController.onGamePause -= GamePaused;
 		eventsRegistered = false;
 		
 	}

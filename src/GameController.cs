@@ -39,6 +39,7 @@ public class GameController : MonoBehaviour
             gamePaused = false;
         }
 
+        if (onGamePause != null) onGamePause(st);
     }
     #endregion
 

@@ -162,7 +162,10 @@ public class GuiSoundController : MonoBehaviour
 	}
 	void UnLoadClip(FSound snd)
 	{
-
+		// The last release drops the clip; LoadClip loads it again and restarts the count.
+		if (--snd.refCount > 0) return;
+		Resources.UnloadAsset(snd.clip);
+		snd.clip = null;
 	}
 	
 	public void OnDestroy() 
