@@ -86,8 +86,13 @@ namespace Example
             Add<FUnityLogCallbackController>("LogCallback", null);
             BuildSceneEffects();
             var db = Add<FGameDB>("GameDB", null);
-            db.fetchDataAtStart = false;
+            // Fetches only when GAMEDATA_SERVER_URL points FGameDB at the data server stand-in; the platform is DeviceSetup's.
+            db.fetchDataAtStart = Environment.GetEnvironmentVariable("GAMEDATA_SERVER_URL") != null;
             db.GameIdentifier = "knights";
+            db.GamePlatform = FGameDB.Platform.Android;
+            db.defaultGameInfo = Resources.Load<TextAsset>("GameData/default_gameinfo");
+            db.defaultAdInfo = Resources.Load<TextAsset>("GameData/default_adinfo");
+            db.defaultNewsInfo = Resources.Load<TextAsset>("GameData/default_newsinfo");
 
             var camera = Add<GameCameraController>("MainCamera", null, typeof(Camera), typeof(FxPro), typeof(AudioListener));
             camera.gameObject.tag = "MainCamera";

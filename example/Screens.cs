@@ -1,7 +1,8 @@
 // What the host's `screen` command prints: each shown panel (and each canvas with texts outside its panels), the active
 // texts under it and the values of its sliders and toggles (and, for the settings panel, the quality level); last, the
 // music track and the volume it is heard at (the music source's volume times the main volume), or that it is stopped
-// (none with no track loaded).
+// (none with no track loaded). A news button, which shows its news as an image, is listed by the news title and the
+// image's size once its image is shown.
 using System.Linq;
 using System.Text;
 using UnityEngine;
@@ -31,6 +32,9 @@ namespace Example
                 int start = sb.Length;
                 foreach (Text t in panel.GetComponentsInChildren<Text>())
                     if (Under(t, panel) && t.enabled && !string.IsNullOrEmpty(t.text)) sb.AppendLine("  " + t.gameObject.name + ": " + t.text.Replace("\n", " / "));
+                foreach (FGUINewsButton n in panel.GetComponentsInChildren<FGUINewsButton>())
+                    if (Under(n, panel) && n.actualnews != null)
+                        sb.AppendLine("  NewsItem: " + n.actualnews.title + (n.image.gameObject.activeSelf && n.image.texture != null ? ", image " + n.image.texture.width + "x" + n.image.texture.height : ""));
                 foreach (Slider s in panel.GetComponentsInChildren<Slider>())
                     if (Under(s, panel)) sb.AppendLine("  " + s.name + " = " + s.value.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture));
                 foreach (Toggle t in panel.GetComponentsInChildren<Toggle>())

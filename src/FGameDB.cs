@@ -65,7 +65,7 @@ public class FGameDB : MonoBehaviour
 	/// The script names and query strings below are appended directly, so this base must end with a
 	/// slash.
 	/// </summary>
-	public static readonly string GAMEDATADB_SERVER_URL = "https://login.gameserver.example/gamedata/";
+	public static readonly string GAMEDATADB_SERVER_URL = Environment.GetEnvironmentVariable ("GAMEDATA_SERVER_URL") ?? "https://login.gameserver.example/gamedata/";
 	public enum Error : int
 	{
 		Success = 0,

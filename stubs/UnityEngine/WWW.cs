@@ -1,6 +1,7 @@
 // Stand-in for Unity's WWW: http and https through HttpClient (10 s timeout), file:// from disk. The request completes
-// inside the constructor, so simulated time never waits on the network: isDone is true at once and a coroutine that
-// yields the WWW goes on next frame. error is null on success, else a message (a non-2xx status reads "404 Not Found").
+// inside the constructor, so simulated time never waits on the network; as in Unity, where a download never ends in the
+// frame that started it, isDone turns true on the next frame, when a coroutine that yields the WWW goes on. error is null
+// on success, else a message (a non-2xx status reads "404 Not Found").
 using System;
 using System.IO;
 using System.Net.Http;
@@ -13,6 +14,7 @@ namespace UnityEngine
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         readonly string requestUrl;
+        readonly int startFrame = Time.frameCount;
         byte[] data = Array.Empty<byte>();
         string failure, charset;
 
@@ -61,8 +63,8 @@ namespace UnityEngine
         }
 
         public string url { get { return requestUrl; } }
-        public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
+        public bool isDone { get { return Time.frameCount > startFrame; } }
+        public float progress { get { return isDone ? 1f : 0f; } }
         public string error { get { return failure; } }
         public byte[] bytes { get { return data; } }
         public string text
