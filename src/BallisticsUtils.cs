@@ -122,7 +122,7 @@ public class BallisticsUtils {
 
     public static Vector3 BulletVelocity(Vector3 startVelocity, Vector3 gravity, float drag, float deltaTime, float time) {
         // drag multiplies once per step: 0.99 over 1s at 0.02 steps gives 0.99^50, about 0.605.
-        return startVelocity * Mathf.Pow(drag, time / deltaTime) - gravity * time;
+        return startVelocity * Mathf.Pow(drag, time / deltaTime) + gravity * time;
     }
 
     public static Vector3 BulletPosition(Vector3 startPosition, Vector3 startVelocity, Vector3 gravity, float drag, float deltaTime, float time) {

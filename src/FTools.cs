@@ -85,9 +85,8 @@ public static class FTools
 
     public static bool IsPointInBoxOriented(Vector3 point, BoxCollider boxCollider)
     {
-        // The box keeps its center unscaled while its size is scaled by lossyScale, since the
-        // point test ignores scale.
-        Bounds b = new Bounds(boxCollider.center, Vector3.Scale(boxCollider.size, boxCollider.transform.lossyScale));
+        // The point test ignores scale, so the box's center and size are both scaled by lossyScale.
+        Bounds b = new Bounds(Vector3.Scale(boxCollider.center, boxCollider.transform.lossyScale), Vector3.Scale(boxCollider.size, boxCollider.transform.lossyScale));
         return IsPointInBoxOriented(point, b, boxCollider.transform);
     }
 

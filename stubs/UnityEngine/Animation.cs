@@ -39,6 +39,11 @@ namespace UnityEngine
             if (curve == null) curves.Remove(key); else curves[key] = curve;
         }
         public void ClearCurves() { curves.Clear(); }
+        // The stand-in's own: the curve set for a path, type and property (null if none), to be read.
+        public AnimationCurve GetCurve(string relativePath, System.Type type, string propertyName)
+        {
+            return curves.TryGetValue(relativePath + "|" + type?.Name + "|" + propertyName, out AnimationCurve c) ? c : null;
+        }
     }
 
     public sealed class AnimationState
