@@ -64,7 +64,7 @@ namespace Example
         {
             switch (a[0])
             {
-                case "wait": EngineHost.Run(F(a[1])); break;
+                case "wait": EngineHost.Run(F(a[1]), a.Length > 2 ? F(a[2]) : EngineHost.FrameTime); break;
                 case "click":
                     Button b = EngineHost.AllObjects().Where(g => Named(g, a[1]) && g.activeInHierarchy).Select(g => g.GetComponent<Button>()).FirstOrDefault(x => x != null && x.interactable);
                     if (b == null)

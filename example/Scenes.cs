@@ -1,7 +1,8 @@
 // The host's scene data: what Unity's scene and prefab files held for the game's two scenes. Main is split by part:
 // this file (the scene's systems and the helpers), ScenesMenu.cs (the menu GUI), ScenesGame.cs (GameController's
 // course and level data, the in-game GUI, the treadmill knight and the ogre), ScenesGolf.cs, ScenesDarts.cs and
-// ScenesAudio.cs (the audio objects and the sounds of the levels and knights).
+// ScenesAudio.cs (the audio objects and the sounds of the levels and knights) and ScenesServices.cs (device setup, ads,
+// achievements, developer tools).
 using System;
 using System.Linq;
 using UnityEngine;
@@ -100,15 +101,9 @@ namespace Example
             camera.layerInfos = new GameCameraController.LayerClipInfo[0];
             FxPro fxPro = camera.GetComponent<FxPro>();
 
-            var device = Add<FDeviceSetup_android>("DeviceSetup", null);
-            device.devices = new[] { GenericPhone() };
-            device.actualDevice = GenericPhone();
-            device.fxPro = fxPro;
-            device.wantedPlatform = RuntimePlatform.Android;
-            device.wantedGameDBPlatform = FGameDB.Platform.Android;
-
+            BuildDeviceSetup(fxPro);
             Add<AccellerometerController>("Accelerometer", null);
-            Add<FAdsManager>("AdsManager", null);
+            BuildAds();
             FGameModePlaylistManager menuMusic = BuildAudio();
             HumanEngine treadmill = BuildTreadmill(menuMusic.musicController);
             GameController game = BuildGameController(camera, fxPro, menuMusic, treadmill);
@@ -118,17 +113,8 @@ namespace Example
             BuildGolf(game, ogre, hud);
             BuildDartsGUI(hud);
             game.toResizeGUI = new GUIController[] { menu, hud };
+            BuildServices(game, menu, hud, camera.thisCamera, fxPro);
             Add<FPerfWatchDog>("PerfWatchDog", null);
-        }
-
-        /// <summary>The profile of a phone not in the device list: it keeps the player's quality level (-1) and offers performance mode.</summary>
-        static FDeviceInfo_android GenericPhone()
-        {
-            return new FDeviceInfo_android
-            {
-                name = "Generic phone", unityQualityId = -1, allowsPerformanceMode = true, toggleFxPro = true, bannerHeight = 50,
-                fxProQuality = FxProNS.EffectsQuality.Normal, customQualitySettingsInfo = new FDeviceCustomQualitySettingsInfo(), postEffects = new string[0],
-            };
         }
 
         static void BuildSceneEffects()

@@ -23,10 +23,11 @@ namespace UnityEngine
         public static void LoadScene(string name) { Application.LoadLevel(name); }
 
         public static void Step() { Engine.Frame(FrameTime); }
-        public static void Run(float seconds)
+        /// <summary>Runs frames for that much game time; frames longer than FrameTime are slow frames, as a slow device has.</summary>
+        public static void Run(float seconds, float frameTime = FrameTime)
         {
-            int frames = Mathf.Max(1, Mathf.RoundToInt(seconds / FrameTime));
-            for (int i = 0; i < frames && !Application.quitRequested; i++) Step();
+            int frames = Mathf.Max(1, Mathf.RoundToInt(seconds / frameTime));
+            for (int i = 0; i < frames && !Application.quitRequested; i++) Engine.Frame(frameTime);
         }
         /// <summary>Steps frames until the queued input has been read.</summary>
         public static void RunInput() { while (Input.Busy && !Application.quitRequested) Step(); }
@@ -56,10 +57,10 @@ namespace UnityEngine
         public static void Enter(GameObject a, GameObject b, Vector3? point = null) { Physics.Enter(a, b, point); }
         public static void Exit(GameObject a, GameObject b) { Physics.Exit(a, b); }
 
-        /// <summary>Forgets every object, scene, prefab, input and the clock: a fresh start for tests.</summary>
+        /// <summary>Forgets every object, scene, prefab, input, the clock and the screen size and shader LOD a device set: a fresh start for tests.</summary>
         public static void Reset()
         {
-            Engine.Reset(); Resources.Clear(); Input.Reset(); Physics.Reset(); Time.Reset(); Application.Reset();
+            Engine.Reset(); Resources.Clear(); Input.Reset(); Physics.Reset(); Time.Reset(); Application.Reset(); Screen.Reset(); Shader.globalMaximumLOD = int.MaxValue;
         }
     }
 }

@@ -29,6 +29,7 @@ namespace UnityEngine
         {
             screenWidth = Math.Max(1, width); screenHeight = Math.Max(1, height); fullScreen = fullscreen;
         }
+        internal static void Reset() { screenWidth = 1280; screenHeight = 720; fullScreen = true; }
     }
 
     public enum DeviceType { Unknown = 0, Handheld = 1, Console = 2, Desktop = 3 }

@@ -1,7 +1,8 @@
 // Stand-in for Android Native's Google Play Games achievements and leaderboards (GooglePlayManager, GPAchievement, GPScore, GPLeaderBoard,
 // the result types and enums). What the game submits is kept in memory and reported back: scores per leaderboard id (rank 1 is the highest
-// submitted), achievements with their state and steps. Everything needs a connected GooglePlayConnection, as the real service does;
-// answers to loads and updates arrive on the next frame. Showing a leaderboard prints what was asked.
+// submitted), achievements with their state and steps (those the host defines, as the Play Console did, known from the start). Everything
+// needs a connected GooglePlayConnection, as the real service does; answers to loads and updates arrive on the next frame. Showing a
+// leaderboard prints what was asked.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -100,6 +101,13 @@ public class GooglePlayManager : SA_Singleton<GooglePlayManager>
 			if (signedIn == null) signedIn = new GooglePlayerTemplate(Environment.UserName);
 			return signedIn;
 		}
+	}
+
+	// Stand-in only: an achievement the game's Play Console entry defines (revealed, no steps), as the real service lists it
+	// from the start; the host defines the game's achievements.
+	public void DefineAchievement(string id, GPAchievementType type, int totalSteps)
+	{
+		if (GetAchievement(id) == null) achievements[id] = new GPAchievement(id, type, totalSteps);
 	}
 
 	public GPAchievement GetAchievement(string id)
