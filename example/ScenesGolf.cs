@@ -156,7 +156,7 @@ namespace Example
 
             // The tutorial's overlay: arrows, check mark, the tilting phone and the clock; it reveals the HUD's groups as it goes.
             Transform o = tut.transform;
-            Image Overlay(string name) { Image i = Ui<Image>(name, o); i.gameObject.SetActive(false); return i; }
+            Image Overlay(string name) { return Panel<Image>(name, o); }
             tut.power_bar = hud.powerBar;
             tut.red_arrow = Overlay("ArrowLaunch");
             tut.red_arrow2 = Overlay("ArrowMove");
