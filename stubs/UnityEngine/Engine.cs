@@ -130,7 +130,7 @@ namespace UnityEngine
                 if (c is MonoBehaviour && !c.destroyed) any |= Call(c, name, arg, hasArg && arg != null);
             return any;
         }
-        static void Broadcast(string name, bool startedOnly = true)
+        static void Broadcast(string name)
         {
             foreach (GameObject g in LiveObjects())
                 foreach (Component c in g.components.ToList())

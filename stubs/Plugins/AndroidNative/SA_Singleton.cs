@@ -29,10 +29,10 @@ public abstract class SA_Singleton<T> : MonoBehaviour where T : MonoBehaviour
 	readonly List<KeyValuePair<int, Action>> pending = new List<KeyValuePair<int, Action>>();
 	int frame;
 
-	// Runs the action in the Update of the frame that is `frames` frames from now (1 = the next frame).
-	protected void Later(Action action, int frames = 1)
+	// Runs the action in the Update of the next frame.
+	protected void Later(Action action)
 	{
-		pending.Add(new KeyValuePair<int, Action>(frame + frames, action));
+		pending.Add(new KeyValuePair<int, Action>(frame + 1, action));
 	}
 
 	protected virtual void Update()
