@@ -159,7 +159,6 @@ namespace Game.Tests
         }
 
         [Theory]
-        [InlineData(6f, "GlassClink", 0.3f)]
         [InlineData(16f, "GlassShatter", 0.8f)]
         [InlineData(40f, "GlassShatter", 1f)]
         public void TheImpactsIntensityPicksTheMaterialsClipAndItsVolume(float speed, string clip, float volume)

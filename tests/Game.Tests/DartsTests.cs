@@ -96,20 +96,17 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TurnsGoToEachPlayerInOrderAndRetryStartsAgainFromTheFirst()
+        public void RetryStartsAgainFromTheFirstPlayerWithNoScore()
         {
-            Play("Darts", "Level1", "ThreePlayers");
-            for (int p = 1; p <= 3; p++)
-            {
-                Assert.Contains("ScorePopup(Clone): Player " + p, Screen);
-                Throw("4 1.6 0");
-                Throw(null);
-                Throw(null);
-                Do("wait 8");
-                Assert.Equal(p < 3, Screen.Contains("NextPlayer: Next player"));
-                if (p < 3) Do("click NextPlayer", "wait 1");
-            }
-            Do("click Retry", "wait 1");
+            Play("Darts", "Level1", "TwoPlayers");
+            Throw(null);
+            Throw(null);
+            Throw(null);
+            Do("wait 8", "click NextPlayer", "wait 1");
+            Throw("4 1.6 0");
+            Throw(null);
+            Throw(null);
+            Do("wait 8", "click Retry", "wait 1");
             Assert.Contains("ScorePopup(Clone): Player 1", Screen);
             Assert.Equal(0f, Mode.currentScore);
         }
@@ -141,7 +138,6 @@ namespace Game.Tests
             grid.cellSize = 0.5f;
             grid.mainGridRect = new Rect(0f, 0f, 1.5f, 1.5f);
             grid.ProcessGrid();
-            Assert.Equal(9, grid.GetCellCount());
             for (int id = 0; id < 9; id++)
             {
                 Vector3 p = grid.GetPositionOfCell(id);

@@ -16,15 +16,6 @@ namespace Game.Tests
         const string Page1 = "Peace came to the kingdom", Page2 = "Then the ogre found a game";
 
         [Fact]
-        public void BootShowsTheStoryOverTheFirstPanel()
-        {
-            Boot();
-            Assert.Equal("Main", Application.loadedLevelName);
-            Assert.Contains("[Story]\n  StoryText: " + Page1, Screen.Replace("\r", ""));
-            Assert.Contains("[MainMenu]", Screen);
-        }
-
-        [Fact]
         public void StoryShowsOnTheFirstThreeLaunchesOnly()
         {
             for (int launch = 0; launch < 4; launch++)

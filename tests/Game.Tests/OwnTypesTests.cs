@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -7,36 +8,19 @@ namespace Game.Tests
     public class OwnTypesTests : TestBase
     {
         [Fact]
-        public void Vector3dStepsATrajectoryAsTrajectoryDrawerDoes()
+        public void TheTrajectoryPreviewAddsGravityBeforeEachStepAndDragAfterAndDropsItsLastPoints()
         {
-            Vector3d position = new Vector3(0, 1, 0);
-            Vector3d velocity = new Vector3d(3, 4, 0);
-            double dt = 0.5;
-            position = position + velocity * dt;
-            velocity = velocity + (Vector3d)new Vector3(0, -10, 0) * dt;
-            Assert.Equal(new Vector3(1.5f, 3f, 0f), position.ToVector3());
-            Assert.Equal(new Vector3(3f, -1f, 0f), velocity.ToVector3());
-            Assert.Equal(5.0, new Vector3d(3, 4, 0).magnitude, 10);
-            Assert.Equal(new Vector3(0.6f, 0.8f, 0f), new Vector3d(3, 4, 0).normalized.ToVector3());
-            Assert.Equal(Vector3.zero, new Vector3d(0, 0, 1e-7).normalized.ToVector3());
-            Assert.Equal(new Vector3(1f, 1f, 1f), ((new Vector3d(4, 4, 4) - new Vector3d(2, 2, 2)) / 2.0).ToVector3());
-        }
-
-        [Fact]
-        public void NewsSavedByFGameDBAreReadBackByTheNextOne()
-        {
-            var db = new GameObject("DB").AddComponent<FGameDB>();
-            db.newsList.Clear();
-            db.newsList.Add(new FNews(FNewsType.Text, "Castle opens", "Body", 7, 2, "http://img/1.png", FNewsLinkType.Store,
-                "http://store/1", "", "golf", "1.2", "Go", "/tmp/NI_7"));
-            db.SaveNews();
-            Object.DestroyImmediate(db.gameObject);
-
-            var next = new GameObject("DB2").AddComponent<FGameDB>();
-            FNews n = Assert.Single(next.newsList);
-            Assert.Equal(("Castle opens", "Body", 7, 2, "http://img/1.png", FNewsLinkType.Store, "http://store/1"),
-                (n.title, n.mainContent.Trim(), n.id, n.order, n.imageUrl, n.linkType, n.externalUrl));
-            Assert.Equal(("golf", "1.2", "Go", "/tmp/NI_7"), (n.gameMode, n.vehicle, n.buttonText, n.localImagePath));
+            Time.fixedDeltaTime = 0.5f;
+            Physics.gravity = new Vector3(0, -10, 0);
+            var drawer = new GameObject("Trajectory", typeof(LineRenderer), typeof(TrajectoryDrawer)).GetComponent<TrajectoryDrawer>();
+            drawer.velocityMultiplier = 0.5f;
+            drawer.drawedLineVerticesToRemoveAtEnd = 117;   // of its 120 points
+            var origin = new GameObject("Spoon").transform;
+            origin.position = new Vector3(0, 1, 0);
+            drawer.DrawTrajectory(origin, 1f, 16f);   // 16 on mass 1 for one 0.5 s step: 8 up
+            LineRenderer line = drawer.lineRenderer;
+            Assert.Equal(new[] { new Vector3(0, 1, 0), new Vector3(0, 2.5f, 0), new Vector3(0, 0.75f, 0) },
+                Enumerable.Range(0, line.vertexCount).Select(line.GetPosition));
         }
     }
 }

@@ -177,7 +177,6 @@ namespace Game.Tests
             }
             Assert.Equal(6, grid.GetCellCount());
             grid.mainGridRect = new Rect(0, 0, 2f, 1.2f);
-            grid.tstCellId = 7;
             grid.DrawGrid();
             Assert.Equal(8, grid.GetCellCount());
         }
