@@ -50,13 +50,9 @@ namespace GameDataServer
                 string script = q.Url.AbsolutePath.Split('/').Last();
                 string[] names = { "gamedata_info.php", "gamedata_ad.php", "gamedata_news.php" };
                 byte[] body = null;
-                try
-                {
-                    if (!names.Contains(script)) body = ReadFile(q.Url.AbsolutePath);
-                    else if (FindXml(q.QueryString["g"], q.QueryString["p"], script.Replace("gamedata_", "").Replace(".php", ".xml")) is string xml)
-                        body = Encoding.UTF8.GetBytes(Answer(script, File.ReadAllText(xml), q.QueryString["v"], q.QueryString["ts"], q.QueryString["n"]));
-                }
-                catch (Exception e) when (e is IOException || e is UnauthorizedAccessException) { }
+                if (!names.Contains(script)) body = ReadFile(q.Url.AbsolutePath);
+                else if (FindXml(q.QueryString["g"], q.QueryString["p"], script.Replace("gamedata_", "").Replace(".php", ".xml")) is string xml)
+                    body = Encoding.UTF8.GetBytes(Answer(script, File.ReadAllText(xml), q.QueryString["v"], q.QueryString["ts"], q.QueryString["n"]));
                 c.Response.StatusCode = body == null ? 404 : 200;
                 c.Response.ContentType = names.Contains(script) ? "text/xml; charset=utf-8" : "application/octet-stream";
                 Console.WriteLine(q.HttpMethod + " " + q.Url.PathAndQuery + " -> " + c.Response.StatusCode);
@@ -65,25 +61,24 @@ namespace GameDataServer
             }
         }
 
-        /// <summary>The file FOLDER/g/p/name, else FOLDER/g/name; null if neither is there or g leaves FOLDER.</summary>
+        /// <summary>The file FOLDER/g/p/name, else FOLDER/g/name; null if neither is there.</summary>
         string FindXml(string g, string p, string name)
         {
-            if (g != null && (g.Contains("..") || g.Contains('/') || g.Contains('\\'))) return null;
             int platform = int.TryParse(p, out int n) ? n : -1;
             return new[] { Path.Combine(folder, g ?? "", platform.ToString(), name), Path.Combine(folder, g ?? "", name) }.FirstOrDefault(File.Exists);
         }
 
         byte[] ReadFile(string urlPath)
         {
-            string path = Path.GetFullPath(Path.Combine(folder, Uri.UnescapeDataString(urlPath).TrimStart('/')));
-            return path.StartsWith(folder + Path.DirectorySeparatorChar) && File.Exists(path) ? File.ReadAllBytes(path) : null;
+            string path = Path.Combine(folder, Uri.UnescapeDataString(urlPath).TrimStart('/'));
+            return File.Exists(path) ? File.ReadAllBytes(path) : null;
         }
 
         /// <summary>What the script answers from its file's text to a query with version v, news timestamp ts and news count n.</summary>
         static string Answer(string script, string text, string v, string ts, string n)
         {
-            var doc = new XmlDocument { XmlResolver = null };
-            try { doc.LoadXml(text); } catch (XmlException) { return text; }   // unreadable: sent as it is, for the game to judge
+            var doc = new XmlDocument();
+            doc.LoadXml(text);
             if (script != "gamedata_news.php")
             {
                 string version = doc.SelectSingleNode("/r/v")?.InnerText;
@@ -92,7 +87,7 @@ namespace GameDataServer
             string stamp = doc.SelectSingleNode("/r/ts")?.InnerText;
             if (stamp != null && stamp == ts) return "<r><ts>" + SecurityElement.Escape(stamp) + "</ts></r>";
             if (int.TryParse(n, out int count))
-                foreach (XmlNode item in doc.SelectNodes("/r/n").Cast<XmlNode>().Skip(Math.Max(0, count)).ToList()) item.ParentNode.RemoveChild(item);
+                foreach (XmlNode item in doc.SelectNodes("/r/n").Cast<XmlNode>().Skip(count).ToList()) item.ParentNode.RemoveChild(item);
             return doc.OuterXml;
         }
     }

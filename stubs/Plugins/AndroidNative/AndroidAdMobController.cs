@@ -6,7 +6,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum GADBannerSize { BANNER, SMART_BANNER }
+public enum GADBannerSize { SMART_BANNER }
 
 public class GoogleMobileAdBanner
 {
@@ -16,10 +16,10 @@ public class GoogleMobileAdBanner
 	public GoogleMobileAdBanner(int id, TextAnchor anchor, GADBannerSize size)
 	{
 		this.id = id; this.anchor = anchor; this.size = size;
-		// AdMob's density-independent heights (smart banners follow the screen height), scaled to pixels with a density taken from the
-		// screen's shorter side (360 dp phones).
+		// AdMob's density-independent smart banner heights (they follow the screen height), scaled to pixels with a density taken from
+		// the screen's shorter side (360 dp phones).
 		float hdp = Math.Max(Screen.width, Screen.height) / Density();
-		int dp = size == GADBannerSize.SMART_BANNER ? (hdp <= 400 ? 32 : hdp <= 720 ? 50 : 90) : 50;
+		int dp = hdp <= 400 ? 32 : hdp <= 720 ? 50 : 90;
 		height = (int)Math.Round(dp * Density());
 	}
 
@@ -30,19 +30,18 @@ public class GoogleMobileAdBanner
 	readonly TextAnchor anchor;
 	readonly GADBannerSize size;
 	public bool IsLoaded { get; private set; }
-	public bool IsOnScreen { get; private set; }
 
-	public void Show() { IsOnScreen = IsLoaded; Debug.Log("GoogleMobileAdBanner " + id + ": Show (on screen: " + IsOnScreen + ")"); }
-	public void Hide() { IsOnScreen = false; Debug.Log("GoogleMobileAdBanner " + id + ": Hide"); }
+	public void Show() { Debug.Log("GoogleMobileAdBanner " + id + ": Show (on screen: " + IsLoaded + ")"); }
+	public void Hide() { Debug.Log("GoogleMobileAdBanner " + id + ": Hide"); }
 
 	internal void Loaded()
 	{
-		IsLoaded = true; IsOnScreen = true;
+		IsLoaded = true;
 		Debug.Log("GoogleMobileAdBanner " + id + ": loaded " + size + " at " + anchor + ", height " + height);
 		if (OnLoadedAction != null) OnLoadedAction(this);
 	}
 
-	internal void Destroyed() { IsLoaded = false; IsOnScreen = false; }
+	internal void Destroyed() { IsLoaded = false; }
 
 	internal void Failed()
 	{

@@ -20,8 +20,7 @@ public class GooglePlayerTemplate
 
 public class GPAchievement
 {
-	public GPAchievement(string id, GPAchievementType type, int totalSteps) { Id = id; Type = type; TotalSteps = totalSteps; State = GPAchievementState.STATE_REVEALED; }
-	public string Id { get; private set; }
+	public GPAchievement(GPAchievementType type, int totalSteps) { Type = type; TotalSteps = totalSteps; State = GPAchievementState.STATE_REVEALED; }
 	public GPAchievementType Type { get; private set; }
 	public GPAchievementState State { get; internal set; }
 	public int CurrentSteps { get; internal set; }
@@ -30,19 +29,16 @@ public class GPAchievement
 
 public class GPScore
 {
-	public GPScore(GooglePlayerTemplate player, long score, int rank) { Player = player; LongScore = score; Rank = rank; }
+	public GPScore(GooglePlayerTemplate player, long score) { Player = player; LongScore = score; }
 	public GooglePlayerTemplate Player { get; private set; }
 	public long LongScore { get; private set; }
-	public int Rank { get; private set; }
 }
 
 public class GPLeaderBoard
 {
 	readonly List<GPScore> submitted = new List<GPScore>();
-	public GPLeaderBoard(string id) { Id = id; }
-	public string Id { get; private set; }
 
-	internal void Submit(GooglePlayerTemplate player, long score) { submitted.Add(new GPScore(player, score, 0)); }
+	internal void Submit(GooglePlayerTemplate player, long score) { submitted.Add(new GPScore(player, score)); }
 
 	// Each player's best submitted score, highest first; rank 1 is the top score.
 	public GPScore GetScore(int rank, GPBoardTimeSpan timeSpan, GPCollectionType collection)
@@ -53,27 +49,26 @@ public class GPLeaderBoard
 		List<KeyValuePair<GooglePlayerTemplate, long>> ranked = new List<KeyValuePair<GooglePlayerTemplate, long>>(best);
 		ranked.Sort((a, b) => b.Value.CompareTo(a.Value));
 		if (rank < 1 || rank > ranked.Count) return null;
-		return new GPScore(ranked[rank - 1].Key, ranked[rank - 1].Value, rank);
+		return new GPScore(ranked[rank - 1].Key, ranked[rank - 1].Value);
 	}
 }
 
 public class GooglePlayResult
 {
-	public GooglePlayResult(bool succeeded, string message = "") { IsSucceeded = succeeded; Message = message; }
+	public GooglePlayResult(bool succeeded) { IsSucceeded = succeeded; }
 	public bool IsSucceeded { get; private set; }
 	public bool IsFailed { get { return !IsSucceeded; } }
-	public string Message { get; private set; }
 }
 
 public class GP_AchievementResult : GooglePlayResult
 {
-	public GP_AchievementResult(string achievementId, bool succeeded, string message = "") : base(succeeded, message) { this.achievementId = achievementId; }
+	public GP_AchievementResult(string achievementId, bool succeeded) : base(succeeded) { this.achievementId = achievementId; }
 	public string achievementId;
 }
 
 public class GP_LeaderboardResult : GooglePlayResult
 {
-	public GP_LeaderboardResult(GPLeaderBoard leaderboard, bool succeeded, string message = "") : base(succeeded, message) { Leaderboard = leaderboard; }
+	public GP_LeaderboardResult(GPLeaderBoard leaderboard, bool succeeded) : base(succeeded) { Leaderboard = leaderboard; }
 	public GPLeaderBoard Leaderboard { get; private set; }
 }
 
@@ -82,9 +77,6 @@ public class GooglePlayManager : SA_Singleton<GooglePlayManager>
 	public static event Action<GooglePlayResult> ActionAchievementsLoaded;
 	public static event Action<GP_AchievementResult> ActionAchievementUpdated;
 	public static event Action<GP_LeaderboardResult> ActionScoresListLoaded;
-
-	// Steps of an incremental achievement first met through IncrementAchievementById (the game increments in percent points).
-	public int incrementalTotalSteps = 100;
 
 	readonly Dictionary<string, GPAchievement> achievements = new Dictionary<string, GPAchievement>();
 	readonly Dictionary<string, GPLeaderBoard> leaderboards = new Dictionary<string, GPLeaderBoard>();
@@ -107,7 +99,7 @@ public class GooglePlayManager : SA_Singleton<GooglePlayManager>
 	// from the start; the host defines the game's achievements.
 	public void DefineAchievement(string id, GPAchievementType type, int totalSteps)
 	{
-		if (GetAchievement(id) == null) achievements[id] = new GPAchievement(id, type, totalSteps);
+		if (GetAchievement(id) == null) achievements[id] = new GPAchievement(type, totalSteps);
 	}
 
 	public GPAchievement GetAchievement(string id)
@@ -118,7 +110,7 @@ public class GooglePlayManager : SA_Singleton<GooglePlayManager>
 
 	public void LoadAchievements()
 	{
-		Later(() => { if (ActionAchievementsLoaded != null) ActionAchievementsLoaded(new GooglePlayResult(Connected, Connected ? achievements.Count + " achievements" : "not connected")); });
+		Later(() => { if (ActionAchievementsLoaded != null) ActionAchievementsLoaded(new GooglePlayResult(Connected)); });
 	}
 
 	public void UnlockAchievementById(string id)
@@ -146,12 +138,12 @@ public class GooglePlayManager : SA_Singleton<GooglePlayManager>
 		if (ok)
 		{
 			GPAchievement a = GetAchievement(id);
-			if (a == null) achievements[id] = a = new GPAchievement(id, newType, newType == GPAchievementType.TYPE_INCREMENTAL ? incrementalTotalSteps : 0);
+			if (a == null) achievements[id] = a = new GPAchievement(newType, newType == GPAchievementType.TYPE_INCREMENTAL ? 100 : 0); // incremental: in percent points, as the game increments
 			change(a);
 			Debug.Log("GooglePlayManager: achievement " + id + " " + what + " -> " + a.State + " steps " + a.CurrentSteps + "/" + a.TotalSteps);
 		}
 		else Debug.Log("GooglePlayManager: achievement " + id + " " + what + " failed: not connected");
-		Later(() => { if (ActionAchievementUpdated != null) ActionAchievementUpdated(new GP_AchievementResult(id, ok, ok ? "" : "not connected")); });
+		Later(() => { if (ActionAchievementUpdated != null) ActionAchievementUpdated(new GP_AchievementResult(id, ok)); });
 	}
 
 	public void LoadLeaderBoards()
@@ -162,7 +154,7 @@ public class GooglePlayManager : SA_Singleton<GooglePlayManager>
 	GPLeaderBoard Board(string id)
 	{
 		GPLeaderBoard b;
-		if (!leaderboards.TryGetValue(id, out b)) leaderboards[id] = b = new GPLeaderBoard(id);
+		if (!leaderboards.TryGetValue(id, out b)) leaderboards[id] = b = new GPLeaderBoard();
 		return b;
 	}
 
@@ -178,7 +170,7 @@ public class GooglePlayManager : SA_Singleton<GooglePlayManager>
 		Later(() =>
 		{
 			bool ok = Connected && !string.IsNullOrEmpty(leaderboardId);
-			GP_LeaderboardResult r = new GP_LeaderboardResult(ok ? Board(leaderboardId) : null, ok, ok ? "" : "not connected");
+			GP_LeaderboardResult r = new GP_LeaderboardResult(ok ? Board(leaderboardId) : null, ok);
 			if (ActionScoresListLoaded != null) ActionScoresListLoaded(r);
 		});
 	}

@@ -1,11 +1,10 @@
-// Stand-in for the breakable-object plug-in's BreakableObject_FP: breaks once (on triggerBreak or on a collision at
-// least breakVelocity fast), raising onBreak; ResetObject makes it whole again. No fracture pieces.
+// Stand-in for the breakable-object plug-in's BreakableObject_FP: breaks once on triggerBreak, raising onBreak;
+// ResetObject makes it whole again. No fracture pieces.
 using System;
 using UnityEngine;
 
 public class BreakableObject_FP : MonoBehaviour
 {
-	public float breakVelocity;
 	public bool isBroken { get; private set; }
 	public event Action onBreak;
 
@@ -17,9 +16,4 @@ public class BreakableObject_FP : MonoBehaviour
 	}
 
 	public void ResetObject() { isBroken = false; }
-
-	void OnCollisionEnter(Collision collision)
-	{
-		if (collision.relativeVelocity.magnitude >= breakVelocity) triggerBreak();
-	}
 }

@@ -1,11 +1,9 @@
-// Stand-in for the Buoyancy component: keeps the water level it is given and the Rigidbody found at Setup; it applies
-// no forces.
+// Stand-in for the Buoyancy component: keeps the water level it is given; Setup does nothing and it applies no forces.
 using UnityEngine;
 
 public class Buoyancy : MonoBehaviour
 {
 	public float currentWaterLevel;
-	Rigidbody body;
 
-	public void Setup() { body = GetComponent<Rigidbody>(); }
+	public void Setup() { }
 }

@@ -1,11 +1,9 @@
-// Stand-in for the EasyTween uGUI animation component (EasyTween, UITween.AnimationParts): open/close state, the
-// animated object switched on when opening and off when a close ends, an animation time counted on unscaled time by a
-// hidden runner, and an end event (a UnityEvent, so Instantiate keeps its wiring) raised when that time is over, after
-// opening and after closing.
+// Stand-in for the EasyTween uGUI animation component (EasyTween, UITween.AnimationParts): open/close state; the object
+// is switched on when opening and off once a close's animation time (counted on unscaled time by a hidden runner) is
+// over. Nothing is animated.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.Events;
 
 namespace UITween
 {
@@ -20,19 +18,13 @@ namespace UITween
 
 public class EasyTween : MonoBehaviour
 {
-	public RectTransform rectTransform;
 	public UITween.AnimationParts animationParts = new UITween.AnimationParts();
-	public UnityEvent onAnimationEnd = new UnityEvent();
 
-	// 0 = start (closed) values, 1 = end (open) values.
-	public float openAmount { get; private set; }
 	bool running, opening;
 	float timeLeft;
 
 	static readonly List<EasyTween> active = new List<EasyTween>();
 	static EasyTweenRunner runner;
-
-	GameObject Animated { get { return rectTransform != null ? rectTransform.gameObject : gameObject; } }
 
 	public bool IsObjectOpened() { return animationParts.ObjectState == UITween.AnimationParts.State.OPEN; }
 	public float GetAnimationDuration() { return animationParts.duration; }
@@ -42,7 +34,7 @@ public class EasyTween : MonoBehaviour
 	public void OpenObject()
 	{
 		animationParts.ObjectState = UITween.AnimationParts.State.OPEN;
-		Animated.SetActive(true);
+		gameObject.SetActive(true);
 		Run(true);
 	}
 
@@ -52,8 +44,8 @@ public class EasyTween : MonoBehaviour
 		Run(false);
 	}
 
-	public void SetStartValues() { openAmount = 0f; }
-	public void SetEndValues() { openAmount = 1f; }
+	public void SetStartValues() { }
+	public void SetEndValues() { }
 
 	void Run(bool open)
 	{
@@ -82,14 +74,10 @@ public class EasyTween : MonoBehaviour
 	void Step(float dt)
 	{
 		timeLeft -= dt;
-		float d = animationParts.duration;
-		float done = d > 0f ? Mathf.Clamp01(1f - timeLeft / d) : 1f;
-		openAmount = opening ? done : 1f - done;
 		if (timeLeft > 0f) return;
 		running = false;
 		active.Remove(this);
-		if (!opening) Animated.SetActive(false);
-		onAnimationEnd.Invoke();
+		if (!opening) gameObject.SetActive(false);
 	}
 }
 

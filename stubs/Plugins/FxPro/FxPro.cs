@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace FxProNS
 {
-	public enum EffectsQuality { Fastest, Fast, Normal, High }
+	public enum EffectsQuality { Fastest, Normal, High }
 
 	[System.Serializable]
 	public class DepthOfFieldParams

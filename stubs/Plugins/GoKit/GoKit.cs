@@ -1,19 +1,15 @@
 // Stand-in for the GoKit tween library (Go, GoTween, AbstractGoTween, GoTweenConfig, GoEaseType, GoUpdateType,
 // FloatTweenProperty, Vector3TweenProperty): tweens run on the frame loop through a hidden runner object, write the
 // named property or field of their target by reflection from the value it holds when the tween starts to the end value,
-// eased, on scaled or unscaled time, then call their complete handler.
+// eased (linear, back out, back in-out, bounce in, bounce out), on unscaled time, then call their complete handler.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
 
-public enum GoEaseType
-{
-	Linear, SineIn, SineOut, SineInOut, QuadIn, QuadOut, QuadInOut, CubicIn, CubicOut, CubicInOut,
-	BackIn, BackOut, BackInOut, ElasticIn, ElasticOut, ElasticInOut, BounceIn, BounceOut, BounceInOut
-}
+public enum GoEaseType { Linear, BackOut, BackInOut, BounceIn, BounceOut }
 
-public enum GoUpdateType { Update, TimeScaleIndependentUpdate }
+public enum GoUpdateType { TimeScaleIndependentUpdate }
 
 public static class Go
 {
@@ -37,8 +33,7 @@ public static class Go
 	internal static void Step()
 	{
 		foreach (AbstractGoTween t in tweens.ToArray())
-			if (t.Advance(t.updateType == GoUpdateType.TimeScaleIndependentUpdate ? Time.unscaledDeltaTime : Time.deltaTime)
-			    && !t.dontAutoDestroyOnComplete)
+			if (t.Advance(Time.unscaledDeltaTime) && !t.dontAutoDestroyOnComplete)
 				tweens.Remove(t);
 	}
 }
@@ -51,7 +46,6 @@ internal class GoRunner : MonoBehaviour
 public abstract class AbstractGoTween
 {
 	public bool dontAutoDestroyOnComplete;
-	internal GoUpdateType updateType;
 	protected float duration, elapsed;
 	protected bool complete, started;
 	Action<AbstractGoTween> onComplete;
@@ -93,7 +87,6 @@ public class GoTween : AbstractGoTween
 		this.target = target;
 		this.duration = duration;
 		easeType = config.easeType;
-		updateType = config.updateType;
 		properties = new List<AbstractTweenProperty>(config.properties);
 		foreach (AbstractTweenProperty p in properties) p.Bind(target);
 		setOnCompleteHandler(onComplete);
@@ -110,11 +103,10 @@ public class GoTween : AbstractGoTween
 public class GoTweenConfig
 {
 	internal readonly List<AbstractTweenProperty> properties = new List<AbstractTweenProperty>();
-	internal GoUpdateType updateType = GoUpdateType.Update;
 	public GoEaseType easeType = GoEaseType.Linear;
 
 	public GoTweenConfig addTweenProperty(AbstractTweenProperty property) { properties.Add(property); return this; }
-	public GoTweenConfig setUpdateType(GoUpdateType updateType) { this.updateType = updateType; return this; }
+	public GoTweenConfig setUpdateType(GoUpdateType updateType) { return this; }
 }
 
 public abstract class AbstractTweenProperty
@@ -175,32 +167,14 @@ internal static class GoEasing
 	public static float Ease(GoEaseType type, float t)
 	{
 		const float s = 1.70158f, s2 = s * 1.525f;
-		const float pi = MathF.PI;
 		switch (type)
 		{
-			case GoEaseType.SineIn: return 1f - MathF.Cos(t * pi / 2f);
-			case GoEaseType.SineOut: return MathF.Sin(t * pi / 2f);
-			case GoEaseType.SineInOut: return -(MathF.Cos(pi * t) - 1f) / 2f;
-			case GoEaseType.QuadIn: return t * t;
-			case GoEaseType.QuadOut: return 1f - (1f - t) * (1f - t);
-			case GoEaseType.QuadInOut: return t < 0.5f ? 2f * t * t : 1f - 2f * (1f - t) * (1f - t);
-			case GoEaseType.CubicIn: return t * t * t;
-			case GoEaseType.CubicOut: return 1f - (1f - t) * (1f - t) * (1f - t);
-			case GoEaseType.CubicInOut: return t < 0.5f ? 4f * t * t * t : 1f - 4f * (1f - t) * (1f - t) * (1f - t);
-			case GoEaseType.BackIn: return t * t * ((s + 1f) * t - s);
 			case GoEaseType.BackOut: { float u = t - 1f; return u * u * ((s + 1f) * u + s) + 1f; }
 			case GoEaseType.BackInOut:
 				if (t < 0.5f) { float u = 2f * t; return u * u * ((s2 + 1f) * u - s2) / 2f; }
 				else { float u = 2f * t - 2f; return (u * u * ((s2 + 1f) * u + s2) + 2f) / 2f; }
-			case GoEaseType.ElasticIn: return t <= 0f || t >= 1f ? t : -MathF.Pow(2f, 10f * t - 10f) * MathF.Sin((t * 10f - 10.75f) * 2f * pi / 3f);
-			case GoEaseType.ElasticOut: return t <= 0f || t >= 1f ? t : MathF.Pow(2f, -10f * t) * MathF.Sin((t * 10f - 0.75f) * 2f * pi / 3f) + 1f;
-			case GoEaseType.ElasticInOut:
-				if (t <= 0f || t >= 1f) return t;
-				return t < 0.5f ? -MathF.Pow(2f, 20f * t - 10f) * MathF.Sin((20f * t - 11.125f) * 2f * pi / 4.5f) / 2f
-				                : MathF.Pow(2f, -20f * t + 10f) * MathF.Sin((20f * t - 11.125f) * 2f * pi / 4.5f) / 2f + 1f;
 			case GoEaseType.BounceIn: return 1f - BounceOut(1f - t);
 			case GoEaseType.BounceOut: return BounceOut(t);
-			case GoEaseType.BounceInOut: return t < 0.5f ? (1f - BounceOut(1f - 2f * t)) / 2f : (1f + BounceOut(2f * t - 1f)) / 2f;
 			default: return t;
 		}
 	}

@@ -1,9 +1,9 @@
 // Stand-in for the biped ragdoll plug-in (Biped, BodyPart, BodyPartChain, MimicBiped, CollisionBroadcaster, the ragdoll
-// mode enums, LyingOrientation, ShapeType, DefinitionRequirement and its reflection extensions): ragdoll state flags per
-// biped and per body part; a duplicated part is a plain copy object (Rigidbody, collider of the same kind, a
-// CollisionBroadcaster back to the original) under one ragdoll root that carries a MimicBiped aimed at the biped; a
-// part ragdolled in place just gets a dynamic Rigidbody; getting up leaves ragdoll and calls back after the blend
-// time. No joints, no physics.
+// mode enums, LyingOrientation, ShapeType (no values: the game names only the type), DefinitionRequirement and its
+// reflection extensions): ragdoll state flags per biped and per body part; a duplicated part is a plain copy object
+// (Rigidbody, collider of the same kind, a CollisionBroadcaster whose target is the original) under one ragdoll root
+// that carries a MimicBiped aimed at the biped; a part ragdolled in place just gets a dynamic Rigidbody; getting up
+// leaves ragdoll and calls back after the blend time. No joints, no physics.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,8 +14,8 @@ public enum EnableRagdollMode { Normal, Duplicate }
 public enum RemoveRagdollMode { RetainCollidersAndRigidbodies }
 public enum DisableRagdollMode { Normal, Kill }
 public enum LyingOrientation { Supine, Prone }
-public enum ShapeType { Box, Capsule, Sphere }
-public enum DefinitionRequirement { Mandatory, Optional }
+public enum ShapeType { }
+public enum DefinitionRequirement { Mandatory }
 
 public static class RagdollReflectionExtensions
 {
@@ -37,7 +37,9 @@ public class Biped : MonoBehaviour
 	public string isRagdollAnimatorParam = "IsRagdoll";
 	public string isSupineAnimatorParam = "IsSupine";
 	public string energyLevelAnimatorParam = "EnergyLevel";
+#pragma warning disable 67
 	public event Action onCollisionEnterEvent;
+#pragma warning restore 67
 
 	public bool isRagdoll { get; private set; }
 	public Animation anim { get { return GetComponent<Animation>(); } }
@@ -107,8 +109,6 @@ public class Biped : MonoBehaviour
 		return ragdollRoot.transform;
 	}
 
-	internal void RaiseCollision() { if (onCollisionEnterEvent != null) onCollisionEnterEvent(); }
-
 	void OnDestroy() { if (ragdollRoot != null) Destroy(ragdollRoot); }
 }
 
@@ -124,7 +124,6 @@ public class BodyPart : MonoBehaviour
 	public float resistance;
 	public PhysicMaterial wantedPhysicMaterial;
 	public BodyPartMimic mimic = new BodyPartMimic();
-	public float ragdollSpring, ragdollDamper;
 
 	public bool isRagdoll { get; private set; }
 	internal bool isCopy;
@@ -172,11 +171,7 @@ public class BodyPart : MonoBehaviour
 		foreach (BodyPart p in Limb()) p.RemoveRagdoll();
 	}
 
-	public void SetRagdollPhysicalProperties(float spring, float damper)
-	{
-		ragdollSpring = spring;
-		ragdollDamper = damper;
-	}
+	public void SetRagdollPhysicalProperties(float spring, float damper) { }
 
 	// Supine when the part's front faces up.
 	public LyingOrientation GetCharacterLyingOrientation()
@@ -241,11 +236,4 @@ public class MimicBiped : MonoBehaviour
 public class CollisionBroadcaster : MonoBehaviour
 {
 	public GameObject target;
-
-	void OnCollisionEnter(Collision collision)
-	{
-		BodyPart part = target != null ? target.GetComponent<BodyPart>() : null;
-		Biped b = part != null ? part.biped : null;
-		if (b != null) b.RaiseCollision();
-	}
 }

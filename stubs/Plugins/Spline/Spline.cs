@@ -1,14 +1,12 @@
-// Stand-in for the Spline plug-in (Spline, SplineNode): a curve through the spline's child transforms in order
-// (Catmull-Rom or straight segments, open or closed), walked by a 0..1 parameter proportional to length; gives
-// position, orientation (along the tangent, up blended from the nodes' rotations), a custom value blended between
-// the nodes' SplineNode values, and the parameter of the point closest to a given position.
+// Stand-in for the Spline plug-in's Spline: a Catmull-Rom curve through the spline's child transforms in order (open or
+// closed), walked by a 0..1 parameter proportional to length; gives position, orientation (along the tangent, up
+// blended from the nodes' rotations), a custom value of 0 (no node carries one), and the parameter of the point closest
+// to a given position.
 using System.Collections.Generic;
 using UnityEngine;
 
 public class Spline : MonoBehaviour
 {
-	public enum Interpolation { CatmullRom, Linear }
-	public Interpolation interpolation = Interpolation.CatmullRom;
 	public bool closed;
 
 	const int Steps = 16;
@@ -17,7 +15,7 @@ public class Spline : MonoBehaviour
 	{
 		Transform[] n = Nodes();
 		if (n.Length == 0) return transform.position;
-		int seg; float t, f; Locate(n, param, out seg, out t, out f);
+		int seg; float t; Locate(n, param, out seg, out t);
 		return Point(n, seg, t);
 	}
 
@@ -25,19 +23,13 @@ public class Spline : MonoBehaviour
 	{
 		Transform[] n = Nodes();
 		if (n.Length == 0) return transform.rotation;
-		int seg; float t, f; Locate(n, param, out seg, out t, out f);
+		int seg; float t; Locate(n, param, out seg, out t);
 		Quaternion nodeRot = n.Length == 1 ? n[0].rotation : Quaternion.Slerp(n[seg].rotation, n[Wrap(n, seg + 1)].rotation, t);
 		Vector3 tangent = n.Length == 1 ? Vector3.zero : Point(n, seg, Mathf.Min(t + 0.01f, 1f)) - Point(n, seg, Mathf.Max(t - 0.01f, 0f));
 		return tangent.sqrMagnitude < 1e-10f ? nodeRot : Quaternion.LookRotation(tangent.normalized, nodeRot * Vector3.up);
 	}
 
-	public float GetCustomValueOnSpline(float param)
-	{
-		Transform[] n = Nodes();
-		if (n.Length == 0) return 0f;
-		int seg; float t, f; Locate(n, param, out seg, out t, out f);
-		return Mathf.Lerp(Custom(n[seg]), Custom(n[Wrap(n, seg + 1)]), f);
-	}
+	public float GetCustomValueOnSpline(float param) { return 0f; }
 
 	public float GetClosestPointParam(Vector3 point)
 	{
@@ -72,19 +64,13 @@ public class Spline : MonoBehaviour
 		return list.ToArray();
 	}
 
-	static float Custom(Transform node)
-	{
-		SplineNode sn = node.GetComponent<SplineNode>();
-		return sn != null ? sn.customValue : 0f;
-	}
-
 	int Segments(Transform[] n) { return closed ? n.Length : n.Length - 1; }
 	int Wrap(Transform[] n, int i) { return closed ? ((i % n.Length) + n.Length) % n.Length : Mathf.Clamp(i, 0, n.Length - 1); }
 
 	Vector3 Point(Transform[] n, int seg, float t)
 	{
 		Vector3 p1 = n[Wrap(n, seg)].position, p2 = n[Wrap(n, seg + 1)].position;
-		if (interpolation == Interpolation.Linear || n.Length < 2) return Vector3.Lerp(p1, p2, t);
+		if (n.Length < 2) return Vector3.Lerp(p1, p2, t);
 		Vector3 p0 = n[Wrap(n, seg - 1)].position, p3 = n[Wrap(n, seg + 2)].position;
 		float t2 = t * t, t3 = t2 * t;
 		return 0.5f * (2f * p1 + (p2 - p0) * t + (2f * p0 - 5f * p1 + 4f * p2 - p3) * t2 + (3f * p1 - p0 - 3f * p2 + p3) * t3);
@@ -107,28 +93,21 @@ public class Spline : MonoBehaviour
 		return len;
 	}
 
-	// Segment, curve parameter within it, and fraction of the segment's length.
-	void Locate(Transform[] n, float param, out int seg, out float t, out float f)
+	// Segment and curve parameter within it.
+	void Locate(Transform[] n, float param, out int seg, out float t)
 	{
-		seg = 0; t = 0f; f = 0f;
+		seg = 0; t = 0f;
 		int segs = Segments(n);
 		if (segs <= 0) return;
 		float[] len = Lengths(n);
 		float total = len[len.Length - 1];
 		float target = Mathf.Clamp01(param) * total;
-		if (total <= 0f) { t = Mathf.Clamp01(param) * segs; seg = Mathf.Min((int)t, segs - 1); t -= seg; f = t; return; }
+		if (total <= 0f) { t = Mathf.Clamp01(param) * segs; seg = Mathf.Min((int)t, segs - 1); t -= seg; return; }
 		int i = 1;
 		while (i < len.Length - 1 && len[i] < target) i++;
 		float span = len[i] - len[i - 1];
 		float u = (i - 1 + (span > 0f ? (target - len[i - 1]) / span : 0f)) / Steps;
 		seg = Mathf.Min((int)u, segs - 1);
 		t = Mathf.Clamp01(u - seg);
-		float a = len[seg * Steps], b = len[(seg + 1) * Steps];
-		f = b > a ? Mathf.Clamp01((target - a) / (b - a)) : t;
 	}
-}
-
-public class SplineNode : MonoBehaviour
-{
-	public float customValue;
 }
