@@ -1,6 +1,6 @@
 // Stand-in for Android Native's Google Play billing (AndroidInAppPurchaseManager, its inventory, BillingResult, product and purchase templates).
-// It never takes payment: products the game adds are listed with the stand-in price, nothing is owned and every purchase fails,
-// unless a test's own call to SetOwnedForTests marks a product as owned. Connecting and retrieving product details succeed.
+// It never takes payment: products the game adds are listed with the stand-in price, nothing is owned and every purchase fails.
+// Connecting and retrieving product details succeed.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -11,7 +11,6 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
 	public const int BILLING_RESPONSE_RESULT_OK = 0;
 	public const int BILLING_RESPONSE_RESULT_BILLING_UNAVAILABLE = 3;
 	public const int BILLING_RESPONSE_RESULT_ITEM_UNAVAILABLE = 4;
-	public const int BILLING_RESPONSE_RESULT_ITEM_ALREADY_OWNED = 7;
 
 	public static event Action<BillingResult> ActionBillingSetupFinished;
 	public static event Action<BillingResult> ActionRetrieveProducsFinished;
@@ -53,26 +52,18 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
 		Later(() =>
 		{
 			BillingResult r;
-			if (inventory.IsProductPurchased(sku)) r = new BillingResult(BILLING_RESPONSE_RESULT_ITEM_ALREADY_OWNED, "Item already owned", sku);
-			else if (!IsConnected) r = new BillingResult(BILLING_RESPONSE_RESULT_BILLING_UNAVAILABLE, "Billing service not connected", sku);
+			if (!IsConnected) r = new BillingResult(BILLING_RESPONSE_RESULT_BILLING_UNAVAILABLE, "Billing service not connected", sku);
 			else if (inventory.GetProductDetails(sku) == null) r = new BillingResult(BILLING_RESPONSE_RESULT_ITEM_UNAVAILABLE, "Item unavailable: " + sku, sku);
 			else r = new BillingResult(BILLING_RESPONSE_RESULT_BILLING_UNAVAILABLE, "Payment unavailable (billing stand-in takes no payment)", sku);
 			Debug.Log("AndroidInAppPurchaseManager: Purchase(" + sku + ") -> " + r.Response + " " + r.Message);
 			if (ActionProductPurchased != null) ActionProductPurchased(r);
 		});
 	}
-
-	// For tests only; nothing in the game calls it. Marks the product as owned by the player's account.
-	public void SetOwnedForTests(string sku)
-	{
-		inventory.SetOwned(sku);
-	}
 }
 
 public class AndroidInventory
 {
 	readonly List<GoogleProductTemplate> products = new List<GoogleProductTemplate>();
-	readonly HashSet<string> owned = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 
 	public List<GoogleProductTemplate> Products { get { return products; } }
 
@@ -81,9 +72,7 @@ public class AndroidInventory
 		if (GetProductDetails(sku) == null) products.Add(new GoogleProductTemplate(sku, AndroidInAppPurchaseManager.StandInPrice));
 	}
 
-	internal void SetOwned(string sku) { owned.Add(sku); }
-
-	public bool IsProductPurchased(string sku) { return sku != null && owned.Contains(sku); }
+	public bool IsProductPurchased(string sku) { return false; }   // nothing is owned: the stand-in takes no payment
 
 	public GoogleProductTemplate GetProductDetails(string sku)
 	{
