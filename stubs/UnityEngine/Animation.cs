@@ -1,9 +1,8 @@
 // Stand-in for Unity's legacy Animation (Animation, AnimationState, AnimationClip, PlayMode) and Mecanim's Animator
-// (parameters, Play, AnimatorStateInfo). Nothing moves: Animation plays a clip by name for its length on the
-// simulated game clock (looping wrap modes play until stopped); Animator keeps its parameters and its current state,
-// which, as a controller's exit-time transition would, goes back to the default state once its length has run; a trigger
-// set can start a state (a transition) and a state's animation events are sent to the object as its time passes them.
-using System.Collections;
+// (parameters, Play, AnimatorStateInfo, AnimationEvent). Nothing moves: Animation plays a clip by name for its length on
+// the simulated game clock (looping wrap modes play until another clip is played); Animator keeps its parameters and its
+// current state, which, as a controller's exit-time transition would, goes back to the default state after a second; a
+// trigger set can start a state (a transition) and a state's animation events are sent to the object as its time passes them.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -21,7 +20,6 @@ namespace UnityEngine
         public AnimationClip(string name, float length) { this.name = name; fixedLength = length; }
 
         public WrapMode wrapMode { get; set; } = WrapMode.Default;
-        public float frameRate { get; set; } = 60f;
         public float length
         {
             get
@@ -38,7 +36,6 @@ namespace UnityEngine
             string key = relativePath + "|" + type?.Name + "|" + propertyName;
             if (curve == null) curves.Remove(key); else curves[key] = curve;
         }
-        public void ClearCurves() { curves.Clear(); }
         // The stand-in's own: the curve set for a path, type and property (null if none), to be read.
         public AnimationCurve GetCurve(string relativePath, System.Type type, string propertyName)
         {
@@ -56,31 +53,15 @@ namespace UnityEngine
         public AnimationClip clip { get; internal set; }
         public float length { get { return clip != null ? clip.length : 0f; } }
         public float speed { get; set; } = 1f;
-        public float weight { get; set; }
         public int layer { get; set; }
         public WrapMode wrapMode { get; set; } = WrapMode.Default;
-        public bool enabled { get { owner.Refresh(); return playing; } set { if (value) Start(time); else playing = false; } }
         WrapMode Wrap { get { WrapMode w = wrapMode != WrapMode.Default ? wrapMode : owner.wrapMode; return w != WrapMode.Default ? w : (clip != null ? clip.wrapMode : w); } }
         internal bool Ended { get { WrapMode w = Wrap; return (w == WrapMode.Default || w == WrapMode.Once) && Raw >= length; } }
         float Raw { get { return playing ? startTime + (Time.time - startClock) * speed : startTime; } }
-        public float time
-        {
-            get
-            {
-                float t = Raw, len = length;
-                if (len <= 0f) return t;
-                WrapMode w = Wrap;
-                if (w == WrapMode.Loop) return t % len;
-                if (w == WrapMode.PingPong) return Mathf.PingPong(t, len);
-                return t;
-            }
-            set { startTime = value; startClock = Time.time; }
-        }
-        public float normalizedTime { get { float len = length; return len > 0f ? time / len : 0f; } set { time = value * length; } }
-        internal void Start(float from) { playing = true; startTime = from; startClock = Time.time; weight = 1f; }
+        internal void Start(float from) { playing = true; startTime = from; startClock = Time.time; }
     }
 
-    public sealed class Animation : Behaviour, IEnumerable
+    public sealed class Animation : Behaviour
     {
         List<AnimationState> states = new List<AnimationState>();
 
@@ -90,8 +71,6 @@ namespace UnityEngine
         public WrapMode wrapMode { get; set; } = WrapMode.Default;
 
         public AnimationState this[string name] { get { return states.FirstOrDefault(s => s.name == name); } }
-        public IEnumerator GetEnumerator() { return states.ToList().GetEnumerator(); }
-        public int GetClipCount() { return states.Count; }
         public AnimationClip GetClip(string name) { return this[name]?.clip; }
         public void AddClip(AnimationClip clip, string newName)
         {
@@ -99,7 +78,6 @@ namespace UnityEngine
             states.Add(new AnimationState { owner = this, name = newName, clip = clip });
         }
         public void RemoveClip(string clipName) { states.RemoveAll(s => s.name == clipName); }
-        public void RemoveClip(AnimationClip clip) { states.RemoveAll(s => s.clip == clip); }
 
         internal void Refresh() { foreach (AnimationState s in states) if (s.playing && s.Ended) s.playing = false; }
         public bool isPlaying { get { Refresh(); return states.Any(s => s.playing); } }
@@ -128,11 +106,6 @@ namespace UnityEngine
             s.Start(0f);
             return true;
         }
-        public void CrossFade(string animation) { Play(animation); }
-        public void CrossFade(string animation, float fadeLength) { Play(animation); }
-        public void CrossFade(string animation, float fadeLength, PlayMode mode) { Play(animation, mode); }
-        public void Stop() { foreach (AnimationState s in states) { s.playing = false; s.startTime = 0f; } }
-        public void Stop(string name) { AnimationState s = this[name]; if (s != null) { s.playing = false; s.startTime = 0f; } }
 
         void OnEnable() { if (playAutomatically && clip != null && !isPlaying) Play(); }
     }
@@ -140,8 +113,6 @@ namespace UnityEngine
     public struct AnimatorStateInfo
     {
         internal string stateName;
-        public float length { get; internal set; }
-        public float normalizedTime { get; internal set; }
         public bool IsName(string name) { return name == stateName || name == "Base Layer." + stateName; }
     }
 
@@ -157,17 +128,14 @@ namespace UnityEngine
         string state;
         float stateTime;
 
-        // The stand-in's own: the state the controller rests in and the length of each state (1 s unless given).
+        // The stand-in's own: the state the controller rests in (each state lasts 1 s).
         public string defaultState { get; set; } = "Idle";
-        public Dictionary<string, float> stateLengths = new Dictionary<string, float>();
-        public float defaultStateLength { get; set; } = 1f;
         public string currentState { get { return state ?? defaultState; } }
         // The stand-in's own: the state a set trigger starts (the trigger is used up), and each state's animation events.
         public Dictionary<string, string> triggerStates = new Dictionary<string, string>();
         public Dictionary<string, AnimationEvent[]> stateEvents = new Dictionary<string, AnimationEvent[]>();
 
         public bool animatePhysics { get; set; }
-        public bool applyRootMotion { get; set; }
         public float speed { get; set; } = 1f;
 
         T Get<T>(string name) { return parameters.TryGetValue(name, out object v) && v is T t ? t : default(T); }
@@ -175,14 +143,11 @@ namespace UnityEngine
         public bool GetBool(string name) { return Get<bool>(name); }
         public void SetFloat(string name, float value) { parameters[name] = value; }
         public float GetFloat(string name) { return Get<float>(name); }
-        public void SetInteger(string name, int value) { parameters[name] = value; }
-        public int GetInteger(string name) { return Get<int>(name); }
         public void SetTrigger(string name) { parameters[name] = true; }
         public void ResetTrigger(string name) { parameters[name] = false; }
 
-        float LengthOf(string s) { return stateLengths.TryGetValue(s, out float l) ? l : defaultStateLength; }
+        float LengthOf(string s) { return 1f; }
         public void Play(string stateName) { Play(stateName, -1, 0f); }
-        public void Play(string stateName, int layer) { Play(stateName, layer, 0f); }
         public void Play(string stateName, int layer, float normalizedTime)
         {
             state = stateName;
@@ -190,9 +155,7 @@ namespace UnityEngine
         }
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            string s = currentState;
-            float len = LengthOf(s);
-            return new AnimatorStateInfo { stateName = s, length = len, normalizedTime = len > 0f ? stateTime / len : 0f };
+            return new AnimatorStateInfo { stateName = currentState };
         }
 
         void Update()

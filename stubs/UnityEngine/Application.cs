@@ -4,7 +4,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+    public enum RuntimePlatform { WindowsPlayer = 2, IPhonePlayer = 8, Android = 11 }
 
     public static class Application
     {
@@ -16,12 +16,8 @@ namespace UnityEngine
         public static bool quitRequested { get; internal set; }
         public static int loadedLevel { get; internal set; } = -1;
         public static string loadedLevelName { get; internal set; } = "";
-        public static bool isLoadingLevel { get { return Engine.levelToLoad != null; } }
         public static bool isEditor { get { return false; } }
-        public static bool isPlaying { get { return true; } }
-        public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
         public static string dataPath { get { return AppContext.BaseDirectory.TrimEnd('/', '\\'); } }
         /// <summary>The folder of PlayerPrefs and the game's cached files: the PERSISTENT_DATA_PATH setting, else a folder in the home directory.</summary>
         public static string persistentDataPath
@@ -36,7 +32,6 @@ namespace UnityEngine
         }
 
         public static void LoadLevel(string name) { Engine.LoadLevel(name); }
-        public static void LoadLevel(int index) { Engine.LoadLevel(Engine.sceneOrder[index]); }
         public static void RegisterLogCallback(LogCallback handler) { logHandler = handler; }
         internal static void Report(string condition, string stackTrace, LogType type)
         {

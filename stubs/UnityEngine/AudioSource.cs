@@ -1,35 +1,26 @@
 // Stand-in for Unity's AudioSource, AudioListener, AudioSettings, AudioReverbFilter, AudioRolloffMode and
 // AudioReverbPreset: no sound is made; playback is timed on the simulated unscaled clock (audio ignores timeScale),
-// so isPlaying and time behave as a playing clip would, and what was asked to play is kept to be read.
+// so isPlaying and time behave as a playing clip would.
 namespace UnityEngine
 {
-    public enum AudioRolloffMode { Logarithmic = 0, Linear = 1, Custom = 2 }
-    public enum AudioReverbPreset { Off = 0, Generic = 1, Room = 3, User = 27 }
+    public enum AudioRolloffMode { Logarithmic = 0, Linear = 1 }
+    public enum AudioReverbPreset { Room = 3, User = 27 }
 
     public sealed class AudioSource : Behaviour
     {
-        enum State { Stopped, Playing, Paused }
+        enum State { Stopped, Playing }
 
         AudioClip clipValue;
         float volumeValue = 1f, pitchValue = 1f, panLevelValue = 1f;
         bool loopValue, timeSet;
         State state;
-        float anchorPosition, anchorClock, oneShotUntil;
+        float anchorPosition, anchorClock;
 
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
-        public int priority { get; set; } = 128;
         public float minDistance { get; set; } = 1f;
         public float maxDistance { get; set; } = 500f;
         public float dopplerLevel { get; set; } = 1f;
         public AudioRolloffMode rolloffMode { get; set; } = AudioRolloffMode.Logarithmic;
-
-        // The stand-in's own record of the last PlayOneShot, so the game's audio choices can be read.
-        public AudioClip lastOneShot { get; private set; }
-        public float lastOneShotVolume { get; private set; }
-        public static AudioClip lastClipAtPoint { get; private set; }
-        public static float lastClipAtPointVolume { get; private set; }
-        public static Vector3 lastClipAtPointPosition { get; private set; }
 
         static float Now { get { return Time.unscaledTime; } }
 
@@ -78,7 +69,7 @@ namespace UnityEngine
             get
             {
                 Refresh();
-                return state == State.Playing || Now < oneShotUntil;
+                return state == State.Playing;
             }
         }
         public float time
@@ -114,38 +105,11 @@ namespace UnityEngine
         }
         public void Stop()
         {
-            state = State.Stopped; anchorPosition = 0f; oneShotUntil = 0f; timeSet = false;
+            state = State.Stopped; anchorPosition = 0f; timeSet = false;
         }
-        public void Pause()
-        {
-            Refresh();
-            if (state != State.Playing) return;
-            anchorPosition = RawPosition;
-            state = State.Paused;
-        }
-        public void UnPause()
-        {
-            if (state != State.Paused) return;
-            state = State.Playing;
-            anchorClock = Now;
-        }
-        public void PlayOneShot(AudioClip clip) { PlayOneShot(clip, 1f); }
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
-            if (clip == null) return;
-            lastOneShot = clip;
-            lastOneShotVolume = volumeScale;
-            if (!isActiveAndEnabled) return;
-            float p = Mathf.Abs(pitchValue);
-            if (p > 0f) oneShotUntil = Mathf.Max(oneShotUntil, Now + clip.length / p);
-            else oneShotUntil = float.PositiveInfinity;
-        }
-
-        public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { PlayClipAtPoint(clip, position, 1f); }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
         {
             if (clip == null) return;
-            lastClipAtPoint = clip; lastClipAtPointVolume = volume; lastClipAtPointPosition = position;
             var go = new GameObject("One shot audio");
             go.transform.position = position;
             AudioSource source = go.AddComponent<AudioSource>();
@@ -156,7 +120,7 @@ namespace UnityEngine
         }
 
         // A copied source does not carry on its original's playback; playOnAwake starts it when enabled.
-        void Awake() { state = State.Stopped; anchorPosition = 0f; oneShotUntil = 0f; }
+        void Awake() { state = State.Stopped; anchorPosition = 0f; }
         void OnEnable() { if (playOnAwake && clipValue != null) Play(); }
         void OnDisable() { Stop(); }
     }
@@ -164,7 +128,6 @@ namespace UnityEngine
     public sealed class AudioListener : Behaviour
     {
         public static float volume { get; set; } = 1f;
-        public static bool pause { get; set; }
     }
 
     public sealed class AudioReverbFilter : Behaviour

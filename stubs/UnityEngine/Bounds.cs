@@ -1,4 +1,4 @@
-// Stand-in for Unity's Bounds (UnityEngine): only the members the game's scripts call.
+// Stand-in for Unity's Bounds (UnityEngine): a box by centre and extents, with Contains.
 namespace UnityEngine
 {
     public struct Bounds
@@ -7,7 +7,6 @@ namespace UnityEngine
 
         public Vector3 center { get; set; }
         public Vector3 extents { get; set; }
-        public Vector3 size { get { return extents * 2f; } set { extents = value * 0.5f; } }
         public Vector3 min { get { return center - extents; } }
         public Vector3 max { get { return center + extents; } }
 

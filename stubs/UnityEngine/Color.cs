@@ -1,4 +1,4 @@
-// Stand-in for Unity's Color (UnityEngine): only the members the game's scripts call.
+// Stand-in for Unity's Color (UnityEngine): the channels, the named colours the game's scripts use, Lerp and Unity's ==.
 using System;
 using System.Globalization;
 
@@ -12,7 +12,6 @@ namespace UnityEngine
         public float a;
 
         public Color(float r, float g, float b, float a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-        public Color(float r, float g, float b) : this(r, g, b, 1f) { }
 
         public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
         public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }

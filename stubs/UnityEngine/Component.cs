@@ -1,5 +1,4 @@
 // Stand-in for Unity's Component, Behaviour and MonoBehaviour: lookups, the Unity 4 shortcuts, Invoke and coroutines.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 
@@ -13,14 +12,10 @@ namespace UnityEngine
         internal void Attach(GameObject go) { owner = go; }
         public GameObject gameObject { get { return owner; } }
         public Transform transform { get { return owner?.transform; } }
-        public string tag { get { return owner.tag; } set { owner.tag = value; } }
         public bool CompareTag(string tag) { return owner.CompareTag(tag); }
 
-        public Component GetComponent(Type type) { return owner.GetComponent(type); }
         public T GetComponent<T>() { return owner.GetComponent<T>(); }
-        public Component GetComponent(string type) { return owner.GetComponent(type); }
         public T[] GetComponents<T>() { return owner.GetComponents<T>(); }
-        public Component[] GetComponents(Type type) { return owner.GetComponents(type); }
         public T GetComponentInChildren<T>() { return GetComponentInChildren<T>(false); }
         public T GetComponentInChildren<T>(bool includeInactive)
         {
@@ -45,32 +40,14 @@ namespace UnityEngine
             }
             return default(T);
         }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var found = new List<T>();
-            for (Transform t = transform; t != null; t = t.parent)
-                if (includeInactive || t.gameObject.activeInHierarchy) found.AddRange(t.GetComponents<T>());
-            return found.ToArray();
-        }
 
-        public void SendMessage(string methodName) { owner.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { owner.SendMessage(methodName, value); }
         public void SendMessage(string methodName, SendMessageOptions options) { owner.SendMessage(methodName, options); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { owner.SendMessage(methodName, value, options); }
-        public void BroadcastMessage(string methodName) { owner.BroadcastMessage(methodName); }
-        public void BroadcastMessage(string methodName, object parameter) { owner.BroadcastMessage(methodName, parameter); }
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { owner.BroadcastMessage(methodName, parameter, options); }
-        public void BroadcastMessage(string methodName, SendMessageOptions options) { owner.BroadcastMessage(methodName, options); }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { owner.SendMessageUpwards(methodName, value, options); }
 
         public Rigidbody rigidbody { get { return owner.GetComponent<Rigidbody>(); } }
         public AudioSource audio { get { return owner.GetComponent<AudioSource>(); } }
         public Camera camera { get { return owner.GetComponent<Camera>(); } }
-        public Renderer renderer { get { return owner.GetComponent<Renderer>(); } }
         public Collider collider { get { return owner.GetComponent<Collider>(); } }
         public Animation animation { get { return owner.GetComponent<Animation>(); } }
-        public Light light { get { return owner.GetComponent<Light>(); } }
-        public ParticleSystem particleSystem { get { return owner.GetComponent<ParticleSystem>(); } }
     }
 
     public class Behaviour : Component
@@ -89,8 +66,6 @@ namespace UnityEngine
     {
         internal readonly List<Engine.Invocation> invokes = new List<Engine.Invocation>();
 
-        public bool useGUILayout { get; set; } = true;
-
         public void Invoke(string methodName, float time) { InvokeRepeating(methodName, time, 0f); }
         public void InvokeRepeating(string methodName, float time, float repeatRate)
         {
@@ -99,8 +74,6 @@ namespace UnityEngine
         }
         public void CancelInvoke() { invokes.Clear(); }
         public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.method == methodName); }
-        public bool IsInvoking() { return invokes.Count > 0; }
-        public bool IsInvoking(string methodName) { return invokes.Exists(i => i.method == methodName); }
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCoroutine(this, routine, null); }
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -111,12 +84,9 @@ namespace UnityEngine
             var routine = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
             return Engine.StartCoroutine(this, routine, methodName);
         }
-        public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
         public void StopCoroutine(string methodName) { Engine.StopCoroutines(this, c => c.methodName == methodName); }
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c.routine == routine); }
         public void StopCoroutine(Coroutine routine) { Engine.StopCoroutines(this, c => c == routine); }
         public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 }

@@ -16,7 +16,6 @@ namespace UnityEngine
         public static void LogError(object message) { Emit(LogType.Error, message, null); }
         public static void LogError(object message, Object context) { LogError(message); }
         public static void LogException(Exception exception) { Emit(LogType.Exception, exception.GetType().Name + ": " + exception.Message, "UnityEngine.Debug:LogException(Exception)\n" + exception.StackTrace); }
-        public static void LogException(Exception exception, Object context) { LogException(exception); }
         internal static void Uncaught(Exception exception) { Emit(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.StackTrace ?? ""); }
 
         static void Emit(LogType type, object message, string stackTrace)

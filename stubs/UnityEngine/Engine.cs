@@ -310,7 +310,6 @@ namespace UnityEngine
             destroyQueue.Clear();
             Application.loadedLevelName = name;
             Application.loadedLevel = sceneOrder.IndexOf(name);
-            Time.timeSinceLevelLoadStart = Time.time;
             using (Loading()) build();
             SendToAll("OnLevelWasLoaded", Application.loadedLevel);
         }

@@ -47,7 +47,7 @@ namespace UnityEngine
             }
             Input.QueueTouches(list);
         }
-        static Touch Touch(Vector2 p, Vector2 delta, TouchPhase phase) { return new Touch { fingerId = 0, position = p, deltaPosition = delta, deltaTime = FrameTime, phase = phase, tapCount = 1 }; }
+        static Touch Touch(Vector2 p, Vector2 delta, TouchPhase phase) { return new Touch { fingerId = 0, position = p, deltaPosition = delta, phase = phase }; }
         /// <summary>A mouse click on go's collider: a tap with go under the mouse (OnMouseDown, OnMouseOver, OnMouseUp).</summary>
         public static void Click(GameObject go) { Input.mouseOver = go; Tap(Vector2.zero); RunInput(); Input.mouseOver = null; }
         public static void PressKey(KeyCode key) { Input.PressKey(key); }

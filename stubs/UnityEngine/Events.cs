@@ -1,5 +1,5 @@
 // Stand-in for Unity's UnityEngine.Events: UnityAction delegates and UnityEvent / UnityEvent<T0> with runtime listeners
-// (AddListener, RemoveListener, RemoveAllListeners, Invoke). Listeners live in a plain list field, so Instantiate copies
+// (AddListener, RemoveListener, Invoke). Listeners live in a plain list field, so Instantiate copies
 // them and re-binds those aimed at objects inside the copied hierarchy.
 using System;
 using System.Collections.Generic;
@@ -19,7 +19,6 @@ namespace UnityEngine.Events
         internal Delegate[] Snapshot() { return Calls.ToArray(); }
         List<Delegate> Calls { get { return calls ?? (calls = new List<Delegate>()); } }
 
-        public void RemoveAllListeners() { Calls.Clear(); }
         public override string ToString() { return base.ToString() + " " + GetType().FullName; }
     }
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's GameObject: components, activation, tags and layers, lookup by name or tag, messages.
+// Stand-in for Unity's GameObject: components, activation, tags and layers, lookup by name, messages.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,8 +44,7 @@ namespace UnityEngine
             if (c is Transform t && tr != null) { t.CopyFrom(tr); components.Remove(tr); tr = t; }
             components.Add(c);
             foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-                foreach (Type need in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
-                    if (need != null && GetComponent(need) == null) AddComponent(need);
+                if (GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
             Engine.Added(c);
             return c;
         }
@@ -53,16 +52,12 @@ namespace UnityEngine
 
         public Component GetComponent(Type type) { return components.FirstOrDefault(c => type.IsInstanceOfType(c) && c); }
         public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-        public Component GetComponent(string type) { return components.FirstOrDefault(c => c.GetType().Name == type && c); }
         public T[] GetComponents<T>() { return components.Where(c => c is T && c).Cast<T>().ToArray(); }
-        public Component[] GetComponents(Type type) { return components.Where(c => type.IsInstanceOfType(c) && c).ToArray(); }
         public T GetComponentInChildren<T>() { return tr.GetComponentInChildren<T>(); }
-        public T GetComponentInChildren<T>(bool includeInactive) { return tr.GetComponentInChildren<T>(includeInactive); }
         public T[] GetComponentsInChildren<T>() { return tr.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return tr.GetComponentsInChildren<T>(includeInactive); }
         public T GetComponentInParent<T>() { return tr.GetComponentInParent<T>(); }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options)
@@ -70,20 +65,12 @@ namespace UnityEngine
             if (!Engine.SendTo(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
         public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
         {
             bool any = false;
             foreach (GameObject g in Engine.Subtree(this).ToList()) if (g.activeInHierarchy) any |= Engine.SendTo(g, methodName, parameter);
             if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-        }
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-        {
-            bool any = false;
-            for (Transform t = tr; t != null; t = t.parent) any |= Engine.SendTo(t.gameObject, methodName, value);
-            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
         }
 
         public static GameObject Find(string name)
@@ -101,15 +88,10 @@ namespace UnityEngine
             }
             return Engine.LiveObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
         }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag) { return Engine.LiveObjects().FirstOrDefault(g => g.tag == tag && g.activeInHierarchy); }
-        public static GameObject[] FindGameObjectsWithTag(string tag) { return Engine.LiveObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray(); }
 
         public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
         public AudioSource audio { get { return GetComponent<AudioSource>(); } }
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
-        public Collider collider { get { return GetComponent<Collider>(); } }
-        public Camera camera { get { return GetComponent<Camera>(); } }
     }
 
     public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }

@@ -15,8 +15,6 @@ namespace UnityEngine
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
         public Vector2 deltaPosition { get; set; }
-        public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
     }
 
@@ -29,17 +27,14 @@ namespace UnityEngine
         internal static GameObject mouseOver;
 
         public static Vector3 acceleration { get; set; } = new Vector3(0f, 0f, -1f);
-        public static bool multiTouchEnabled { get; set; } = true;
         public static Touch[] touches { get { return touchFrames.Count > 0 ? touchFrames.Peek() : new Touch[0]; } }
         public static int touchCount { get { return touches.Length; } }
         public static Touch GetTouch(int index) { return touches[index]; }
         public static Vector3 mousePosition { get { Touch[] t = touches; if (t.Length > 0) lastMouse = t[0].position; return lastMouse; } }
         public static bool GetMouseButtonDown(int button) { return button == 0 && touches.Any(t => t.fingerId == 0 && t.phase == TouchPhase.Began); }
         public static bool GetMouseButtonUp(int button) { return button == 0 && touches.Any(t => t.fingerId == 0 && (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled)); }
-        public static bool GetMouseButton(int button) { return button == 0 && touches.Any(t => t.fingerId == 0); }
         public static bool GetKey(KeyCode key) { return keys.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return keys.Contains(key); }
-        public static bool GetKeyUp(KeyCode key) { return false; }
         public static bool GetKey(string name) { return GetKey(KeyOf(name)); }
         public static bool GetKeyDown(string name) { return GetKeyDown(KeyOf(name)); }
         static KeyCode KeyOf(string name)
@@ -47,8 +42,6 @@ namespace UnityEngine
             switch (name) { case "up": return KeyCode.UpArrow; case "down": return KeyCode.DownArrow; case "left": return KeyCode.LeftArrow; case "right": return KeyCode.RightArrow; case "space": return KeyCode.Space; }
             return System.Enum.TryParse(name, true, out KeyCode k) ? k : KeyCode.None;
         }
-        public static bool GetButtonDown(string buttonName) { return false; }
-        public static float GetAxis(string axisName) { return 0f; }
 
         internal static void QueueTouches(IEnumerable<Touch[]> frames) { foreach (Touch[] f in frames) touchFrames.Enqueue(f); }
         internal static void PressKey(KeyCode key) { keys.Add(key); }

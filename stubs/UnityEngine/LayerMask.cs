@@ -1,4 +1,4 @@
-// Stand-in for Unity's LayerMask (UnityEngine): only the members the game's scripts call; the layer names come from a table the host fills.
+// Stand-in for Unity's LayerMask (UnityEngine): the members the game's scripts call; the layer names come from a table the host fills (SetLayerName).
 namespace UnityEngine
 {
     public struct LayerMask

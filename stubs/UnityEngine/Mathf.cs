@@ -1,4 +1,4 @@
-// Stand-in for Unity's Mathf (UnityEngine): only the members the game's scripts and the other maths types call.
+// Stand-in for Unity's Mathf (UnityEngine): the members the game's scripts, the plug-in stand-ins and the engine stand-in call.
 using System;
 
 namespace UnityEngine
@@ -26,11 +26,6 @@ namespace UnityEngine
         public static float Clamp(float value, float min, float max) { return value < min ? min : (value > max ? max : value); }
         public static int Clamp(int value, int min, int max) { return value < min ? min : (value > max ? max : value); }
         public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
-
-        public static bool Approximately(float a, float b)
-        {
-            return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), float.Epsilon * 8f);
-        }
 
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 

@@ -18,7 +18,6 @@ namespace UnityEngine
             set { if (this is Component c && !ReferenceEquals(c.gameObject, null)) c.gameObject.name = value; else objectName = value ?? ""; }
         }
         public HideFlags hideFlags { get; set; }
-        public int GetInstanceID() { return instanceId; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && destroyed; }
         public override int GetHashCode() { return instanceId; }
@@ -65,5 +64,5 @@ namespace UnityEngine
         }
     }
 
-    [Flags] public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
+    [Flags] public enum HideFlags { HideAndDontSave = 13 }
 }

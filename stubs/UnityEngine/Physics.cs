@@ -8,19 +8,14 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point { get; set; }
-        public Vector3 normal { get; set; }
-        public float distance { get; set; }
         public Collider collider { get; set; }
         public Transform transform { get { return collider?.transform; } }
-        public Rigidbody rigidbody { get { return collider?.attachedRigidbody; } }
     }
 
     public struct ContactPoint
     {
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
-        public Collider thisCollider { get; set; }
-        public Collider otherCollider { get; set; }
     }
 
     public class Collision
@@ -42,12 +37,9 @@ namespace UnityEngine
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
         public static int solverIterationCount { get; set; } = 6;
         public const int DefaultRaycastLayers = ~4;
-        public const int AllLayers = -1;
 
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { hitInfo = default(RaycastHit); return false; }
-        public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return false; }
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { hitInfo = default(RaycastHit); return false; }
-        public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return false; }
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return new RaycastHit[0]; }
         public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers) { return false; }
         public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers) { hitInfo = default(RaycastHit); return false; }
@@ -73,7 +65,7 @@ namespace UnityEngine
                 {
                     gameObject = other, collider = otherCol,
                     relativeVelocity = (VelocityOf(other) - VelocityOf(self)) * -1f,
-                    contacts = new[] { new ContactPoint { point = c.point, normal = (self.transform.position - c.point).normalized, thisCollider = selfCol, otherCollider = otherCol } }
+                    contacts = new[] { new ContactPoint { point = c.point, normal = (self.transform.position - c.point).normalized } }
                 };
                 foreach (GameObject g in Receivers(self).ToList()) Engine.SendTo(g, (c.trigger ? "OnTrigger" : "OnCollision") + phase, arg);
             }

@@ -2,8 +2,8 @@
 // Android JNI bridge (AndroidJavaObject, AndroidJavaClass, AndroidJNI, AndroidJavaRunnable). They keep the values they
 // are given and do nothing else; the quality level is kept in PlayerPrefs, as Unity's player keeps it. SystemInfo
 // answers from settings (environment variables DEVICE_MODEL, DEVICE_NAME, DEVICE_TYPE, GRAPHICS_DEVICE_NAME,
-// GRAPHICS_DEVICE_ID, GRAPHICS_DEVICE_VENDOR_ID, SYSTEM_MEMORY_SIZE), else plain defaults; the Java bridge reaches no
-// Java and answers defaults (a blank object where an object is asked for).
+// GRAPHICS_DEVICE_ID, GRAPHICS_DEVICE_VENDOR_ID), else plain defaults; the Java bridge reaches no Java and answers
+// defaults (a blank object where an object is asked for).
 using System;
 
 namespace UnityEngine
@@ -49,7 +49,6 @@ namespace UnityEngine
         public static string graphicsDeviceName { get { return Setting("GRAPHICS_DEVICE_NAME", "Null Device"); } }
         public static int graphicsDeviceID { get { return IntSetting("GRAPHICS_DEVICE_ID", 0); } }
         public static int graphicsDeviceVendorID { get { return IntSetting("GRAPHICS_DEVICE_VENDOR_ID", 0); } }
-        public static int systemMemorySize { get { return IntSetting("SYSTEM_MEMORY_SIZE", 2048); } }
     }
 
     public sealed class QualitySettings

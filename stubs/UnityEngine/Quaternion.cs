@@ -1,4 +1,4 @@
-// Stand-in for Unity's Quaternion (UnityEngine): only the members the game's scripts and the transform maths call.
+// Stand-in for Unity's Quaternion (UnityEngine): the members the game's scripts and the stand-in's transform and vector maths call.
 // Unity's conventions: left-handed axes, Euler angles applied Z, then X, then Y (q = qy * qx * qz), eulerAngles in 0..360.
 using System;
 using System.Globalization;

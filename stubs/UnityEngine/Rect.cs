@@ -1,4 +1,4 @@
-// Stand-in for Unity's Rect (UnityEngine): only the members the game's scripts call.
+// Stand-in for Unity's Rect (UnityEngine): position, size, edges and Contains.
 using System.Globalization;
 
 namespace UnityEngine

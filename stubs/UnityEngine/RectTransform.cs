@@ -1,5 +1,5 @@
-// Stand-in for Unity's RectTransform: anchors, pivot, sizeDelta, anchoredPosition(3D) (kept in step with localPosition),
-// offsetMin/offsetMax and rect, by Unity's formulas. No layout pass: a parent's size change does not move its children.
+// Stand-in for Unity's RectTransform: centred anchors and pivot, sizeDelta, anchoredPosition(3D) (kept in step with
+// localPosition), offsetMax and rect, by Unity's formulas. No layout pass: a parent's size change does not move its children.
 namespace UnityEngine
 {
     public sealed class RectTransform : Transform
@@ -20,11 +20,7 @@ namespace UnityEngine
             Vector2 t = new Vector2(Mathf.Lerp(m_AnchorMin.x, m_AnchorMax.x, m_Pivot.x), Mathf.Lerp(m_AnchorMin.y, m_AnchorMax.y, m_Pivot.y));
             return new Vector2(r.x + r.width * t.x, r.y + r.height * t.y);
         }
-        void KeepAnchored(System.Action change) { Vector2 a = anchoredPosition; change(); anchoredPosition = a; }
 
-        public Vector2 anchorMin { get { return m_AnchorMin; } set { KeepAnchored(() => m_AnchorMin = value); } }
-        public Vector2 anchorMax { get { return m_AnchorMax; } set { KeepAnchored(() => m_AnchorMax = value); } }
-        public Vector2 pivot { get { return m_Pivot; } set { KeepAnchored(() => m_Pivot = value); } }
         public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
         public Vector2 anchoredPosition
         {
@@ -35,17 +31,6 @@ namespace UnityEngine
         {
             get { Vector2 a = anchoredPosition; return new Vector3(a.x, a.y, localPosition.z); }
             set { Vector2 p = AnchorReference() + new Vector2(value.x, value.y); localPosition = new Vector3(p.x, p.y, value.z); }
-        }
-        public Vector2 offsetMin
-        {
-            get { return anchoredPosition - Mul(m_SizeDelta, m_Pivot); }
-            set
-            {
-                Vector2 d = value - offsetMin;
-                Vector2 a = anchoredPosition;
-                m_SizeDelta -= d;
-                anchoredPosition = a + Mul(d, OneMinus(m_Pivot));
-            }
         }
         public Vector2 offsetMax
         {

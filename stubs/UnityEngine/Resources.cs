@@ -32,7 +32,6 @@ namespace UnityEngine
         }
         public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
         public static ResourceRequest LoadAsync(string path) { return new ResourceRequest { asset = Load(path) }; }
-        public static ResourceRequest LoadAsync(string path, Type type) { return new ResourceRequest { asset = Load(path, type) }; }
         public static void UnloadAsset(Object assetToUnload)
         {
             foreach (var kv in loaded.Where(kv => ReferenceEquals(kv.Value, assetToUnload)).ToList()) loaded.Remove(kv.Key);
@@ -70,9 +69,7 @@ namespace UnityEngine
     {
         readonly byte[] data;
         internal TextAsset(byte[] data) { this.data = data; }
-        public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text)) { }
         public string text { get { return Encoding.UTF8.GetString(data).TrimStart('\uFEFF'); } }
-        public byte[] bytes { get { return data; } }
         public override string ToString() { return text; }
     }
 
@@ -81,10 +78,6 @@ namespace UnityEngine
         readonly float seconds;
         public AudioClip(string name, float length) { this.name = name; seconds = length; }
         public float length { get { return seconds; } }
-        public int frequency { get { return 44100; } }
-        public int samples { get { return (int)(seconds * frequency); } }
-        public int channels { get { return 1; } }
-        public bool isReadyToPlay { get { return true; } }
 
         /// <summary>The length of a PCM WAV file from its header; one second for anything else.</summary>
         internal static float WavLength(byte[] b)

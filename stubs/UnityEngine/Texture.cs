@@ -7,7 +7,7 @@ using System.IO.Compression;
 
 namespace UnityEngine
 {
-    public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14 }
+    public enum TextureFormat { RGB24 = 3, ARGB32 = 5, RGB565 = 7, DXT1 = 10 }
 
     public class Texture : Object
     {
@@ -25,7 +25,6 @@ namespace UnityEngine
 
         public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true) { }
         public Texture2D(int width, int height, TextureFormat format, bool mipmap) { w = Math.Max(0, width); h = Math.Max(0, height); fmt = format; }
-        public TextureFormat format { get { return fmt; } }
 
         public bool LoadImage(byte[] data)
         {
@@ -38,7 +37,6 @@ namespace UnityEngine
         public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, true); }
         public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps) { this.source = null; }
         public void Apply() { }
-        public void Apply(bool updateMipmaps) { }
 
         public byte[] EncodeToPNG() { return source != null && sourceIsPng ? (byte[])source.Clone() : BlankPng(w, h, HasAlpha(fmt)); }
         public byte[] EncodeToJPG() { return EncodeToJPG(75); }
@@ -158,23 +156,17 @@ namespace UnityEngine
     public class RenderTexture : Texture
     {
         public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default) { }
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { w = width; h = height; this.depth = depth; this.format = format; }
-        public int depth { get; set; }
-        public RenderTextureFormat format { get; set; }
+        public RenderTexture(int width, int height, int depth, RenderTextureFormat format) { w = width; h = height; }
         public static RenderTexture active { get; set; }
     }
 
     public sealed class Sprite : Object
     {
-        Texture2D tex;
-        Rect area;
         Sprite() { }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
-            return new Sprite { tex = texture, area = rect, name = texture != null ? texture.name : "" };
+            return new Sprite { name = texture != null ? texture.name : "" };
         }
-        public Texture2D texture { get { return tex; } }
-        public Rect rect { get { return area; } }
     }
 }

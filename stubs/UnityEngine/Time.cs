@@ -5,7 +5,6 @@ namespace UnityEngine
     {
         static float scaledDelta, unscaledDeltaValue, fixedDelta = 0.02f, scale = 1f;
         static bool inFixed;
-        internal static float timeSinceLevelLoadStart;
 
         public static float time { get; private set; }
         public static float deltaTime { get { return inFixed ? fixedDelta : scaledDelta; } }
@@ -17,8 +16,6 @@ namespace UnityEngine
         public static float fixedDeltaTime { get { return fixedDelta; } set { fixedDelta = Mathf.Max(value, 0.0001f); } }
         public static float timeScale { get { return scale; } set { scale = Mathf.Max(0f, value); } }
         public static int frameCount { get; private set; }
-        public static float timeSinceLevelLoad { get { return time - timeSinceLevelLoadStart; } }
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
 
         internal static void BeginFrame(float dt)
         {
@@ -32,7 +29,7 @@ namespace UnityEngine
         internal static void EndFixed() { inFixed = false; }
         internal static void Reset()
         {
-            time = unscaledTime = fixedTime = scaledDelta = unscaledDeltaValue = timeSinceLevelLoadStart = 0f;
+            time = unscaledTime = fixedTime = scaledDelta = unscaledDeltaValue = 0f;
             fixedDelta = 0.02f; scale = 1f; frameCount = 0; inFixed = false;
         }
     }

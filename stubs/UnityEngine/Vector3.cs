@@ -1,4 +1,4 @@
-// Stand-in for Unity's Vector3 (UnityEngine): only the members the game's scripts and the transform maths call.
+// Stand-in for Unity's Vector3 (UnityEngine): the members the game's scripts, the plug-in stand-ins and the stand-in's own maths call.
 using System;
 using System.Globalization;
 
@@ -27,7 +27,6 @@ namespace UnityEngine
         {
             get { float m = magnitude; return m > 1e-5f ? new Vector3(x / m, y / m, z / m) : zero; }
         }
-        public void Normalize() { this = normalized; }
 
         public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
         public static Vector3 Cross(Vector3 a, Vector3 b)

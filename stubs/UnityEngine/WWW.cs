@@ -1,7 +1,7 @@
-// Stand-in for Unity's WWW: http and https through HttpClient (10 s timeout), file:// from disk. The request completes
-// inside the constructor, so simulated time never waits on the network; as in Unity, where a download never ends in the
-// frame that started it, isDone turns true on the next frame, when a coroutine that yields the WWW goes on. error is null
-// on success, else a message (a non-2xx status reads "404 Not Found").
+// Stand-in for Unity's WWW: http and https through HttpClient, file:// from disk. The request completes inside the
+// constructor, so simulated time never waits on the network; as in Unity, where a download never ends in the frame that
+// started it, isDone turns true on the next frame, when a coroutine that yields the WWW goes on. error is null on
+// success, else the failure's message (a non-2xx status is a failure); text is the bytes read as UTF-8.
 using System;
 using System.IO;
 using System.Net.Http;
@@ -12,11 +12,11 @@ namespace UnityEngine
 {
     public sealed class WWW : IDisposable
     {
-        static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+        static readonly HttpClient client = new HttpClient();
         readonly string requestUrl;
         readonly int startFrame = Time.frameCount;
         byte[] data = Array.Empty<byte>();
-        string failure, charset;
+        string failure;
 
         public WWW(string url) : this(url, null, true) { }
         public WWW(string url, byte[] postData) : this(url, postData, false) { }
@@ -24,20 +24,17 @@ namespace UnityEngine
         {
             requestUrl = url;
             try { Fetch(url, get ? null : postData ?? Array.Empty<byte>()); }
-            catch (Exception e) { failure = Describe(e); }
+            catch (Exception e) { failure = e.Message; }
         }
 
         void Fetch(string url, byte[] postData)
         {
-            if (string.IsNullOrEmpty(url) || !url.Contains("://") || !Uri.TryCreate(url, UriKind.Absolute, out Uri uri)) { failure = "Malformed URL"; return; }
+            var uri = new Uri(url);
             if (uri.IsFile)
             {
-                string path = uri.LocalPath;
-                if (!File.Exists(path)) { failure = "Couldn't open file " + path; return; }
-                data = File.ReadAllBytes(path);
+                data = File.ReadAllBytes(uri.LocalPath);
                 return;
             }
-            if (uri.Scheme != Uri.UriSchemeHttp && uri.Scheme != Uri.UriSchemeHttps) { failure = "Unsupported protocol"; return; }
             using (var request = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, uri))
             {
                 if (postData != null)
@@ -50,32 +47,15 @@ namespace UnityEngine
                 {
                     response.Content.ReadAsStream().CopyTo(body);
                     data = body.ToArray();
-                    charset = response.Content.Headers.ContentType?.CharSet;
-                    if (!response.IsSuccessStatusCode) failure = (int)response.StatusCode + " " + response.ReasonPhrase;
+                    response.EnsureSuccessStatusCode();
                 }
             }
-        }
-        static string Describe(Exception e)
-        {
-            if (e is OperationCanceledException || e is TimeoutException) return "Request timeout";
-            if (e is HttpRequestException h) return "Couldn't connect to host" + (h.InnerException != null ? ": " + h.InnerException.Message : ": " + h.Message);
-            return e.Message;
         }
 
         public string url { get { return requestUrl; } }
         public bool isDone { get { return Time.frameCount > startFrame; } }
-        public float progress { get { return isDone ? 1f : 0f; } }
         public string error { get { return failure; } }
-        public byte[] bytes { get { return data; } }
-        public string text
-        {
-            get
-            {
-                Encoding enc = Encoding.UTF8;
-                if (!string.IsNullOrEmpty(charset)) { try { enc = Encoding.GetEncoding(charset.Trim('"')); } catch (ArgumentException) { } }
-                return enc.GetString(data).TrimStart('\uFEFF');
-            }
-        }
+        public string text { get { return Encoding.UTF8.GetString(data).TrimStart('\uFEFF'); } }
         // A new texture on every read, as Unity does; null when the request failed.
         public Texture2D texture
         {
@@ -90,6 +70,5 @@ namespace UnityEngine
         public void Dispose() { }
 
         public static string EscapeURL(string s) { return s == null ? null : HttpUtility.UrlEncode(s, Encoding.UTF8); }
-        public static string UnEscapeURL(string s) { return s == null ? null : HttpUtility.UrlDecode(s, Encoding.UTF8); }
     }
 }

@@ -1,5 +1,5 @@
-// Stand-in for Unity's uGUI Selectable and Button: interactable state, target graphic, and the onClick event, which a
-// pointer click (or the host's `click`) invokes when the button is active and interactable.
+// Stand-in for Unity's uGUI Selectable and Button: interactable state, target graphic, and the onClick event, which the
+// host's `click` invokes.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -15,19 +15,13 @@ namespace UnityEngine.UI
         // A Selectable added in the editor gets its own object's Graphic as target; the stand-in falls back to it likewise.
         public Graphic targetGraphic { get { return m_TargetGraphic != null ? m_TargetGraphic : GetComponent<Graphic>(); } set { m_TargetGraphic = value; } }
         public Image image { get { return targetGraphic as Image; } set { m_TargetGraphic = value; } }
-        public virtual bool IsInteractable() { return m_Interactable; }
     }
 
-    public class Button : Selectable, IPointerClickHandler
+    public class Button : Selectable
     {
         [Serializable] public class ButtonClickedEvent : UnityEvent { }
         ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
         protected Button() { }
         public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left) return;
-            if (IsActive() && IsInteractable()) m_OnClick.Invoke();
-        }
     }
 }

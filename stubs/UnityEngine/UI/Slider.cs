@@ -1,4 +1,4 @@
-// Stand-in for Unity's uGUI Slider: value clamped to minValue..maxValue (rounded when wholeNumbers); a change of value fires onValueChanged.
+// Stand-in for Unity's uGUI Slider: value clamped to minValue..maxValue; a change of value fires onValueChanged.
 using System;
 using UnityEngine.Events;
 
@@ -8,16 +8,14 @@ namespace UnityEngine.UI
     {
         [Serializable] public class SliderEvent : UnityEvent<float> { }
         float m_MinValue, m_MaxValue = 1f, m_Value;
-        bool m_WholeNumbers;
         SliderEvent m_OnValueChanged = new SliderEvent();
         protected Slider() { }
 
         public float minValue { get { return m_MinValue; } set { if (m_MinValue != value) { m_MinValue = value; Set(m_Value); } } }
         public float maxValue { get { return m_MaxValue; } set { if (m_MaxValue != value) { m_MaxValue = value; Set(m_Value); } } }
-        public bool wholeNumbers { get { return m_WholeNumbers; } set { if (m_WholeNumbers != value) { m_WholeNumbers = value; Set(m_Value); } } }
         public virtual float value
         {
-            get { return m_WholeNumbers ? (float)Math.Round(m_Value) : m_Value; }
+            get { return m_Value; }
             set { Set(value); }
         }
         public SliderEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
@@ -25,7 +23,6 @@ namespace UnityEngine.UI
         void Set(float input)
         {
             float v = Mathf.Clamp(input, Math.Min(m_MinValue, m_MaxValue), Math.Max(m_MinValue, m_MaxValue));
-            if (m_WholeNumbers) v = (float)Math.Round(v);
             if (m_Value == v) return;
             m_Value = v;
             m_OnValueChanged.Invoke(v);

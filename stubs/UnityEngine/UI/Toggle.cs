@@ -1,11 +1,10 @@
-// Stand-in for Unity's uGUI Toggle: isOn, and onValueChanged fired when it changes (also by a pointer click when active and interactable).
+// Stand-in for Unity's uGUI Toggle: isOn, and onValueChanged fired when it changes.
 using System;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-    public class Toggle : Selectable, IPointerClickHandler
+    public class Toggle : Selectable
     {
         [Serializable] public class ToggleEvent : UnityEvent<bool> { }
         bool m_IsOn;
@@ -18,10 +17,5 @@ namespace UnityEngine.UI
             set { if (m_IsOn == value) return; m_IsOn = value; m_OnValueChanged.Invoke(m_IsOn); }
         }
         public ToggleEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
-        public virtual void OnPointerClick(PointerEventData eventData)
-        {
-            if (eventData.button != PointerEventData.InputButton.Left) return;
-            if (IsActive() && IsInteractable()) isOn = !isOn;
-        }
     }
 }
