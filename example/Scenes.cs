@@ -47,6 +47,12 @@ namespace Example
             return panel;
         }
         static Transform Group(string name, Transform parent) { return Ui<RectTransform>(name, parent); }
+        /// <summary>An end or course panel's "GlobalBest" group with its TopPlayer and TopScore labels.</summary>
+        static (GameObject area, Text player, Text score) GlobalBest(Transform parent)
+        {
+            Transform g = Group("GlobalBest", parent);
+            return (g.gameObject, Label("TopPlayer", g), Label("TopScore", g));
+        }
         static Text Label(string name, Transform parent, string text = "")
         {
             Text t = Ui<Text>(name, parent);

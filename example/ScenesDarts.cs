@@ -43,9 +43,7 @@ namespace Example
             end.winningPlayerColor = Color.yellow;
             end.basePlayerColor = Color.white;
             end.localBestDisplay = Label("LocalBest", e);
-            end.globalScoresArea = Group("GlobalBest", e).gameObject;
-            end.globalBestUsernameDisplay = Label("TopPlayer", end.globalScoresArea.transform);
-            end.globalBestDisplay = Label("TopScore", end.globalScoresArea.transform);
+            (end.globalScoresArea, end.globalBestUsernameDisplay, end.globalBestDisplay) = GlobalBest(e);
             end.nextPlayerButton = Button(e, "NextPlayer", end.NextPlayer, "Next player").gameObject;
             end.retryButton = Button(e, "Retry", end.RetryGameMode).gameObject;
             end.challengeButton = Button(e, "Challenge", end.ChallengeFriendButton).gameObject;

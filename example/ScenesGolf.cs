@@ -194,9 +194,7 @@ namespace Example
             end.sessionScoreDisplayArea = Group("SessionArea", e).gameObject;
             end.totalFinalScoreDisp = Label("SessionScore", end.sessionScoreDisplayArea.transform);
             end.localbestDisplay = Label("LocalBest", e);
-            end.globalScoresArea = Group("GlobalBest", e).gameObject;
-            end.globalBestUsernameDisplay = Label("TopPlayer", end.globalScoresArea.transform);
-            end.globalBestDisplay = Label("TopScore", end.globalScoresArea.transform);
+            (end.globalScoresArea, end.globalBestUsernameDisplay, end.globalBestDisplay) = GlobalBest(e);
             end.challengeButton = Button(e, "Challenge", end.ChallengeFriendButton).gameObject;
             Button(e, "Next", end.NextLevel);
             Button(e, "Menu", end.MainMenu);
@@ -206,9 +204,7 @@ namespace Example
             Transform f = fail.transform;
             Label("FailTitle", f, "Out of knights!");
             fail.localbestDisplay = Label("LocalBest", f);
-            fail.globalScoresArea = Group("GlobalBest", f).gameObject;
-            fail.globalBestUsernameDisplay = Label("TopPlayer", fail.globalScoresArea.transform);
-            fail.globalBestDisplay = Label("TopScore", fail.globalScoresArea.transform);
+            (fail.globalScoresArea, fail.globalBestUsernameDisplay, fail.globalBestDisplay) = GlobalBest(f);
             Button(f, "Retry", fail.RetryLevel);
             Button(f, "Menu", fail.MainMenu);
             Button(f, "Scoreboard", fail.ScoreboardButton);
@@ -222,9 +218,7 @@ namespace Example
             course.completitionBonusDisplay = Label("CompletionBonus", c);
             course.finalScoreDisplay = Label("FinalScore", c);
             course.localbestDisplay = Label("LocalBest", c);
-            course.globalScoresArea = Group("GlobalBest", c).gameObject;
-            course.globalBest_username = Label("TopPlayer", course.globalScoresArea.transform);
-            course.globalBest_score = Label("TopScore", course.globalScoresArea.transform);
+            (course.globalScoresArea, course.globalBest_username, course.globalBest_score) = GlobalBest(c);
             Button(c, "Retry", course.RetryButton);
             Button(c, "Menu", course.MainMenuButton);
             Button(c, "Scoreboard", course.ScoreboardButton);

@@ -76,9 +76,7 @@ namespace Example
             Button(course.resumeButtons.transform, "Resume", course.ResumeButton);
             Button(course.resumeButtons.transform, "New", course.NewCourseButton, "New game");
             course.localBestDisplay = Label("LocalBest", p);
-            course.globalScoresArea = Group("GlobalBest", p).gameObject;
-            course.globalBest_username = Label("TopPlayer", course.globalScoresArea.transform);
-            course.globalBest_score = Label("TopScore", course.globalScoresArea.transform);
+            (course.globalScoresArea, course.globalBest_username, course.globalBest_score) = GlobalBest(p);
             Button(p, "Levels", course.LevelSelectButton);
             Button(p, "Scoreboard", course.OnlineScoreboardButton);
             Button(p, "Back", course.ButtonBack);
