@@ -106,7 +106,7 @@ public static class AnimationHelpers {
 			return;
 		}
 		
-		samplingFrequency = Mathf.Max(samplingFrequency, float.Epsilon); // Doesn't make much sense to have a sampling frequency of 0
+		samplingFrequency = Mathf.Max(samplingFrequency, (curve.keys[curve.length-1].time - curve.keys[0].time) / 10000f); // Doesn't make much sense to have a sampling frequency of 0: a step too small to advance the time would never end
 				
 		float t;
 		for (t = curve.keys[0].time; t < curve.keys[curve.length-1].time; t += samplingFrequency) {

@@ -126,7 +126,10 @@ public class BallisticsUtils {
     }
 
     public static Vector3 BulletPosition(Vector3 startPosition, Vector3 startVelocity, Vector3 gravity, float drag, float deltaTime, float time) {
-        return startPosition + BulletVelocity(startVelocity, gravity, drag, deltaTime, time) * time;
+        // The velocity above integrated over time: the dragged start velocity covers deltaTime * (drag^steps - 1) / ln(drag)
+        // (time itself without drag), and gravity gravity * time^2 / 2.
+        float draggedTime = drag == 1f ? time : deltaTime * (Mathf.Pow(drag, time / deltaTime) - 1f) / Mathf.Log(drag);
+        return startPosition + startVelocity * draggedTime + gravity * (time * time * 0.5f);
     }
 
     public static Vector3 InterceptDirection(Vector3 startPosition, Vector3 targetPosition, Vector3 targetVelocity, float bulletSpeed) {

@@ -139,9 +139,8 @@ public class DBGameInfo
 		{
 			try
 			{
-				// Convert.ToSingle uses the current culture, so "1.5" may fail to parse under a
-				// comma-decimal locale and return the default.
-				result = System.Convert.ToSingle (info [name]);
+				// The server sends dot-decimal floats, so they parse the same under any locale.
+				result = System.Convert.ToSingle (info [name], System.Globalization.CultureInfo.InvariantCulture);
 			}
 			catch {}
 		}

@@ -76,9 +76,9 @@ public class FAchievement
 
 	private void GPlayHandleOnAchievementsProgress(GP_AchievementResult obj)
 	{
-		// It unsubscribes before the id is checked, so only the first update event reaches this
-		// handler.
-		GooglePlayManager.ActionAchievementUpdated -= GPlayHandleOnAchievementsProgress;
+		// It unsubscribes on this achievement's own update, so updates of others leave it listening.
+		if (obj.achievementId == achievementId)
+			GooglePlayManager.ActionAchievementUpdated -= GPlayHandleOnAchievementsProgress;
 		if (obj.IsSucceeded && obj.achievementId == achievementId)
 		{
 			GPAchievement achievement = SA_Singleton<GooglePlayManager>.Instance.GetAchievement(achievementId);
@@ -168,8 +168,8 @@ public class FAchievement
 		{
 			Complete();
 		}
-		// The stored percentage is replaced by this run's value even when that value is lower.
-		PlayerPrefs.SetFloat(achievementId, num);
+		// The stored percentage keeps the best run, so a shorter run neither lowers it nor resends steps.
+		PlayerPrefs.SetFloat(achievementId, Mathf.Max(num, PlayerPrefs.GetFloat(achievementId, 0f)));
 		if (num >= 99.9f)
 		{
 			completed = true;

@@ -142,6 +142,8 @@ public class FAdPlatform_AdMob_Android : FAdPlatformBase
 		Debug.Log(name + ": BannerFailedToLoad");
 		if (banner == googAdBanner)
 		{
+			banner.OnFailedLoadingAction -= BannerFailedToLoad;
+			banner.OnLoadedAction -= BannerLoaded;
 			interruptBannerLoad = false;
 			DestroyDroidBanner();
 			BannerFailed();

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Text.RegularExpressions;
 
 
 /// <summary>
@@ -89,8 +90,9 @@ public static class FAndroidDeviceRecognition
 		
 		Resources.UnloadAsset(asset_weakRef.Target as UnityEngine.Object); // release the assets memory
 		
-		// find the first occurrence of the device model string
-		int io_db = data.IndexOf(deviceModel);
+		// find the row whose last field (the model) is the device model, not a longer model or name that contains it
+		Match modelField = Regex.Match(data, "," + Regex.Escape(deviceModel) + "\r?$", RegexOptions.Multiline);
+		int io_db = modelField.Success ? modelField.Index : -1;
 		
 		// Validate
 		if (io_db < 0) {

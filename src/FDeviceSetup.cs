@@ -85,18 +85,18 @@ public class FDeviceSetup : MonoBehaviour
 		
 		actualDevice = deviceInfo;
 
-        if (!deviceInfo.hasCustomQualitySettings)
+        if (deviceInfo.unityQualityId != -1)
         {
-            if (deviceInfo.unityQualityId != -1)
-            {
-                Debug.Log("<b> ::: FDeviceSetup ::: SetQualityLevel: " + deviceInfo.unityQualityId + " </b>");
-                QualitySettings.SetQualityLevel(deviceInfo.unityQualityId);
-            }
-            else
-            {
-                deviceInfo.unityQualityId = QualitySettings.GetQualityLevel();
-            }
+            Debug.Log("<b> ::: FDeviceSetup ::: SetQualityLevel: " + deviceInfo.unityQualityId + " </b>");
+            QualitySettings.SetQualityLevel(deviceInfo.unityQualityId);
         }
+        else
+        {
+            deviceInfo.unityQualityId = QualitySettings.GetQualityLevel();
+        }
+        // The custom settings override the values of the quality level just set.
+        if (deviceInfo.hasCustomQualitySettings)
+            deviceInfo.customQualitySettingsInfo.ApplyToUnityQualitySettings();
 
 		if(deviceInfo.changeResolution)
 		{

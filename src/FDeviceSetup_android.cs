@@ -89,7 +89,7 @@ public class FDeviceSetup_android : FDeviceSetup
 		
 		//here to rule specific gpu based platforms
 		
-		int mali400 = gpName2.IndexOf("mali-");
+		int mali400 = gpName2.IndexOf("mali-400");
 		
 		if(mali400 >= 0)
 		{

@@ -33,7 +33,7 @@ public class FMonoTools : MonoBehaviour
         {
 			if (_instance == null)
             {
-				FMonoTools mono = GameObject.FindObjectOfType<FMonoTools>();
+				FMonoTools mono = _instance = GameObject.FindObjectOfType<FMonoTools>();
 				if (mono == null)
                 {
 					// The new component's Awake sets _instance, so the getter returns it straight
@@ -71,6 +71,7 @@ public class FMonoTools : MonoBehaviour
 	void Awake()
     {
 		_instance = this;
+		prevTime = Time.realtimeSinceStartup;
 		// Static switches must be set before this object wakes to have any effect.
 		constantGcCollect = use_constantGcCollect;
 		constantUnloadUnused = use_constantUnloadUnused;

@@ -28,7 +28,7 @@ public static class FTools
 	public static bool IsInLayerMask(GameObject obj, LayerMask mask)
     {
 		// Layer 5 tests bit 1<<5 = 32 of the mask.
-		return (mask.value & (1 << obj.layer)) > 0; 
+		return (mask.value & (1 << obj.layer)) != 0; 
 	}
 
 	public static float RoundFloat(float vl, int digits)

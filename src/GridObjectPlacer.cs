@@ -98,8 +98,8 @@ public class GridObjectPlacer : MonoBehaviour {
         // Cells are numbered row by row: with xRes 3, id 7 is row 2, column 1.
         int yId = Mathf.FloorToInt(((float)id+0f) / (float)xRes);
         int xId = id % xRes;
-        // Local offset is from the grid origin, not from mainGridRect.x/y, and ignores gridHeight.
-        Vector3 p = new Vector3((float)xId*cellSize+cellSize/2f, 0, (float)yId*cellSize+cellSize/2f);
+        // Local offset is from mainGridRect.x/y at gridHeight, as the grid is drawn.
+        Vector3 p = new Vector3(mainGridRect.x+(float)xId*cellSize+cellSize/2f, gridHeight, mainGridRect.y+(float)yId*cellSize+cellSize/2f);
         return transform.TransformPoint(p);
     }
 

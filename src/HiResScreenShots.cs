@@ -40,9 +40,10 @@ public class HiResScreenShots : MonoBehaviour
 	        screenShot.ReadPixels(new Rect(0, 0, resWidth, resHeight), 0, 0);
 	        camera.targetTexture = null;
 	        RenderTexture.active = null;
-	        // The render texture is destroyed right after reading. The Texture2D is not.
+	        // The render texture is destroyed right after reading, the Texture2D once encoded.
 	        DestroyImmediate(rt);
 	        byte[] bytes = screenShot.EncodeToPNG();
+	        Destroy(screenShot);
 	        string filename = ScreenShotName(resWidth, resHeight);
 	        System.IO.File.WriteAllBytes(filename, bytes);
 	        Debug.Log(string.Format("Took screenshot to: {0}", filename));
@@ -65,10 +66,12 @@ public class HiResScreenShots : MonoBehaviour
 		        c.Render();
 		        c.targetTexture = oldTT;
 		    }
-		    // RenderTexture.active is left pointing at targetTexture, and targetTexture is not
-		    // destroyed here.
+		    // RenderTexture.active points at targetTexture for the read only, and targetTexture is
+		    // destroyed after it.
 		    RenderTexture.active = targetTexture;
 		    image.ReadPixels(new Rect(0, 0, image.width, image.height), 0, 0);
+		    RenderTexture.active = null;
+		    Destroy(targetTexture);
 		    image.Apply();
 		    byte[] bytes = image.EncodeToPNG();
 		    Destroy(image);

@@ -5,8 +5,8 @@ public class HighlanderGameObject : MonoBehaviour {
 	public bool dontDestroyOnLoad=true;
 
 	void Start () {
-		// Runs regardless of the dontDestroyOnLoad field.
-		DontDestroyOnLoad(this.gameObject);
+		if (dontDestroyOnLoad)
+			DontDestroyOnLoad(this.gameObject);
 	}
 	
 

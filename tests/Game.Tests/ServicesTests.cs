@@ -187,6 +187,8 @@ namespace Game.Tests
                 ("samsung GT-I9195", "Adreno (TM) 305", "Samsung Galaxy S4 mini", "Samsung Galaxy S4"),
                 ("samsung GT-I9300", "Mali-400 MP", "Samsung Galaxy S III", "Mali-400 GPUs"),
                 ("acme X1", "PowerVR SGX 544MP", "X1", "Generic phone"),
+                // The model is a whole last field: the Nexus 5X row above does not match the Nexus 5, nor a newer Mali the Mali-400 profile.
+                ("LGE Nexus 5", "Mali-T760", "LGE Nexus 5", "Generic phone"),
             };
             foreach (var (model, gpu, market, profile) in cases)
             {
@@ -199,6 +201,13 @@ namespace Game.Tests
                 Assert.Equal(profile, setup.actualDevice.name);
                 UnityEngine.Object.Destroy(setup.gameObject);
             }
+
+            // A profile with custom quality settings gets its quality level, then those settings over it.
+            FDeviceInfo custom = Scenes.DeviceProfiles()[0];
+            custom.hasCustomQualitySettings = true;
+            custom.customQualitySettingsInfo.shadowDistance = 25f;
+            new GameObject("DeviceSetup").AddComponent<FDeviceSetup_android>().ConfigureForDevice(custom);
+            Assert.Equal((5, 25f), (QualitySettings.GetQualityLevel(), QualitySettings.shadowDistance));
         }
 
         [Fact]
@@ -219,6 +228,10 @@ namespace Game.Tests
             metres.ReportProgress(200f);
             metres.Setup();
             Assert.Equal((40, 40f), (gp.GetAchievement("metres").CurrentSteps, metres.actualPercentage));
+            // A shorter run keeps the record, so a longer one sends only its gain: 300 m, 60 points.
+            metres.ReportProgress(100f);
+            metres.ReportProgress(300f);
+            Assert.Equal(60, gp.GetAchievement("metres").CurrentSteps);
         }
     }
 }

@@ -46,6 +46,9 @@ namespace Game.Tests
             AnimationHelpers.GetCurveRange(bump, ref high, ref low, 0.01f);
             Assert.Equal(0.75f, high, 3);
             Assert.Equal(0f, low);
+            high = 0;
+            AnimationHelpers.GetCurveRange(bump, ref high, ref low, 0f);   // a step of 0 still ends
+            Assert.Equal(0.75f, high, 3);
             AnimationHelpers.NormalizeCurveRange(bump, 0.01f);
             Assert.Equal(1f, bump.Evaluate(0.5f), 3);
             AnimationHelpers.FlipCurve(bump, 0.01f);
@@ -99,6 +102,9 @@ namespace Game.Tests
 
             Assert.Equal(new Vector3(2.5f, 0, 0), BallisticsUtils.InstantVelocity(new Vector3(10, 0, 0), 2, 0.5f));
             Near(new Vector3(10 * Mathf.Pow(0.99f, 50), -10, 0), BallisticsUtils.BulletVelocity(new Vector3(10, 0, 0), Physics.gravity, 0.99f, 0.02f, 1f));
+            // The path is the velocity's integral: the dragged 10 m/s covers 0.02 (0.99^50 - 1) / ln 0.99 s, gravity drops it 5 m.
+            Near(new Vector3(1 + 10 * 0.02f * (Mathf.Pow(0.99f, 50) - 1) / (float)System.Math.Log(0.99), -5, 0),
+                BallisticsUtils.BulletPosition(new Vector3(1, 0, 0), new Vector3(10, 0, 0), Physics.gravity, 0.99f, 0.02f, 1f));
             Near(new Vector3(20, 0, 2), BallisticsUtils.InterceptDirection(new Vector3(1, 0, 0), new Vector3(21, 0, 0), new Vector3(0, 0, 4), 40));
             Near(new Vector3(21, 0, 2), BallisticsUtils.InterceptPosition(new Vector3(1, 0, 0), new Vector3(21, 0, 0), new Vector3(0, 0, 4), 40));
         }
@@ -122,6 +128,19 @@ namespace Game.Tests
             Time.timeScale = 1f;
             EngineHost.Run(0.6f);
             Assert.Equal(new[] { "real", "game" }, done);
+        }
+
+        [Fact]
+        public void FMonoToolsIsFoundBeforeItsAwakeRuns()
+        {
+            bool fired = false;
+            using (EngineHost.Loading())
+            {
+                new GameObject("FMonoTools", typeof(FMonoTools));
+                FMonoTools.FInvoke(() => fired = true, 0.1f);   // as another object's Awake may, before this one's
+            }
+            EngineHost.Run(0.2f);
+            Assert.True(fired);
         }
 
         [Fact]
@@ -221,6 +240,13 @@ namespace Game.Tests
             Assert.Equal(FGameDB.DataParseResult.DataUpdated, info.TryParse("<r><v>2</v><o n=\"coins\">60</o></r>"));
             Assert.Equal(("2", 60, 1.5f, "Moat"), (info.Version, info.GetInt("coins"), info.GetFloat("speed"), info.GetString("title")));
             Assert.Equal((int.MaxValue, 7, -1f, "none"), (info.GetInt("title"), info.GetInt("lives", 7), info.GetFloat("gravity", -1f), info.GetString("news", "none")));
+            // The server's dot-decimal floats read the same on a phone set to a comma-decimal locale.
+            var commaDecimal = (System.Globalization.CultureInfo)System.Globalization.CultureInfo.InvariantCulture.Clone();
+            (commaDecimal.NumberFormat.NumberDecimalSeparator, commaDecimal.NumberFormat.NumberGroupSeparator) = (",", ".");
+            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = commaDecimal;
+            try { Assert.Equal(1.5f, info.GetFloat("speed")); }
+            finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
 
             var ads = new List<DBAdInfo> { new DBAdInfo { priority = 3, linkURL = "c" }, null, new DBAdInfo { priority = 1, linkURL = "a" }, new DBAdInfo() };
             ads.Sort();
