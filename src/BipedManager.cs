@@ -26,7 +26,7 @@ public class BipedManager : MonoBehaviour
 			{
 				characters[i].biped.anim.animatePhysics = false;
 			}
-			else if (!(characters[i].biped.hasAnimatorWithValidHumanAvatar))
+			else if (characters[i].biped.hasAnimatorWithValidHumanAvatar)
 			{
 				characters[i].biped.animator.animatePhysics = false;
 			}

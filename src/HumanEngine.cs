@@ -165,9 +165,9 @@ public class HumanEngine : MonoBehaviour {
         Invoke("ResetKnight", 3f);
     }
 
-    [ContextMenu("ResetKnight")]
     void OgreTalk() { ogreTalkController.Music(); }
 
+    [ContextMenu("ResetKnight")]
     public void ResetKnight() {
         knight.ResetKnight(knightPosition, false);
         knight.thisAnimator.SetBool("Running", true);

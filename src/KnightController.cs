@@ -744,9 +744,10 @@ public class KnightController : MonoBehaviour
 		case KnightState.KnockedDown:
 			// Waits for both the knock-down time and a near-still ragdoll; if it keeps moving,
 			// getting up waits too.
-			if (bipedRagdoll.ragdoll != null && Time.realtimeSinceStartup > knockDownUpTime)
+			// A knight without a biped waits on its own body.
+			if ((bipedRagdoll == null || bipedRagdoll.ragdoll != null) && Time.realtimeSinceStartup > knockDownUpTime)
 			{
-				if (bipedRagdoll.ragdoll.rigidbody.velocity.magnitude < 0.2f)
+				if ((bipedRagdoll != null ? bipedRagdoll.ragdoll.rigidbody : thisRigidbody).velocity.magnitude < 0.2f)
 				{
 					GetUp();
 				}

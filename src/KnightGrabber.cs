@@ -35,13 +35,14 @@ public class KnightGrabber : MonoBehaviour
 	Vector3 mPos;
 	
 
-	public void FixedUpdate( ){
+	public void Update( ){
 
 		if(aCamera == null){
 			aCamera = Camera.main;
 			}
 
-		// Once a grab starts, clicks are ignored until Toss clears dragging.
+		// Read each frame, so no press or release falls between physics steps. Once a grab
+		// starts, clicks are ignored until Toss clears dragging.
 		if(!dragging){
 		
 		if(Input.GetMouseButtonDown(0))
@@ -62,11 +63,11 @@ public class KnightGrabber : MonoBehaviour
 						dragging = true;
 						oldMouse = Input.mousePosition;
 						
-							screenPoint = Camera.main.WorldToScreenPoint(tgtRigidbody.transform.position);
+							screenPoint = aCamera.WorldToScreenPoint(tgtRigidbody.transform.position);
 
 						// Offset keeps the grab point under the cursor at the knight's screen
 						// depth, so the body does not snap its center to the mouse.
-						offset = tgtRigidbody.transform.position - Camera.main.ScreenToWorldPoint(
+						offset = tgtRigidbody.transform.position - aCamera.ScreenToWorldPoint(
 							new Vector3(Input.mousePosition.x, Input.mousePosition.y, screenPoint.z));
 					}
 				}
@@ -89,7 +90,7 @@ public class KnightGrabber : MonoBehaviour
 
 		Vector3 curScreenPoint = new Vector3(Input.mousePosition.x, Input.mousePosition.y, screenPoint.z);
 
-		Vector3 curPosition = Camera.main.ScreenToWorldPoint(curScreenPoint) + offset;
+		Vector3 curPosition = aCamera.ScreenToWorldPoint(curScreenPoint) + offset;
 		
 		if(tgtRigidbody != null){
 			tgtRigidbody.MovePosition(curPosition );

@@ -42,7 +42,8 @@ public class KnightHitController : MonoBehaviour {
 				InputBegunOnPlayer = true;
 			}
 		}else if (Input.GetMouseButtonUp(0) && InputBegunOnPlayer) {
-
+			// One strike a press, also where touches drive the mouse as well.
+			InputBegunOnPlayer = false;
 
 			
 			Ray ray = mainCamera.ScreenPointToRay(Input.mousePosition);
@@ -56,7 +57,8 @@ public class KnightHitController : MonoBehaviour {
 					}
 				}
 			}
-		}else if (InputBegunOnPlayer){
+		}else if (InputBegunOnPlayer && !Input.GetMouseButton(0)){
+			// A held button keeps the press.
 			InputBegunOnPlayer = false;
 		} 
 	}
@@ -86,7 +88,8 @@ public class KnightHitController : MonoBehaviour {
 					}
 				}
 				}
-		}else{
+		}else if (Input.touchCount > 0 || !Input.GetMouseButton(0)){
+			// With no touch, a held mouse press keeps the flag.
 			InputBegunOnPlayer = false;
 		}
 	

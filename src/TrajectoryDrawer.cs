@@ -139,7 +139,7 @@ public class TrajectoryDrawer : MonoBehaviour {
 				lineRenderer.SetPosition(i, vVertices[i]);
 			}
 		} else {
-			ResetTrajectory();
+			lineRenderer.SetVertexCount(0);
 		}
 
 		if (lineMaterial != null) {

@@ -31,6 +31,7 @@ namespace UnityEngine
         public static int touchCount { get { return touches.Length; } }
         public static Touch GetTouch(int index) { return touches[index]; }
         public static Vector3 mousePosition { get { Touch[] t = touches; if (t.Length > 0) lastMouse = t[0].position; return lastMouse; } }
+        public static bool GetMouseButton(int button) { return button == 0 && touches.Any(t => t.fingerId == 0 && t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled); }
         public static bool GetMouseButtonDown(int button) { return button == 0 && touches.Any(t => t.fingerId == 0 && t.phase == TouchPhase.Began); }
         public static bool GetMouseButtonUp(int button) { return button == 0 && touches.Any(t => t.fingerId == 0 && (t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled)); }
         public static bool GetKey(KeyCode key) { return keys.Contains(key); }

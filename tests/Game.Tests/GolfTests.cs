@@ -184,6 +184,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AKnightWithoutABipedGetsUpOnceItLies()
+        {
+            NewSession();
+            Knight.bipedRagdoll = null;
+            Launch();
+            Do("stop " + KnightName + " 0 0 18", "enter Ground " + KnightName, "wait 4");
+            Assert.Equal(State.OnGround, Knight.currentState);
+        }
+
+        [Fact]
         public void ALowerScoreKeepsTheLocalBest()
         {
             NewSession();

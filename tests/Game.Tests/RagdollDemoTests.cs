@@ -142,6 +142,7 @@ namespace Game.Tests
             MainCamera();
             GameObject knight = Prefab("Bipeds/Knight", () => MakeBiped("Knight", false));
             GameObject ogre = Prefab("Bipeds/Ogre", () => MakeBiped("Ogre", true));
+            ogre.GetComponent<Animator>().animatePhysics = true;
             var manager = new GameObject("Manager").AddComponent<BipedManager>();
             manager.prefabs = new[] { knight.GetComponent<CharacterHealth>(), ogre.GetComponent<CharacterHealth>() };
             GUI.ClearDrawn();
@@ -149,7 +150,7 @@ namespace Game.Tests
             CharacterHealth[] bipeds = Object.FindObjectsOfType<CharacterHealth>().OrderBy(c => c.transform.position.x).ToArray();
             Assert.Equal(new[] { "Knight(Clone)", "Ogre(Clone)" }, bipeds.Select(b => b.name));
             Assert.Equal(new[] { -0.5f, 0.5f }, bipeds.Select(b => b.transform.position.x));
-            Assert.False(bipeds[0].GetComponent<Animation>().animatePhysics);
+            Assert.False(bipeds[0].GetComponent<Animation>().animatePhysics || bipeds[1].GetComponent<Animator>().animatePhysics);
             Assert.Equal(new[] { "Knight(Clone): 100%", "Ogre(Clone): 100%" }, GUI.drawn.Select(d => d.Key).Distinct());
 
             CharacterHealth dead = bipeds[1];
