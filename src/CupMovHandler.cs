@@ -80,11 +80,14 @@ public class CupMovHandler : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Clearing started lets the spill play again after a reset.
+	/// Clearing started, the pending stop and the spent trigger lets the spill play again after a reset.
 	/// </summary>
 	public void myReset()
 	{
 		started = false;
+		CancelInvoke("StopGFX");
+		if(waterTrigger)
+			waterTrigger.SetActive(true);
 		transform.position = start_pos;
 		transform.rotation = start_rot;	
 		

@@ -147,9 +147,8 @@ public class DoublePortalAnimator : MonoBehaviour
 		Transform tgtPos = animationPoints[GetPrevPosId(dPos)];
 		Transform nextPos = animationPoints[GetTgtPosId(dPos)];
 		
-		// Slerp treats the positions as vectors from the origin, so the path bends around the
-		// world origin instead of running straight.
-		Vector3 portalPos = Vector3.Slerp(tgtPos.position,nextPos.position,GetLocalDeltaPosition(dPos));
+		// Runs straight from one point to the next.
+		Vector3 portalPos = Vector3.Lerp(tgtPos.position,nextPos.position,GetLocalDeltaPosition(dPos));
 		
 		return portalPos;
 	}

@@ -74,7 +74,7 @@ public class ForkRain : MonoBehaviour
 		for(int i = 0; i < objects.Length; i++)
 		{
 			// Stops at the first null entry, leaving the later objects as they were.
-			if(objects[i].gameObject == null) return;
+			if(objects[i] == null) return;
 			objects[i].rigidbody.useGravity = false;
 			objects[i].transform.rotation = original_rot;
 			Vector3 rndPos = new Vector3(Random.Range(min_pos_offset.x,max_pos_offset.x),

@@ -30,9 +30,11 @@ public class KettleOpener : MonoBehaviour
     }
 
     /// <summary>
-    /// Called on every level reset; also re-enables balances_scales, which Open never disables.
+    /// Called on every level reset; drops the pending points and camera return, and also re-enables
+    /// balances_scales, which Open never disables.
     /// </summary>
     public void Reset() {
+        CancelInvoke();
         kettleCap.SetActive(true);
         rope.SetActive(true);
         completitionTrigger.SetActive(false);

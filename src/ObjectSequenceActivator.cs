@@ -22,7 +22,8 @@ public class ObjectSequenceActivator : MonoBehaviour {
 
    public void StartSequence()
     {
-        // Restarting rewinds to the first object; already active objects stay active.
+        // Restarting rewinds to the first object and drops the running chain; already active objects stay active.
+        CancelInvoke("ActivateObject");
         cObjectId = 0;
         ActivateObject();
     }

@@ -177,13 +177,13 @@ public class Portal : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Stops coroutines and the pending close first, otherwise a running ClosePortal would keep
-	/// shrinking the restored graphic.
+	/// Stops coroutines and the pending camera move, teleport and close first, otherwise they would
+	/// move the camera and the knight, or keep shrinking the restored graphic.
 	/// </summary>
 	void myReset() //reset when GameLevel reset
 	{
 		StopAllCoroutines();
-		CancelInvoke("FinalClosing");
+		CancelInvoke();
 		
 		// With handleAnimator, the DoublePortalAnimator drives the transform, so the snapshot is
 		// not reapplied.
@@ -236,7 +236,7 @@ public class Portal : MonoBehaviour
 	{
 		if(!needsResetOnPlayerDeath)
 			return;
-		CancelInvoke("FinalClosing");
+		CancelInvoke();
 		StopAllCoroutines();
 		
 		if(!handleAnimator)

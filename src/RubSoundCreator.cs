@@ -57,6 +57,7 @@ public class RubSoundCreator : MonoBehaviour
     void OnCollisionEnter(Collision other) 
 	{	
 		colliding = true;
+		exittime = Mathf.Infinity; // no exit since this contact began
 		magnitude = other.relativeVelocity.magnitude;
 	}
 		

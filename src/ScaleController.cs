@@ -164,14 +164,14 @@ public class ScaleController : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Restores the dish and harm rotations captured in Initialize when the level resets.
+	/// Restores the harm rotation, then the dishes' world rotations captured in Initialize, when the level resets.
 	/// </summary>
 	void Reset()
 	{
+		harm.localRotation = harmStartRot;
 		for(int i=0; i<dishes.Length; i++)
 		{
-			dishes[i].localRotation = startRots[i];
+			dishes[i].rotation = startRots[i];
 		}
-		harm.localRotation = harmStartRot;
 	}
 }

@@ -145,6 +145,9 @@ public class SharkAi : MonoBehaviour {
 						animationC.Play("FastSwim");
 					}				
 			}
+		}else{
+			// No target (a reset or its loss before or during the attack): back to the patrol.
+			currentState=SharkState.Patrolling;
 		}
 		
 	}
@@ -152,7 +155,7 @@ public class SharkAi : MonoBehaviour {
 	public void AttackTarget(GameObject tgt){
 		currentAttackTarget=tgt.transform;
 		// The target is stored now, but the Attacking state only begins 1.2 s later. A reset in
-		// between clears the target, and Attacking then does nothing.
+		// between clears the target, and Attacking then returns to the patrol.
 		Invoke("AttackTargetSte2",1.2f);
 	}
 	

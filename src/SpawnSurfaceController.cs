@@ -57,7 +57,7 @@ public class SpawnSurfaceController : FTrigger
 	}
 	
 	public Transform GetClosestSpawnPosition(Vector3 wPos){
-		if(safeSpawnTransform!=null){
+		if(safeSpawnTransform!=null && safeSpawnTransform.Length>0){
 			int id=0;
 			// Inactive spawn points are skipped. If all are inactive, or none is within 9999
 			// units, index 0 is returned anyway.

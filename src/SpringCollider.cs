@@ -18,9 +18,9 @@ public class SpringCollider:MonoBehaviour{
 			Debug.Log("SpringCollider OnCollisionEnter "+other.gameObject.name);
 			if(rb!=null){
 				// Pushes along the velocity reflected off the contact normal, with only the
-				// direction kept. It is applied as a relative force, in the body's local axes.
+				// direction kept. Both are in world space, so it is applied as a world force.
 				Vector3 externalForceVector=Vector3.Reflect(rb.velocity, other.contacts[0].normal);
-				rb.AddRelativeForce(externalForceVector.normalized*springPower);
+				rb.AddForce(externalForceVector.normalized*springPower);
 				Debug.Log("SpringCollider OnCollisionEnter POWER VECTOR = "+externalForceVector.normalized*springPower );
 				
 				

@@ -53,6 +53,9 @@ public class TwinklingLight : MonoBehaviour {
 		tgtLight.intensity = intensityRange.x + (intensityRange.y-intensityRange.x)*cLightDelta;
 
 		tgtColor = Color.Lerp(color1, color2, cLightDelta);
+		if (color1 != color2) {
+			tgtLight.color = tgtColor;
+		}
 	}
 
 	public void Toggle (bool st) {

@@ -112,6 +112,7 @@ namespace UnityEngine
     public sealed class Light : Behaviour
     {
         public float intensity { get; set; } = 1f;
+        public Color color { get; set; } = Color.white;
     }
 
     public sealed class Projector : Behaviour
