@@ -31,6 +31,9 @@ public class BasePanel : MonoBehaviour
 		coroutineHalt = true;
 		yield return null;
 		yield return null;
+		// A show since the hide keeps the panel up.
+		if (shown)
+			yield break;
 		StopAllCoroutines();
 		gameObject.SetActive(false);
 	}
@@ -88,8 +91,8 @@ public class BasePanel : MonoBehaviour
 		if(!timeIsPerStep)
 		{	
 			// Integer division: vl 100, startValue 0 and step 10 give 10 steps, so a 1 s time
-			// means 0.1 s per step. A difference below step divides by zero.
-			tC = time / (toAnimateValue / step);
+			// means 0.1 s per step. A difference below step is one step.
+			tC = time / Mathf.Max(1, toAnimateValue / step);
 		}
 		else
 		{

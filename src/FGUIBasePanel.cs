@@ -67,8 +67,9 @@ public class FGUIBasePanel : MonoBehaviour {
 	public virtual void ShowPanel()
 	{
 		Debug.Log ("ShowPanel " + gameObject.name + " shown " + shown);
-		// A second show while shown does nothing, so sounds and tweens are not repeated.
-		if (shown)
+		// A second show while shown does nothing, so sounds and tweens are not repeated; a show
+		// during a hide reopens the panel.
+		if (shown && !hiding)
 			return;
 
 		if(!string.IsNullOrEmpty(guiSoundName))

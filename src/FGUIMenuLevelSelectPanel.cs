@@ -43,6 +43,7 @@ public class FGUIMenuLevelSelectPanel : FGUIBasePanel {
 	{
 		levels = lvls;
 		ShowPanel ();
+		startDisplayedLevelId = 0;
 		UpdatePage ();
 		if (PlayerPrefs.HasKey ("LastLevel")) {
 			selectedLevelId = PlayerPrefs.GetInt ("LastLevel");
@@ -60,7 +61,6 @@ public class FGUIMenuLevelSelectPanel : FGUIBasePanel {
 				levelButtons[i].Selected();
 			}
 		}
-		startDisplayedLevelId = 0;
 		RefreshLevelButtons ();
 	}
 

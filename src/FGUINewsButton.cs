@@ -42,7 +42,9 @@ public class FGUINewsButton : MonoBehaviour {
 			yield return null;
 		}
 		
-		Texture2D txt = www.texture;
+		// A failed request still gives a placeholder texture, so its error decides.
+		Texture2D txt = string.IsNullOrEmpty(www.error) ? www.texture : null;
+		www.Dispose();
 		
 		if (txt != null) {
 			if(hasToSave)

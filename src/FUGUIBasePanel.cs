@@ -203,13 +203,7 @@ public class FUGUIBasePanel : MonoBehaviour {
         }
 
 
-        // guiSoundName_hide plays on show. guiSoundName plays here only when soundOnlyOnShow is
-        // false.
-        if (!string.IsNullOrEmpty(guiSoundName_hide))
-        {
-            GuiSoundController.PlayClip(guiSoundName_hide);
-        }
-        else if (!string.IsNullOrEmpty(guiSoundName) && !soundOnlyOnShow)
+        if (!string.IsNullOrEmpty(guiSoundName))
         {
             GuiSoundController.PlayClip(guiSoundName);
         }
@@ -306,7 +300,13 @@ public class FUGUIBasePanel : MonoBehaviour {
             return;
         }
 
-        if (!string.IsNullOrEmpty(guiSoundName))
+        // guiSoundName_hide plays on hide. guiSoundName plays here only when soundOnlyOnShow is
+        // false.
+        if (!string.IsNullOrEmpty(guiSoundName_hide))
+        {
+            GuiSoundController.PlayClip(guiSoundName_hide);
+        }
+        else if (!string.IsNullOrEmpty(guiSoundName) && !soundOnlyOnShow)
         {
             GuiSoundController.PlayClip(guiSoundName);
         }

@@ -111,6 +111,14 @@ public class GameGUIController : GUIController
 		gameObject.SetActive(st);
 	}
 
+	void OnDisable()
+	{
+		// A fade cut short by the deactivation ends here, so later fades still run.
+		fading = false;
+		if (fadeImage != null)
+			fadeImage.gameObject.SetActive(false);
+	}
+
 	public void ToggleGameGUI(bool st)
 	{
 		if (st)
@@ -157,9 +165,11 @@ public class GameGUIController : GUIController
 		}
 
 
+		// The clones' whole objects go, wherever they are parented.
 		for (int i = 0; i < centralScoreDisplayPool.Length; i++)
 		{
-			GameObject.Destroy(centralScoreDisplayPool[i]);
+			if (centralScoreDisplayPool[i] != null)
+				GameObject.Destroy(centralScoreDisplayPool[i].gameObject);
 		}
 
 		centralScoreDisplayPool = null;
@@ -343,6 +353,7 @@ public class GameGUIController : GUIController
 		while (Time.realtimeSinceStartup < endTime)
 		{
 			mainDisplay.transform.localScale = mainDisplayTweenInfo.scale;
+			mainDisplay.transform.position = mainDisplayTweenInfo.position;
 			
 			tmpDisplayColor.a = mainDisplayTweenInfo.alpha;
 			mainDisplay.color = tmpDisplayColor;

@@ -222,9 +222,9 @@ public class GolfCourseEndPanel : FUGUIBasePanel
 
 		if (!timeIsPerStep)
 		{
-			// The total time is split over the number of steps. The integer division means a range
-			// smaller than step divides by zero.
-			tC = time / (toAnimateValue / step);
+			// The total time is split over the number of steps; a range smaller than step is one
+			// step.
+			tC = time / Mathf.Max(1, toAnimateValue / step);
 		}else{
 			tC = time;
 		}

@@ -93,6 +93,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APanelPlaysItsShowSoundOnOpeningAndItsHideSoundOnClosing()
+        {
+            Boot();
+            MenuGUIController.instance.settingsPanel.guiSoundName = "Harp";
+            MenuGUIController.instance.settingsPanel.guiSoundName_hide = "HintClose";
+            Do("click Close", "click Settings");
+            Assert.NotNull(Playing("Harp"));
+            Assert.Null(Playing("HintClose"));
+            Do("click Back");
+            Assert.NotNull(Playing("HintClose"));
+        }
+
+        [Fact]
         public void TheOgresAmbientSoundsPlayOnTheirPooledSources()
         {
             Boot();

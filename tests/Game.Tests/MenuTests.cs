@@ -151,5 +151,23 @@ namespace Game.Tests
             Assert.Contains("Resume: Resume", Screen);
             Assert.Contains("LocalBest: 1200", Screen);
         }
+
+        [Fact]
+        public void ALevelSelectReopensOnItsFirstPage()
+        {
+            Boot();
+            Do("click Close");
+            FGUIMenuLevelSelectPanel levels = MenuGUIController.instance.dartsLevelSelectPanel;
+            var six = new GameController.LevelInfo[6];
+            for (int i = 0; i < six.Length; i++) six[i] = new GameController.LevelInfo { name = "Level " + i, id = i, noLock = true };
+            levels.ShowPanel(six);
+            Do("click NextPage");
+            Assert.Same(six[4], levels.levelButtons[0].aLevel);
+            levels.HidePanel();
+            levels.ShowPanel(six);
+            Assert.Same(six[0], levels.levelButtons[0].aLevel);
+            Do("click NextPage");
+            Assert.Same(six[4], levels.levelButtons[0].aLevel);
+        }
     }
 }

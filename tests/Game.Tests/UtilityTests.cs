@@ -291,6 +291,22 @@ namespace Game.Tests
             Assert.True(panel.gameObject.activeSelf);
             EngineHost.Step();
             Assert.False(panel.gameObject.activeSelf || panel.shown);
+
+            // Shown again before the hide ends, it stays up; a count smaller than its step still ends, in one step.
+            panel.ShowPanel();
+            panel.HidePanel();
+            EngineHost.Step();
+            panel.ShowPanel();
+            EngineHost.Run(0.1f);
+            Assert.True(panel.gameObject.activeSelf && panel.shown);
+            bool counted = false;
+            panel.StartCoroutine(panel.AnimateScoreTextStep(5, 10, steps, 0.5f, false, 0, () => counted = true));
+            var end = new GameObject("CourseEnd", typeof(GolfCourseEndPanel)).GetComponent<GolfCourseEndPanel>();
+            bool endCounted = false;
+            end.StartCoroutine(end.AnimateScoreTextStep(5, 10, score, 0.5f, false, 0, () => endCounted = true));
+            EngineHost.Run(1f);
+            Assert.True(counted && endCounted);
+            Assert.Equal(("5", "5"), (steps.text, score.text));
         }
         #endregion
 
@@ -314,6 +330,21 @@ namespace Game.Tests
             window.Cancel();
             Assert.Equal(1, answer);
             Assert.False(window.gameObject.activeSelf || window.shown);
+        }
+        #endregion
+
+        #region FGUIBasePanel.cs
+        [Fact]
+        public void FGUIBasePanelShownAgainDuringItsHideStaysShown()
+        {
+            var panel = new GameObject("Dialog", typeof(EasyTween), typeof(FGUIBasePanel)).GetComponent<FGUIBasePanel>();
+            panel.inOutTweens = new[] { panel.GetComponent<EasyTween>() };
+            panel.requiredHideEvents = 1;
+            panel.ShowPanel();
+            panel.HidePanel();
+            panel.ShowPanel();
+            panel.AddEndEvent();   // the close tween's end, as its end event reports it
+            Assert.True(panel.shown && panel.gameObject.activeSelf);
         }
         #endregion
 
