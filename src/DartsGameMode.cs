@@ -177,9 +177,10 @@ public class DartsGameMode : MonoBehaviour
         GameGUIController.instance.mainGameGUIPanel.dartLaunchGUI.gameObject.SetActive(true);
         if (this.knightTossMode)
             {
-            // These static events are added without removing first, so each call in toss mode adds
-            // one more subscription until OnDestroy.
+            // Removed before added as well, so a retry keeps one subscription each.
+            MainController.onPlayerKilled -= new Action<KnightController>(this.KnightKilled);
             MainController.onPlayerKilled += new Action<KnightController>(this.KnightKilled);
+            MainController.onKnightInWater -= new Action<KnightController>(this.KnightInWater);
             MainController.onKnightInWater += new Action<KnightController>(this.KnightInWater);
             this.tossModeLifes = this.tossModeStartLifes;
             GameGUIController.instance.mainGameGUIPanel.knightLifesRoot.gameObject.SetActive(true);

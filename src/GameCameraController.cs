@@ -193,9 +193,9 @@ public class GameCameraController:MonoBehaviour
 			{
 				// The clipper uses raycasts, so it runs every renderClipperRate seconds (0.2 gives
 				// 5 times a second) rather than every frame.
-				if( Time.time > nextRenderClipperTime )
+				if( Time.unscaledTime > nextRenderClipperTime )
 				{
-					nextRenderClipperTime = Time.time + renderClipperRate;
+					nextRenderClipperTime = Time.unscaledTime + renderClipperRate;
 					RendererClipper();
 				}
 			}
@@ -210,9 +210,11 @@ public class GameCameraController:MonoBehaviour
 				}	
 			}				
 			
-			// The modes only set targetPosition; this is the one place the camera moves toward it,
-			// capped at actualPositionLerpSpeed units per second.
-			transform.position = Vector3.MoveTowards(transform.position, targetPosition, actualPositionLerpSpeed * Time.unscaledDeltaTime);
+			// The orbit and look-at modes only set targetPosition; this is the one place the camera
+			// moves toward it, capped at actualPositionLerpSpeed units per second. The follow modes
+			// place the camera themselves.
+			if( !follow )
+				transform.position = Vector3.MoveTowards(transform.position, targetPosition, actualPositionLerpSpeed * Time.unscaledDeltaTime);
 		}		
 	}
 	

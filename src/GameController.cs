@@ -1327,8 +1327,8 @@ public class GameController : MonoBehaviour
         levelMode.saveString = currentLevelInfo.saveName;
 
 
-        MainController.gameCamera.transform.position = dartsCameraPosition.position;
-        MainController.gameCamera.transform.rotation = dartsCameraPosition.rotation;
+        MainController.gameCamera.transform.position = knightToss_CameraPosition.position;
+        MainController.gameCamera.transform.rotation = knightToss_CameraPosition.rotation;
 
         tmpSafeSurfaceSpawnPosition = null;
         currentSafeSurfaceSpawnPosition = null;
@@ -1389,8 +1389,9 @@ public class GameController : MonoBehaviour
 
         tgtTimeScale = tgtTS;
 
+        // Started by name, so ForceTimeScale can stop it by name.
         if (!lerpingTime)
-            StartCoroutine(LerpTimeScale_CO(tgtTimeScale));
+            StartCoroutine("LerpTimeScale_CO", tgtTimeScale);
     }
 
     IEnumerator LerpTimeScale_CO(float tgtTS)
@@ -1400,7 +1401,9 @@ public class GameController : MonoBehaviour
         lerpingTime = true;
         while (Time.timeScale != tgtTimeScale)
         {
-            Time.timeScale = Mathf.MoveTowards(Time.timeScale, tgtTimeScale, Time.unscaledDeltaTime * timeScaleLerpSpeed * tsLerpM);
+            // A pause holds the lerp; it goes on from the restored scale once the game resumes.
+            if (!gamePaused)
+                Time.timeScale = Mathf.MoveTowards(Time.timeScale, tgtTimeScale, Time.unscaledDeltaTime * timeScaleLerpSpeed * tsLerpM);
             yield return null;
         }
         lerpingTime = false;

@@ -123,13 +123,13 @@ public class GameLevel : MonoBehaviour {
 			Debug.Log("GameLevel- On Enable!!! -- firstlevelstep is null!!!");
 		}
 
+		// EndGame runs before StartLevel, so gameStarted is false and earlier invokes are cancelled,
+		// and the timers StartLevel schedules with startLevelOnAwake stay.
+		EndGame();
+
 		if(startLevelOnAwake){
 			StartLevel();
 		}
-
-		// EndGame runs after StartLevel. Even with startLevelOnAwake, gameStarted is false and
-		// pending invokes are cancelled, so the game starts only after the intro or a later start.
-		EndGame();
 
 
 		if(GameController.instance.fxPro){
@@ -516,7 +516,9 @@ public class GameLevel : MonoBehaviour {
 		validGolfLaunch = false;
 		GameGUIController.instance.SetScoreBarValue(actualScore);
 		
-		CancelInvoke();
+		// Before the game starts, the knight's first reset leaves the start timers StartLevel set.
+		if(gameStarted)
+			CancelInvoke();
 		
 		GameGUIController.instance.mainGameGUIPanel.launchGUIRoot.gameObject.SetActive(true);
 		GameGUIController.instance.mainGameGUIPanel.inFlightGUI.HidePanel();
@@ -811,8 +813,7 @@ public class GameLevel : MonoBehaviour {
 			// Rays step from the landing point toward the start position, on the horizontal plane
 			// only. The first usable PlayGround hit wins.
 			for(int i=0; i < launchPosSteps; i++){
-				// The ray is built before rayOrigin is moved, so each cast uses the origin from
-				// the step before. The first two casts both start above the landing point.
+				// Each cast starts above this step's point: the first above the landing point.
 				Ray launchPosRay = new Ray(rayOrigin, Vector3.down);
 				RaycastHit lpHit = new RaycastHit();
 				
@@ -820,6 +821,7 @@ public class GameLevel : MonoBehaviour {
 				dirPos.y = 0;
 				rayOrigin = lastLandPosition + dirPos.normalized * (launchPosStepDist*i);
 				rayOrigin.y+=launchRayUpDist;
+				launchPosRay.origin = rayOrigin;
 
 				Debug.DrawRay(rayOrigin,Vector3.down*10f,Color.red,10);
 				
@@ -1214,7 +1216,8 @@ public class GameLevel : MonoBehaviour {
 	//BIRD EYE VIEW
 
 	public void PlayerBirdEyeViewCameraAnimation(){
-		if(introPathRoot != null){
+		// The flyover needs the intro's camera spline mover.
+		if(introPathRoot != null && introCameraSplineMover != null){
 			inBirdEyeViewMode = true;
 			introPathRoot.SetActive(true);
 			

@@ -505,6 +505,7 @@ public class TutorialController : MonoBehaviour
         // Completion is saved as soon as the third spoon is chosen, before the closing hints have
         // shown.
         if (tutorial_step == 7 && MainController.launchController.currentSpoon.name == "Spoon_3") {
+            CancelInvoke ("SpoonButton");
             red_arrow4.gameObject.SetActive(false);
             animate = false;
             StartCoroutine ("AnimateCheckMark");

@@ -112,6 +112,16 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ATossLevelLoadsWithTheCameraOnTheTossSpot()
+        {
+            Boot();
+            Transform spot = GameController.instance.knightToss_CameraPosition;
+            spot.position = new Vector3(0f, 6f, -8f);
+            Do("click Close", "click Toss", "click Level1", "click Play");
+            Assert.Equal(spot.position, Camera.main.transform.position);
+        }
+
+        [Fact]
         public void EachLevelKeepsItsOwnBestAndTopScore()
         {
             Play("Darts", "Level1", "OnePlayer");

@@ -184,6 +184,38 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void WithoutAnIntroFlyoverALevelStartingOnEnableStartsAfterItsWaitAndHasNoBirdEyeView()
+        {
+            NewSession();
+            GameLevel level = Level;
+            Object.Destroy(level.introCameraSplineMover);
+            level.introCameraSplineMover = null;
+            Do("click BirdEye");
+            Assert.False(GameGUIController.instance.birdEyeGUI.shown);
+            Assert.Contains("BirdEye: Bird's eye", Screen);
+
+            level.startLevelOnAwake = true;
+            level.startWaitTime = 1f;
+            level.gameObject.SetActive(false);
+            level.gameObject.SetActive(true);
+            Assert.False(level.gameStarted);
+            Do("wait 1.5");
+            Assert.True(level.gameStarted);
+        }
+
+        [Fact]
+        public void APauseHoldsTheTimeScaleWhileItEasesBack()
+        {
+            NewSession();
+            Game.ForceTimeScale(0.2f);
+            Game.LerpTimeScale(1f);
+            Do("click Pause", "wait 1");
+            Assert.Equal(0f, Time.timeScale);
+            Do("click Resume", "wait 3");
+            Assert.Equal(1f, Time.timeScale);
+        }
+
+        [Fact]
         public void AKnightWithoutABipedGetsUpOnceItLies()
         {
             NewSession();

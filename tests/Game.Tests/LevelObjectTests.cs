@@ -148,6 +148,20 @@ namespace Game.Tests
         }
         #endregion
 
+        #region GameCameraController.cs
+        [Fact]
+        public void AFollowingCameraStaysBehindItsTarget()
+        {
+            var camera = new GameObject("Camera", typeof(Camera)).AddComponent<GameCameraController>();
+            camera.follow = true;
+            camera.ToggleSimpleLookAtMode(false);   // as a level does, at the general speed
+            camera.target = new GameObject("Knight").transform;
+            camera.target.position = new Vector3(0f, 0f, 100f);
+            EngineHost.Run(2f);
+            Assert.Equal(90f, camera.transform.position.z, 2);
+        }
+        #endregion
+
         #region DoublePortalAnimator.cs
         [Fact]
         public void PortalsRunStraightBetweenPointsAwayFromTheOrigin()
