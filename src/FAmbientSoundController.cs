@@ -54,7 +54,7 @@ public class FAmbientSoundController : MonoBehaviour
                 audio_sources[i].refVolume = sound.volume;
                 audio_sources[i].source.clip = sound.clip;
                 audio_sources[i].source.loop = sound.loop;
-                audio_sources[i].source.panLevel = sound.pan;
+                audio_sources[i].source.pan = sound.pan;
                 audio_sources[i].source.pitch = sound.pitch;
                 if (sound.clip != null)
                     audio_sources[i].source.Play();
@@ -75,7 +75,7 @@ public class FAmbientSoundController : MonoBehaviour
                 audio_sources[i].refVolume = sound.volume;
                 audio_sources[i].source.clip = sound.clip;
                 audio_sources[i].source.loop = sound.loop;
-                audio_sources[i].source.panLevel = sound.pan;
+                audio_sources[i].source.pan = sound.pan;
                 
                 if (sound.clip != null)
                     audio_sources[i].source.Play();

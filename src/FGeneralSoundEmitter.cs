@@ -219,6 +219,10 @@ public class FGeneralSoundEmitter : MonoBehaviour {
 	    // This overload always plays at full layer volume.
 	    modValue = 1f;
         audioSource.volume = FMainAudioController.GetLayerPrototype(layer).GetVolume();
+
+        // The random delay is drawn first, as the unload and disable timers count it.
+        if (needs_random_play)
+            play_time = UnityEngine.Random.Range(max_play_time / 2f, max_play_time);
 				
         if (needs_load)
         {
@@ -237,7 +241,6 @@ public class FGeneralSoundEmitter : MonoBehaviour {
             audioSource.Play();
         else
         {
-            play_time = UnityEngine.Random.Range(max_play_time / 2f, max_play_time);
             audioSource.PlayDelayed(play_time);
         }
 	}

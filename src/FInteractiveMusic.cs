@@ -45,6 +45,9 @@ public class FInteractiveMusic : MonoBehaviour {
 		// Waits for the frame on which the current track's measure ends.
 		while(!clips[actualClip].changeable)
 			yield return null;
+		// An earlier request may have reached the last track meanwhile.
+		if((actualClip+1)>=clips.Length)
+			yield break;
 		actualClip++;	
 		audio.Stop();
 		audio.clip = clips[actualClip].audio;
@@ -58,6 +61,9 @@ public class FInteractiveMusic : MonoBehaviour {
 		{
 			while(!clips[actualClip].changeable)
 				yield return null;
+			// An earlier request may have reached the first track meanwhile.
+			if(actualClip==0)
+				yield break;
 			actualClip--;
 			audio.Stop();
 			audio.clip = clips[actualClip].audio;

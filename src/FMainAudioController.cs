@@ -165,7 +165,6 @@ public class FMainAudioController : MonoBehaviour {
 	public static void SetVolume(FAudioLayer ly, float vl)
 	{ 
 		GetLayerPrototype(ly).layerVolume = vl;
-		sharedController.layerPrototypes[(int)ly].layerVolume = vl;
 
 		UpdateVolumes();
 
@@ -300,8 +299,9 @@ public class FMainAudioController : MonoBehaviour {
 			currentaudioSource.clip = props.clip;
 			currentaudioSource.Play ();
 			
-			// The temporary object lives for the clip's length in seconds, then is destroyed.
-			UnityEngine.Object.Destroy (go,props.clip.length);
+			// The temporary object lives for the clip's length at its pitch (half pitch plays twice as
+			// long), then is destroyed.
+			UnityEngine.Object.Destroy (go,props.clip.length / currentaudioSource.pitch);
 		}
 		else
 			Debug.LogError ("PlayClipAtPositionWithCustomProperties props.clip == null");

@@ -132,8 +132,8 @@ public class FMusicController : MonoBehaviour {
 		
 	public void PlayMusic(float delay)
 	{
-			// play_lock drops overlapping requests. It is cleared when PlayCO completes or finds
-			// the playlist finished, and by StopMusic.
+			// play_lock drops overlapping requests. It is cleared when PlayCO completes, ends early
+			// or finds the playlist finished, and by StopMusic.
 			if (play_lock)
 			{
 				return;
@@ -166,15 +166,18 @@ public class FMusicController : MonoBehaviour {
 		}
 		else
 		{
+			play_lock = false;
 			yield break;
 		}
 		if (actual_track == null)
 		{
+			play_lock = false;
 			yield break;
 		}
 		
 		if (track_number == -1)
 		{
+			play_lock = false;
 			yield break;
 		}
 		
@@ -251,7 +254,7 @@ public class FMusicController : MonoBehaviour {
         }
         play_lock = false;
 		audio_source.Stop();
-        if (track_number >= 0 && track_number < playlist.playlist_songs.Length)
+        if (playlist != null && track_number >= 0 && track_number < playlist.playlist_songs.Length)
         {
             if (!playlist.playlist_songs[track_number].always_restart)
             {
@@ -380,7 +383,8 @@ public class FMusicController : MonoBehaviour {
 					
 				act_vol = audio_source.volume;
 			audio_source.volume =  0f;
-			while (audio_source.volume< act_vol && Time.timeScale > 0) {
+			// Lerp only nears act_vol, so the fade ends within 0.01 of it and sets it exactly.
+			while (audio_source.volume< act_vol - 0.01f && Time.timeScale > 0) {
 				audio_source.volume = Mathf.Lerp( audio_source.volume,act_vol, playlist.playlist_songs[track_number].fade_in_speed * FMonoTools.realDeltaTime);
 				yield return null; 
 			}
@@ -472,6 +476,7 @@ public class FMusicController : MonoBehaviour {
 		if (playlist.playlist_songs == null|| track_number < 0 ||track_number >= playlist.playlist_songs.Length)
 		{
 			Debug.LogError ("MusicCOntroller !!! PlayTrackCO  track_number = "+track_number);
+			play_lock = false;
 			yield break;
 		}
         yield return StartCoroutine (LoadTrackAsync (playlist.playlist_songs [track_number]));

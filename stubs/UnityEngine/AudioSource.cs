@@ -11,7 +11,7 @@ namespace UnityEngine
         enum State { Stopped, Playing }
 
         AudioClip clipValue;
-        float volumeValue = 1f, pitchValue = 1f, panLevelValue = 1f;
+        float volumeValue = 1f, pitchValue = 1f, panValue;
         bool loopValue, timeSet;
         State state;
         float anchorPosition, anchorClock;
@@ -37,7 +37,7 @@ namespace UnityEngine
         public float volume { get { return volumeValue; } set { volumeValue = Mathf.Clamp01(value); } }
         public float pitch { get { return pitchValue; } set { Reanchor(); pitchValue = Mathf.Clamp(value, -3f, 3f); } }
         public bool loop { get { return loopValue; } set { Reanchor(); loopValue = value; } }
-        public float panLevel { get { return panLevelValue; } set { panLevelValue = Mathf.Clamp01(value); } }
+        public float pan { get { return panValue; } set { panValue = Mathf.Clamp(value, -1f, 1f); } }
 
         float RawPosition
         {

@@ -144,6 +144,38 @@ namespace Game.Tests
             Assert.All(GuiSoundController._instance.audio_sources, s => Assert.Equal(0.2f, s.volume, 3));
             FMainAudioController.ToggleLayer(FAudioLayer.GUI, false);
             Assert.All(GuiSoundController._instance.audio_sources, s => Assert.Equal(0f, s.volume));
+
+            // Prototypes in another order than the layers' numbers: setting one layer leaves the others.
+            FAudioLayerPrototype[] prototypes = FMainAudioController.sharedController.layerPrototypes;
+            (prototypes[0], prototypes[1]) = (prototypes[1], prototypes[0]);
+            float second = prototypes[0].layerVolume;
+            FMainAudioController.SetVolume(prototypes[1].layer, 0.3f);
+            Assert.Equal((0.3f, second), (prototypes[1].layerVolume, prototypes[0].layerVolume));
+        }
+
+        [Fact]
+        public void ATrackThatFailsToLoadLeavesTheMusicFreeAndAFadeInEndsAtItsVolume()
+        {
+            Boot();
+            FMusicController.instance.playlist.playlist_songs[1].fade_in_speed = 5f;
+            FMusicController.instance.playlist.playlist_songs[0].resource_name = "Missing";
+            Assert.NotNull(WaitFor("MenuReprise"));
+            Do("click Close", "click Settings", "wait 1.5", "set MusicVolume 0.4", "wait 0.5");
+            Assert.Equal(0.4f, Music.volume, 3);
+            Do("wait 2", "click Back", "click Golf", "click Load", "click New", "wait 3");
+            Assert.Contains("Music: GolfTheme", Screen);
+        }
+
+        [Fact]
+        public void AClipPlayedAtAPositionLastsItsLengthAtItsPitch()
+        {
+            Boot();
+            var sound = new FSound { name = "Boing", clip = new AudioClip("Boing", 1f), needs_random_pitch = true, minpitch = 0.5f, maxpitch = 0.5f };
+            FMainAudioController.PlayClipAtPositionWithCustomProperties(new AudioSourceProps(sound, Vector3.zero, FAudioLayer.Effects, 0f));
+            Do("wait 1.5");
+            Assert.NotNull(Playing("Boing"));
+            Do("wait 0.6");
+            Assert.DoesNotContain(EngineHost.AllObjects(), g => g.GetComponent<AudioSource>()?.clip?.name == "Boing");
         }
 
         [Fact]
@@ -192,6 +224,15 @@ namespace Game.Tests
             emitter.Play();
             Assert.Same(Playing("Harp"), emitter.audioSource);
             Do("wait 0.3");
+            Assert.Null(emitter.audioSource.clip);
+
+            // A random delay (1 to 2 s here) counts in the unload: the clip stays until its delayed play is over.
+            emitter.needs_random_play = true;
+            emitter.max_play_time = 2f;
+            emitter.Play();
+            Do("wait 0.5");
+            Assert.NotNull(emitter.audioSource.clip);
+            Do("wait 2");
             Assert.Null(emitter.audioSource.clip);
         }
     }

@@ -399,6 +399,13 @@ namespace Game.Tests
             Assert.Same(battle, source.clip);
             EngineHost.Run(0.2f);
             Assert.Equal((0, calm), (music.actualClip, source.clip));
+
+            // Two requests in one measure on the track before the last: one step up, none past it.
+            music.paceup = true;
+            EngineHost.Step();
+            music.paceup = true;
+            EngineHost.Run(7f);
+            Assert.Equal((1, battle), (music.actualClip, source.clip));
         }
         #endregion
 
