@@ -7,13 +7,6 @@ namespace Game.Tests
     /// <summary>Job 6: the golf levels' hazards and props that the host's levels do not hold, each built on its own; a region per src file.</summary>
     public class LevelObjectTests : TestBase
     {
-        static GameObject Child(GameObject parent, string name)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go;
-        }
-
         #region CupMovHandler.cs
         [Fact]
         public void TheCupSpillsAgainAfterALevelResetEvenOneDuringTheSpill()

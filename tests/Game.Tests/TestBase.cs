@@ -63,5 +63,13 @@ namespace Game.Tests
         }
 
         protected static string Screen { get { return Screens.Describe(); } }
+
+        /// <summary>A new object under parent, keeping its local placement.</summary>
+        protected static GameObject Child(GameObject parent, string name)
+        {
+            var go = new GameObject(name);
+            go.transform.SetParent(parent.transform, false);
+            return go;
+        }
     }
 }

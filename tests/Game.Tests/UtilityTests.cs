@@ -17,13 +17,6 @@ namespace Game.Tests
             Assert.Equal(expected.z, actual.z, digits);
         }
 
-        static GameObject Child(GameObject parent, string name)
-        {
-            var go = new GameObject(name);
-            go.transform.SetParent(parent.transform, false);
-            return go;
-        }
-
         #region AnimationHelpers.cs
         [Fact]
         public void AnimationHelpersMirrorAndStretchACurveInTimeAndRescaleItsValues()
