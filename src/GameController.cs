@@ -996,6 +996,8 @@ public class GameController : MonoBehaviour
     public void LoadMainMenu()
     {
         ResetGameLevel();
+        // Back in the menu no course session runs; Resume or New starts one again.
+        inGolfSession = false;
 
         menuMusicPlaylist.Play();
 
@@ -1101,7 +1103,9 @@ public class GameController : MonoBehaviour
             }
             else
             {
+                // Every level was played but the course was left before its end: it ends now.
                 Debug.Log("Error with session to restore level " + lastLevel);
+                GolfSessionComplete();
             }
         }
     }

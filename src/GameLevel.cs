@@ -275,6 +275,8 @@ public class GameLevel : MonoBehaviour {
 
 		inBirdEyeViewMode = false;
 		GameGUIController.instance.ToggleGameGUI(true);
+		// The launch panel a game over closed opens again with the new game.
+		GameGUIController.instance.ShowGui(true);
 		GameGUIController.instance.skipButton.SetActive(false);
 		GameGUIController.instance.birdEyeGUI.HidePanel();
 		MainController.gameCamera.ToggleYNeutralize(true);

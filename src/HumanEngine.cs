@@ -36,6 +36,18 @@ public class HumanEngine : MonoBehaviour {
             ogreTalkController = GameObject.FindObjectOfType<OgreTalkController>();
     }
 
+    void OnEnable() {
+        // A knockdown whose wait was cut short by the engine being switched off resets now.
+        if (hitLock)
+            ResetKnight();
+    }
+
+    void OnDisable() {
+        // Switched off, the engine no longer drives the music, which plays on at its own pitch.
+        if (musicController != null && !musicController.musicDisabled)
+            musicController.audio_source.pitch = 1f;
+    }
+
     public void ToggleEngine(bool st) {
 
         // Repeated calls with the same state do nothing, so ResetKnight is not re-run while

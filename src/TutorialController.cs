@@ -403,7 +403,8 @@ public class TutorialController : MonoBehaviour
 
 
     public void StartTutorial() {
-        if (tutorialStatus == 1) {
+        // A tutorial already under way (a retried level) goes on as it is, its buttons shown.
+        if (tutorialStatus == 1 || tutorial_step > 0) {
             return;
         }
 

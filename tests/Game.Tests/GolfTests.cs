@@ -73,6 +73,10 @@ namespace Game.Tests
             Assert.Contains("GameOver: Game over", Screen);
             Assert.Contains("CompletionBonus: 0", Screen);
             Assert.Equal(0, PlayerPrefs.GetInt("GC1_St"));
+            // The retried course goes on with the tutorial where it was, its launch controls shown.
+            Do("click Retry", "wait 3");
+            Assert.Contains("Launch: Launch", Screen);
+            Assert.True(GameGUIController.instance.launchPanelTween.IsObjectOpened());
         }
 
         [Fact]
@@ -88,6 +92,30 @@ namespace Game.Tests
             Assert.True(Game.inGolfSession);
             Assert.Equal(2, Game.playerLifes);
             Assert.Equal(score, Game.currentGolfCourse.totalCourseScore);
+        }
+
+        [Fact]
+        public void AfterLeavingASessionALevelPlaysOnItsOwnAndResumeOfAFinishedCourseEndsIt()
+        {
+            NewSession();
+            Die();
+            Finish();
+            Do("click Menu", "click Golf", "click Load", "click Levels", "click Level1", "click Play", "wait 3", "click CloseHint", "wait 1");
+            Assert.False(Game.inGolfSession);
+            Assert.Equal(3, Game.playerLifes);
+            Die();
+            Die();
+            Die();
+            Do("wait 4");
+            Assert.Contains("[LevelFail]", Screen);
+            Assert.Equal(1, PlayerPrefs.GetInt("GC1_St"));
+
+            // The course's last level finished, then the menu instead of Next: Resume ends the course.
+            Do("click Menu", "click Golf", "click Load", "click Resume", "wait 3", "click CloseHint", "wait 1");
+            Finish();
+            Do("click Menu", "click Golf", "click Load", "click Resume", "wait 1");
+            Assert.Contains("[CourseEnd]", Screen);
+            Assert.Equal(0, PlayerPrefs.GetInt("GC1_St"));
         }
 
         [Fact]

@@ -83,6 +83,14 @@ namespace Game.Tests
             Do("wait 8");
             Assert.Equal(KnightController.KnightState.Idle, knight.currentState);
             Assert.Equal(1f, FMusicController.instance.audio_source.pitch);
+
+            // A game started while the knight is down plays its music at its pitch, and back in the menu the knight runs again.
+            Do("click Treadmill", "wait 1", "click Golf", "click Load", "click New", "wait 3");
+            Assert.Equal(1f, FMusicController.instance.audio_source.pitch);
+            Do("click Pause", "click Menu", "wait 5");
+            Assert.Equal(1f, FMusicController.instance.audio_source.pitch);
+            Do("click Treadmill");
+            Assert.Equal(KnightController.KnightState.KnockedDown, knight.currentState);
         }
 
         [Fact]
