@@ -815,15 +815,14 @@ public class GameLevel : MonoBehaviour {
 			// Rays step from the landing point toward the start position, on the horizontal plane
 			// only. The first usable PlayGround hit wins.
 			for(int i=0; i < launchPosSteps; i++){
-				// Each cast starts above this step's point: the first above the landing point.
-				Ray launchPosRay = new Ray(rayOrigin, Vector3.down);
 				RaycastHit lpHit = new RaycastHit();
 				
 				Vector3 dirPos = startLaunchPosition.position - lastLandPosition;
 				dirPos.y = 0;
 				rayOrigin = lastLandPosition + dirPos.normalized * (launchPosStepDist*i);
 				rayOrigin.y+=launchRayUpDist;
-				launchPosRay.origin = rayOrigin;
+				// Each cast starts above this step's point: the first above the landing point.
+				Ray launchPosRay = new Ray(rayOrigin, Vector3.down);
 
 				Debug.DrawRay(rayOrigin,Vector3.down*10f,Color.red,10);
 				
