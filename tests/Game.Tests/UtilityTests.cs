@@ -157,7 +157,7 @@ namespace Game.Tests
         }
         #endregion
 
-        #region 1.2DG_ScreenController.cs
+        #region FScreenController.cs
         [Fact]
         public void FScreenControllerRestoresTheFirstSavedModeAndTimeout()
         {
