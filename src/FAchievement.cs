@@ -26,10 +26,10 @@ public class FAchievement
 	/// </summary>
 	public void Setup()
 	{
-		bool flag = false;
+		bool connected = false;
 		if (GooglePlayConnection.State == GPConnectionState.STATE_CONNECTED)
 		{
-			flag = true;
+			connected = true;
 			// Removing before adding keeps a single subscription when Setup runs more than once.
 			GooglePlayManager.ActionAchievementsLoaded -= GPlayAchUpdate;
 			GooglePlayManager.ActionAchievementsLoaded += GPlayAchUpdate;
@@ -45,7 +45,7 @@ public class FAchievement
 				actualPercentage = PlayerPrefs.GetFloat(achievementId);
 			}
 		}
-		if (!flag)
+		if (!connected)
 		{
 			actualPercentage = PlayerPrefs.GetFloat(achievementId);
 		}
@@ -74,12 +74,12 @@ public class FAchievement
 		completed = actualPercentage >= 99.9f;
 	}
 
-	private void GPlayHandleOnAchievementsProgress(GP_AchievementResult obj)
+	private void GPlayHandleOnAchievementsProgress(GP_AchievementResult result)
 	{
 		// It unsubscribes on this achievement's own update, so updates of others leave it listening.
-		if (obj.achievementId == achievementId)
+		if (result.achievementId == achievementId)
 			GooglePlayManager.ActionAchievementUpdated -= GPlayHandleOnAchievementsProgress;
-		if (obj.IsSucceeded && obj.achievementId == achievementId)
+		if (result.IsSucceeded && result.achievementId == achievementId)
 		{
 			GPAchievement achievement = SA_Singleton<GooglePlayManager>.Instance.GetAchievement(achievementId);
 			if (achievement != null)
@@ -87,7 +87,7 @@ public class FAchievement
 				GPlayAndroid_CheckGPAchievementUnlock(achievement);
 			}
 		}
-		else if (obj.IsFailed)
+		else if (result.IsFailed)
 		{
 			actualPercentage = PlayerPrefs.GetFloat(achievementId);
 			completed = actualPercentage >= 100f;
@@ -99,7 +99,7 @@ public class FAchievement
 		if (ach.Type == GPAchievementType.TYPE_INCREMENTAL)
 		{
 			// A step count converts to a percentage, e.g. 45 of 60 steps gives 75.
-			actualPercentage = 100f * (float)ach.CurrentSteps / (float)ach.TotalSteps;
+			actualPercentage = 100f * ach.CurrentSteps / ach.TotalSteps;
 			Debug.Log("FAchievement GPlayAndroid_CheckGPAchievementUnlock " + name + " (incremental) " + achievementId + " actualPerc = " + actualPercentage);
 		}
 		else
@@ -120,14 +120,14 @@ public class FAchievement
 	{
 	}
 
-	private void HandleOnAchievementsProgress(GK_AchievementProgressResult obj)
+	private void HandleOnAchievementsProgress(GK_AchievementProgressResult result)
 	{
-		if (obj.IsSucceeded && obj.Achievement.Id == achievementId)
+		if (result.IsSucceeded && result.Achievement.Id == achievementId)
 		{
-			actualPercentage = obj.Achievement.Progress;
-			completed = obj.Achievement.Progress >= 100f;
+			actualPercentage = result.Achievement.Progress;
+			completed = result.Achievement.Progress >= 100f;
 		}
-		else if (obj.IsFailed)
+		else if (result.IsFailed)
 		{
 			actualPercentage = PlayerPrefs.GetFloat(achievementId);
 			completed = actualPercentage >= 100f;
@@ -143,34 +143,34 @@ public class FAchievement
 		completed = true;
 	}
 
-	public void ReportProgress(float vl)
+	public void ReportProgress(float meters)
 	{
 		// Distance becomes a percentage of metersToUnlock, e.g. with 500 m, 125 gives 25 and 750
 		// clamps to 100.
-		vl = Mathf.Clamp(vl, 0f, metersToUnlock);
-		float num = vl / metersToUnlock;
-		num *= 100f;
+		meters = Mathf.Clamp(meters, 0f, metersToUnlock);
+		float percentage = meters / metersToUnlock;
+		percentage *= 100f;
 		if (gplay_incremental)
 		{
-			Mathf.Clamp(num, 0f, 100f);
-			float @float = PlayerPrefs.GetFloat(achievementId, 0f);
+			Mathf.Clamp(percentage, 0f, 100f);
+			float storedPercentage = PlayerPrefs.GetFloat(achievementId, 0f);
 			// The increment is the whole-percent gain over the stored value, e.g. stored 24.6 and
 			// new 40.2 give 40 - 25 = 15.
-			int num2 = Mathf.RoundToInt(num) - Mathf.RoundToInt(@float);
+			int increment = Mathf.RoundToInt(percentage) - Mathf.RoundToInt(storedPercentage);
 			// Nothing is sent when progress did not grow.
-			if (num2 > 0)
+			if (increment > 0)
 			{
-				Debug.Log("FAchievement: GPlay Android: INCREMENTING name:" + name + " id: " + achievementId + " by " + num2 + " pts");
-				SA_Singleton<GooglePlayManager>.Instance.IncrementAchievementById(achievementId, num2);
+				Debug.Log("FAchievement: GPlay Android: INCREMENTING name:" + name + " id: " + achievementId + " by " + increment + " pts");
+				SA_Singleton<GooglePlayManager>.Instance.IncrementAchievementById(achievementId, increment);
 			}
 		}
-		else if (num >= 99.9f)
+		else if (percentage >= 99.9f)
 		{
 			Complete();
 		}
 		// The stored percentage keeps the best run, so a shorter run neither lowers it nor resends steps.
-		PlayerPrefs.SetFloat(achievementId, Mathf.Max(num, PlayerPrefs.GetFloat(achievementId, 0f)));
-		if (num >= 99.9f)
+		PlayerPrefs.SetFloat(achievementId, Mathf.Max(percentage, PlayerPrefs.GetFloat(achievementId, 0f)));
+		if (percentage >= 99.9f)
 		{
 			completed = true;
 		}

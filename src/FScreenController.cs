@@ -22,15 +22,15 @@ public static class FScreenController
 
 	public static void SetWindowedMode()
 	{
-		bool flag = Screen.fullScreen;
-		if (flag)
+		bool fullScreen = Screen.fullScreen;
+		if (fullScreen)
 		{
 			// Only the first call before a restore records the mode, so repeated calls keep the
 			// original value.
 			if (!lockSavedFullScreenMode)
 			{
 				lockSavedFullScreenMode = true;
-				savedFullScreenMode = flag;
+				savedFullScreenMode = fullScreen;
 			}
 			Screen.fullScreen = false;
 		}
@@ -47,13 +47,13 @@ public static class FScreenController
 
 	public static void SetCustomSleepTimeout(SleepTimeout newSleepTimeout)
 	{
-		int @int = Screen.sleepTimeout;
+		int currentSleepTimeout = Screen.sleepTimeout;
 		// Only the first call before a restore records the timeout, so stacked custom timeouts
 		// still restore the original setting.
 		if (!lockSleepTimeout)
 		{
 			lockSleepTimeout = true;
-			savedSleepTimeout = @int;
+			savedSleepTimeout = currentSleepTimeout;
 		}
 		Screen.sleepTimeout = (int)newSleepTimeout;
 	}
