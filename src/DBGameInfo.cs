@@ -55,10 +55,10 @@ public class DBGameInfo
 			XmlNodeList objectNodes = xmlDoc.SelectNodes ("/r/v");
 			if (objectNodes != null && objectNodes.Count > 0)
 			{
-				string newNewVersion = objectNodes [0].InnerText;
+				string newVersion = objectNodes [0].InnerText;
 				// Only the first v element counts; a matching version skips the o elements
 				// entirely, even if they differ.
-				if (this.Version.CompareTo (newNewVersion) != 0)
+				if (this.Version.CompareTo (newVersion) != 0)
 				{
 					objectNodes = xmlDoc.SelectNodes ("/r/o");
 					foreach (XmlNode node in objectNodes)
@@ -71,12 +71,12 @@ public class DBGameInfo
 						if (nameNode == null || nameNode.InnerText.Length <= 0 || node.InnerText.Length <= 0)
 							continue;
 						string name = nameNode.InnerText;
-						string val = node.InnerText;
+						string value = node.InnerText;
 						// Merges rather than replaces: keys missing from the new data keep their
 						// earlier values, and a repeated name keeps the last one.
-						this.info [name] = val;
+						this.info [name] = value;
 					}
-					this.Version = newNewVersion;
+					this.Version = newVersion;
 					result = FGameDB.DataParseResult.DataUpdated;
 				}
 				else

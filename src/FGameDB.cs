@@ -721,14 +721,14 @@ public class FGameDB : MonoBehaviour
 						continue;
 					// A non-numeric i or o throws and aborts the whole parse with Error, possibly
 					// after the list has already been cleared.
-					int aID = System.Convert.ToInt32 (nameNode.InnerText);
+					int id = System.Convert.ToInt32 (nameNode.InnerText);
 					nameNode = node.Attributes.GetNamedItem ("o");
 					if (nameNode == null || nameNode.InnerText.Length <= 0)
 						continue;
-					int ordNr = System.Convert.ToInt32 (nameNode.InnerText);
+					int order = System.Convert.ToInt32 (nameNode.InnerText);
 					nameNode = node.Attributes.GetNamedItem ("t");
-					string txt = (nameNode == null || nameNode.InnerText.Length <= 0) ? string.Empty : nameNode.InnerText;
-					string txt2 = node.InnerText;
+					string title = (nameNode == null || nameNode.InnerText.Length <= 0) ? string.Empty : nameNode.InnerText;
+					string mainContent = node.InnerText;
 					FNewsType type = FNewsType.Text;
 					nameNode = node.Attributes.GetNamedItem ("tn");
 					if(nameNode != null && nameNode.InnerText.Length > 0)
@@ -743,50 +743,50 @@ public class FGameDB : MonoBehaviour
 					{
 						linkType = (FNewsLinkType)System.Convert.ToInt32 (nameNode.InnerText);
 					}
-					string store = string.Empty;
+					string scenario = string.Empty;
 					nameNode = node.Attributes.GetNamedItem ("s");
 					if(nameNode != null && nameNode.InnerText.Length > 0)
 					{
-						store = (string)nameNode.InnerText;
+						scenario = nameNode.InnerText;
 					}
-					string gameName = string.Empty;
+					string gameMode = string.Empty;
 					nameNode = node.Attributes.GetNamedItem ("gm");
 					if(nameNode != null && nameNode.InnerText.Length > 0)
 					{
-						gameName = (string)nameNode.InnerText;
+						gameMode = nameNode.InnerText;
 					}
-					string version = string.Empty;
+					string vehicle = string.Empty;
 					nameNode = node.Attributes.GetNamedItem ("vh");
 					if(nameNode != null && nameNode.InnerText.Length > 0)
 					{
-						version = (string)nameNode.InnerText;
+						vehicle = nameNode.InnerText;
 					}
-					string imageUserPath = string.Empty;
+					string imageUrl = string.Empty;
 					nameNode = node.Attributes.GetNamedItem ("iu");
 					if(nameNode != null && nameNode.InnerText.Length > 0)
 					{
-						imageUserPath = (string)nameNode.InnerText;
+						imageUrl = nameNode.InnerText;
 					}
-					string linkUserPath = string.Empty;
+					string externalUrl = string.Empty;
 					nameNode = node.Attributes.GetNamedItem ("xu");
 					if(nameNode != null && nameNode.InnerText.Length > 0)
 					{
-						linkUserPath = (string)nameNode.InnerText;
+						externalUrl = nameNode.InnerText;
 					}
-					string androidPath = string.Empty;
+					string buttonText = string.Empty;
 					nameNode = node.Attributes.GetNamedItem ("bt");
 					if(nameNode != null && nameNode.InnerText.Length > 0)
 					{
-						androidPath = (string)nameNode.InnerText;
+						buttonText = nameNode.InnerText;
 					}
-					string iOSPath = string.Empty;
+					string localImagePath = string.Empty;
 					nameNode = node.Attributes.GetNamedItem ("lip");
 					if(nameNode != null && nameNode.InnerText.Length > 0)
 					{
-						iOSPath = (string)nameNode.InnerText;
+						localImagePath = nameNode.InnerText;
 					}
-					FNews anews = new FNews (type, txt, txt2, aID, ordNr, imageUserPath, linkType, linkUserPath, store, gameName, version, androidPath, iOSPath);
-					newsList.Add (anews);
+					FNews news = new FNews (type, title, mainContent, id, order, imageUrl, linkType, externalUrl, scenario, gameMode, vehicle, buttonText, localImagePath);
+					newsList.Add (news);
 				}
 				result = DataParseResult.DataUpdated;
 			}
@@ -937,10 +937,10 @@ public class FGameDB : MonoBehaviour
 			XmlNodeList objectNodes = xmlDoc.SelectNodes ("/r/v");
 			if (objectNodes != null && objectNodes.Count > 0)
 			{
-				string newNewVersion = objectNodes [0].InnerText;
+				string newVersion = objectNodes [0].InnerText;
 				// Any difference in version text counts as new; there is no ordering between
 				// versions.
-				if (m_AdInfoVersion.CompareTo (newNewVersion) != 0)
+				if (m_AdInfoVersion.CompareTo (newVersion) != 0)
 				{
 					List<DBAdInfo> newAdList = new List<DBAdInfo> ();
 					objectNodes = xmlDoc.SelectNodes ("/r/a");
@@ -967,7 +967,7 @@ public class FGameDB : MonoBehaviour
 					}
 					// The version is accepted even if no entry was valid, so the same version will
 					// not be parsed again.
-					m_AdInfoVersion = newNewVersion;
+					m_AdInfoVersion = newVersion;
 					// An empty result keeps the previous ad list rather than clearing it.
 					if (newAdList.Count > 0)
 					{
