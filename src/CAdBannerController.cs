@@ -36,11 +36,11 @@ public class CAdBannerController : MonoBehaviour
 		}
 	}
 	
-	public void ToggleCAd(bool st)
+	public void ToggleCAd(bool show)
 	{
 		if(!cAdButton || !cAdImage_display) return;
 		
-		if(st)
+		if(show)
 		{
 			SelectCurrentAd();
 			
@@ -55,7 +55,7 @@ public class CAdBannerController : MonoBehaviour
 		
 		if(cAdButton != null)
 		{
-			cAdButton.gameObject.SetActive(st);
+			cAdButton.gameObject.SetActive(show);
 		}
 	}
 	

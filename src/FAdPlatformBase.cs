@@ -160,9 +160,9 @@ public class FAdPlatformBase : MonoBehaviour
 	/// <summary>
 	/// onInterstitialResult(false) is the call that FAdsManager waits on.
 	/// </summary>
-	public virtual void InterstitialFail(string obj = "")
+	public virtual void InterstitialFail(string error = "")
 	{
-		Debug.Log("FAdPlatform " + name + " InterstitialFail " + obj);
+		Debug.Log("FAdPlatform " + name + " InterstitialFail " + error);
 		DeRegisterAdEvents();
 		loading = false;
 		loaded = false;

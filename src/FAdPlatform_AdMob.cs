@@ -124,9 +124,9 @@ public class FAdPlatform_AdMob : FAdPlatformBase
 	/// This routes the network failure into the base class, which deregisters the events and
 	/// reports false.
 	/// </summary>
-	protected void AdMobInterstitialAdFail(string obj)
+	protected void AdMobInterstitialAdFail(string error)
 	{
-		Debug.Log("AdMobInterstitialAdFail " + obj);
+		Debug.Log("AdMobInterstitialAdFail " + error);
 		InterstitialFail();
 	}
 }

@@ -45,7 +45,7 @@ public class FAdPlatform_ChartBoost : FAdPlatformBase
 		Chartboost.showInterstitial(CBLocation.Default);
 	}
 
-	protected void AdMobInterstitialAdFail(string obj)
+	protected void AdMobInterstitialAdFail(string error)
 	{
 		InterstitialFail();
 	}

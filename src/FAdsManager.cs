@@ -172,8 +172,7 @@ public class FAdsManager : MonoBehaviour
 				{
 					Debug.Log("FAdsManager SelectAndShowAd  " + adPlatforms[i].name + " DISABLED");
 				}
-				int num = i + 1;
-				i = num;
+				i++;
 			}
 		}
 		// This covers a null array, all platforms disabled, or a disabled last entry.
@@ -242,14 +241,14 @@ public class FAdsManager : MonoBehaviour
 		return true;
 	}
 
-	public void InterstitialResult(bool st)
+	public void InterstitialResult(bool success)
 	{
 		if (currentAdPlatform != null)
 		{
 			// Unsubscribes after the first result, one per load attempt.
 			currentAdPlatform.onInterstitialResult -= InterstitialResult;
 		}
-		interstitialResult = st;
+		interstitialResult = success;
 		interstitialResultLock = false;
 	}
 
@@ -272,9 +271,9 @@ public class FAdsManager : MonoBehaviour
 		}
 	}
 
-	public void LoadBanner(Action<bool> lbcbk = null)
+	public void LoadBanner(Action<bool> resultCallback = null)
 	{
-		loadBannerResultCallback = lbcbk;
+		loadBannerResultCallback = resultCallback;
 		StartCoroutine(SelectBanner());
 	}
 
@@ -297,10 +296,10 @@ public class FAdsManager : MonoBehaviour
 				while (bannerResultLock)
 				{
 					yield return null;
-					float aTime = Time.realtimeSinceStartup - bannerRequestTime;
+					float elapsed = Time.realtimeSinceStartup - bannerRequestTime;
 					// The banner wait is three times the platform wait, e.g. maxWaitTime 3 gives 9
 					// seconds.
-					if (aTime > timeout * 3f)
+					if (elapsed > timeout * 3f)
 					{
 						Debug.Log("Ads Manager: " + adPlatforms[i].name + ": LOAD BANNER Timedout after: " + adPlatforms[i].maxWaitTime + " secs");
 						BannerResult(false);
@@ -338,8 +337,7 @@ public class FAdsManager : MonoBehaviour
 			{
 				Debug.Log("FAdsManager SelectBanner  " + adPlatforms[i].name + " DISABLED");
 			}
-			int num = i + 1;
-			i = num;
+			i++;
 		}
 		// Reached when no platform delivered, and the callback reports the current display state.
 		if (loadBannerResultCallback != null)
@@ -348,13 +346,13 @@ public class FAdsManager : MonoBehaviour
 		}
 	}
 
-	private void BannerResult(bool st)
+	private void BannerResult(bool success)
 	{
 		if (Debug.isDebugBuild)
 		{
-			Debug.Log(string.Concat("FAdsManager BannerResult (", st, ")  time took=", Time.realtimeSinceStartup - bannerRequestTime));
+			Debug.Log(string.Concat("FAdsManager BannerResult (", success, ")  time took=", Time.realtimeSinceStartup - bannerRequestTime));
 		}
-		bannerResult = st;
+		bannerResult = success;
 		bannerResultLock = false;
 	}
 
