@@ -38,7 +38,7 @@ public class FMonoTools : MonoBehaviour
                 {
 					// The new component's Awake sets _instance, so the getter returns it straight
 					// away.
-					GameObject obj = new GameObject("FMonoTools", typeof(HighlanderGameObject), typeof(FMonoTools));
+					new GameObject("FMonoTools", typeof(HighlanderGameObject), typeof(FMonoTools));
 				}
 			}
 

@@ -96,10 +96,10 @@ public class GridObjectPlacer : MonoBehaviour {
 
     public Vector3 GetPositionOfCell(int id) {
         // Cells are numbered row by row: with xRes 3, id 7 is row 2, column 1.
-        int yId = Mathf.FloorToInt(((float)id+0f) / (float)xRes);
+        int yId = Mathf.FloorToInt((float)id / xRes);
         int xId = id % xRes;
         // Local offset is from mainGridRect.x/y at gridHeight, as the grid is drawn.
-        Vector3 p = new Vector3(mainGridRect.x+(float)xId*cellSize+cellSize/2f, gridHeight, mainGridRect.y+(float)yId*cellSize+cellSize/2f);
+        Vector3 p = new Vector3(mainGridRect.x+xId*cellSize+cellSize/2f, gridHeight, mainGridRect.y+yId*cellSize+cellSize/2f);
         return transform.TransformPoint(p);
     }
 
