@@ -24,10 +24,10 @@ public class AccellerometerController : MonoBehaviour
 		instance = null;
 	}
 	
-	public void SetAccelSens(float vl)
+	public void SetAccelSens(float value)
 	{
-		sensitivity = vl;
-		PlayerPrefs.SetFloat("AccelSens",vl);
+		sensitivity = value;
+		PlayerPrefs.SetFloat("AccelSens",value);
 	}
 	
 	public void Calibrate()

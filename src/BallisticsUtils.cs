@@ -29,7 +29,7 @@ public class BallisticsUtils {
         float gSqrMag = g.sqrMagnitude;
 
         Vector3 dist = end - start;
-        float yDist = dist.sqrMagnitude;
+        float distSqrMag = dist.sqrMagnitude;
 
         float dotPD, a, root;
 
@@ -38,7 +38,7 @@ public class BallisticsUtils {
         dotPD = Vector3.Dot(g, dist);
 
         a = dotPD + Sm2;
-        root = a * a - gSqrMag * yDist;
+        root = a * a - gSqrMag * distSqrMag;
 
         // Speed Sm cannot reach end, so the directions become the raw, unnormalised dist and both
         // times stay zero.

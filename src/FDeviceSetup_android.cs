@@ -82,14 +82,14 @@ public class FDeviceSetup_android : FDeviceSetup
 	void Fallback()
 	{
 		string gpuName = SystemInfo.graphicsDeviceName;
-		string gpName2 = gpuName.Trim().ToLower();
+		string gpuNameLower = gpuName.Trim().ToLower();
 		int gpId = SystemInfo.graphicsDeviceID;
 		int gpVendor = SystemInfo.graphicsDeviceVendorID;
 		Debug.Log("FDeviceSetup_androidn: Graphic device name: "+gpuName+" (id: "+gpId+" vend: "+gpVendor+")");
 		
 		//here to rule specific gpu based platforms
 		
-		int mali400 = gpName2.IndexOf("mali-400");
+		int mali400 = gpuNameLower.IndexOf("mali-400");
 		
 		if(mali400 >= 0)
 		{

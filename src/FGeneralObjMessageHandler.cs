@@ -50,7 +50,7 @@ public class FGeneralObjMessageHandler
 		}
 	}
 
-	public void Communicate(GameObject vl)
+	public void Communicate(GameObject value)
     {
 		if (messages != null)
         {
@@ -58,13 +58,13 @@ public class FGeneralObjMessageHandler
             {
 				if (messages[i] != null)
                 {
-					messages[i].Communicate (vl);
+					messages[i].Communicate (value);
 				}
 			}
 		}
 	}
 
-	public void Communicate(float vl)
+	public void Communicate(float value)
     {
 		if (messages != null)
         {
@@ -72,7 +72,7 @@ public class FGeneralObjMessageHandler
             {
 				if (messages[i] != null)
                 {
-					messages[i].Communicate (vl);
+					messages[i].Communicate (value);
 				}
 			}
 		}
@@ -100,19 +100,19 @@ public class FGeneralObjMessageHandler
 		}
 	}
 
-	public void Communicate(int id, float vl)
+	public void Communicate(int id, float value)
     {
 		if (messages != null && messages.Length > id && messages[id] != null)
         {
-			messages[id].Communicate (vl);
+			messages[id].Communicate (value);
 		}
 	}
 
-	public void Communicate(int id, GameObject vl)
+	public void Communicate(int id, GameObject value)
     {
 		if (messages != null && messages.Length > id && messages[id] != null)
         {
-			messages[id].Communicate (vl);
+			messages[id].Communicate (value);
 		}
 	}
 }
@@ -173,14 +173,14 @@ public class FGeneralObjMessage
 		}
 	}
 
-	public void Communicate (float vl)
+	public void Communicate (float value)
     {
         // The value is stored, so later plain Communicate calls resend it for Value messages.
-        commValue = vl;
+        commValue = value;
 		Communicate();
 	}
 
-	public void Communicate (GameObject vl)
+	public void Communicate (GameObject value)
     {
         if (!ready || tgtObj == null)
         {
@@ -190,7 +190,7 @@ public class FGeneralObjMessage
         }
 
         // Sends immediately, ignoring commDelay, messageType and targetGOAction.
-        tgtObj.SendMessage(message, vl, SendMessageOptions.DontRequireReceiver);
+        tgtObj.SendMessage(message, value, SendMessageOptions.DontRequireReceiver);
     }
 
     public void Communicate()

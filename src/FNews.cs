@@ -87,12 +87,12 @@ public partial class FNews
 
     public void SaveImage(Texture2D img)
     {
-        byte[] bts = img.EncodeToJPG();
+        byte[] bytes = img.EncodeToJPG();
         // The file name depends only on id, so entries with the same id share one file.
         localImagePath = Application.persistentDataPath + "/NI_" + id;
-        if (bts != null)
+        if (bytes != null)
         {
-            File.WriteAllBytes(localImagePath, bts);
+            File.WriteAllBytes(localImagePath, bytes);
         }
         else
         {

@@ -31,9 +31,9 @@ public static class FTools
 		return (mask.value & (1 << obj.layer)) != 0; 
 	}
 
-	public static float RoundFloat(float vl, int digits)
+	public static float RoundFloat(float value, int digits)
     {
-		return (float)System.Math.Round (vl, digits);
+		return (float)System.Math.Round (value, digits);
 	}
 
     private static float ClampAngle(float angle, float min, float max)

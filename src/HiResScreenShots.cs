@@ -61,10 +61,10 @@ public class HiResScreenShots : MonoBehaviour
 		    // Every enabled camera renders into one texture in allCameras order. This layers them
 		    // as on screen, and each camera's own target is restored afterward.
 		    foreach (Camera c in Camera.allCameras) {
-		        RenderTexture oldTT = c.targetTexture;
+		        RenderTexture previousTarget = c.targetTexture;
 		        c.targetTexture = targetTexture;
 		        c.Render();
-		        c.targetTexture = oldTT;
+		        c.targetTexture = previousTarget;
 		    }
 		    // RenderTexture.active points at targetTexture for the read only, and targetTexture is
 		    // destroyed after it.

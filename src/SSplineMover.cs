@@ -32,11 +32,11 @@ public class SSplineMover : MonoBehaviour
 		/// The range includes its entry end only: forward takes x but not y, backward takes y but
 		/// not x. With (0.2,0.5), 0.5 matches only going backward.
 		/// </summary>
-		public bool CheckSplineParam(float pr, float dir)
+		public bool CheckSplineParam(float param, float dir)
 		{
-			if(dir > 0 && pr >= splineRange.x && pr < splineRange.y)
+			if(dir > 0 && param >= splineRange.x && param < splineRange.y)
 				return true;
-			if(dir < 0 && pr <= splineRange.y && pr > splineRange.x)
+			if(dir < 0 && param <= splineRange.y && param > splineRange.x)
 				return true;
 			
 			return false;
@@ -83,9 +83,9 @@ public class SSplineMover : MonoBehaviour
 		StopAllCoroutines();
 	}
 
-	public float GetSplineParamForPosition(Vector3 ps)
+	public float GetSplineParamForPosition(Vector3 position)
 	{
-		return spline.GetClosestPointParam(ps);
+		return spline.GetClosestPointParam(position);
 	}
 
 	/// <summary>

@@ -19,12 +19,12 @@ public class SimplePool
 	
 	public virtual void CreatePool(GameObject proto, int nInstances)
 	{
-		SimplePoolObject component = proto.GetComponent<SimplePoolObject>();
-		if (component == null)
+		SimplePoolObject poolObject = proto.GetComponent<SimplePoolObject>();
+		if (poolObject == null)
 		{
-			component = proto.AddComponent<SimplePoolObject>();
+			poolObject = proto.AddComponent<SimplePoolObject>();
 		}
-		this.prototype = component;
+		this.prototype = poolObject;
 		this.CreatePool(nInstances);
 	}
 	

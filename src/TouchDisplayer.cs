@@ -27,38 +27,38 @@ public class TouchDisplayer : MonoBehaviour
         }
 	}
 	
-	void ToggleFingerIcon(int id, bool st){
+	void ToggleFingerIcon(int id, bool show){
 		if(id<fingerIcons.Length){
-			EasyTween et=fingerIcons[id].gameObject.GetComponent<EasyTween>();
-			if(et!=null){
-				if(st){
-					et.OpenObject();
+			EasyTween tween=fingerIcons[id].gameObject.GetComponent<EasyTween>();
+			if(tween!=null){
+				if(show){
+					tween.OpenObject();
 				}else{
-					et.CloseObject();
+					tween.CloseObject();
 				}
 			}else{
-				fingerIcons[id].gameObject.SetActive(st);
+				fingerIcons[id].gameObject.SetActive(show);
 			}
 		}
 	}
 	
 	
-	void MoveFingerIcon(Touch tc){
-		if(tc.fingerId<fingerIcons.Length){ 
-			if(tc.phase==TouchPhase.Began){
-				ToggleFingerIcon(tc.fingerId,true);
-			}else if(tc.phase==TouchPhase.Ended || tc.phase==TouchPhase.Canceled){
-				ToggleFingerIcon(tc.fingerId,false);
+	void MoveFingerIcon(Touch touch){
+		if(touch.fingerId<fingerIcons.Length){ 
+			if(touch.phase==TouchPhase.Began){
+				ToggleFingerIcon(touch.fingerId,true);
+			}else if(touch.phase==TouchPhase.Ended || touch.phase==TouchPhase.Canceled){
+				ToggleFingerIcon(touch.fingerId,false);
 				return;
 			}
 			Vector2 posVector=Vector2.zero;
 			// Maps screen pixels to panel coordinates centred on the panel. For example, x=540 on
 			// a 1080-wide screen with an 800-wide panel gives 400-400=0.
-			posVector.x=(tc.position.x/Screen.width)*panelRect.rect.width;
+			posVector.x=(touch.position.x/Screen.width)*panelRect.rect.width;
 			posVector.x-=panelRect.rect.width/2;
-			posVector.y=(tc.position.y/Screen.height)*panelRect.rect.height;
+			posVector.y=(touch.position.y/Screen.height)*panelRect.rect.height;
 			posVector.y-=panelRect.rect.height/2;
-			fingerIcons[tc.fingerId].anchoredPosition=posVector;
+			fingerIcons[touch.fingerId].anchoredPosition=posVector;
 		}
 	}
 	
