@@ -119,9 +119,7 @@ public partial class FNews
     public override string ToString()
     {
         // Values are inserted unescaped; quotes or '<' in the text change the markup.
-        string fin = "<n i=\"" + id + "\" o=\"" + order + "\" t=\"" + title + "\" tn=\"" + ((int)newsType) + "\" s=\"" + order + "\" gm=\"" + gameMode + "\" vh=\"" + vehicle + "\" iu=\"" + 
+        return "<n i=\"" + id + "\" o=\"" + order + "\" t=\"" + title + "\" tn=\"" + ((int)newsType) + "\" s=\"" + order + "\" gm=\"" + gameMode + "\" vh=\"" + vehicle + "\" iu=\"" + 
             imageUrl + "\" tl=\"" + ((int)linkType) + "\" xu=\"" + externalUrl + "\" bt=\"" + buttonText + "\" lip=\"" + localImagePath + "\"> " + mainContent + " </n>";
-
-        return fin;
     }
 }
