@@ -147,40 +147,40 @@ public class KnightController : MonoBehaviour
 	{
 		if (bipedRagdoll)
 		{
-			Transform[] trs = bipedRagdoll.transform.GetComponentsInChildren<Transform>();
-			for (int i = 0; i < trs.Length; i++)
+			Transform[] ragdollTransforms = bipedRagdoll.transform.GetComponentsInChildren<Transform>();
+			for (int i = 0; i < ragdollTransforms.Length; i++)
 			{
-				trs[i].gameObject.layer = LayerMask.NameToLayer(ragdollCollidersLayer);
+				ragdollTransforms[i].gameObject.layer = LayerMask.NameToLayer(ragdollCollidersLayer);
 			}
 		}
 	}
 	
 	void SetBPResistance()
 	{
-		BodyPart[] bps = gameObject.GetComponentsInChildren<BodyPart>();
-		if (bps != null)
+		BodyPart[] parts = gameObject.GetComponentsInChildren<BodyPart>();
+		if (parts != null)
 		{
-			for (int i = 0; i < bps.Length; i++)
+			for (int i = 0; i < parts.Length; i++)
 			{
-				bps[i].resistance = baseBPResistance;
+				parts[i].resistance = baseBPResistance;
 			}
 		}
 	}
 
-	private void ToggleRenderers(bool st)
+	private void ToggleRenderers(bool visible)
 	{
 		if (renderers != null)
 		{
 			for (int i = 0; i < renderers.Length; i++)
 			{
-				renderers[i].enabled = st;
-				SkinnedMeshRenderer smR = renderers[i] as SkinnedMeshRenderer;
-				if (smR != null)
+				renderers[i].enabled = visible;
+				SkinnedMeshRenderer skinnedRenderer = renderers[i] as SkinnedMeshRenderer;
+				if (skinnedRenderer != null)
 				{
 					// Switching updateWhenOffscreen on and off makes the skinned mesh refresh its
 					// bounds after the renderers come back on.
-					smR.updateWhenOffscreen = true;
-					smR.updateWhenOffscreen = false;
+					skinnedRenderer.updateWhenOffscreen = true;
+					skinnedRenderer.updateWhenOffscreen = false;
 				}
 			}
 		}
@@ -456,10 +456,10 @@ public class KnightController : MonoBehaviour
 			SetState(KnightState.Idle);
 		}
 		
-		MimicBiped mBiped = gameObject.GetComponent<MimicBiped>();
-		if (mBiped != null && mBiped.target != null)
+		MimicBiped mimicBiped = gameObject.GetComponent<MimicBiped>();
+		if (mimicBiped != null && mimicBiped.target != null)
 		{
-			mBiped.target = null;
+			mimicBiped.target = null;
 		}
 		
 		// Repeats the zeroing because the calls above can move the transform while it is parented
@@ -475,11 +475,11 @@ public class KnightController : MonoBehaviour
 	/// Listeners and the camera update only on a real change; setting the current state again does
 	/// nothing.
 	/// </summary>
-	private void SetState(KnightState st)
+	private void SetState(KnightState state)
 	{
-		if (currentState != st)
+		if (currentState != state)
 		{
-			currentState = st;
+			currentState = state;
 			if (onChangeState != null)
 			{
 				onChangeState(currentState);
@@ -928,34 +928,34 @@ public class KnightController : MonoBehaviour
 		castPos.y += 0.2f;
 		Ray ray = new Ray(castPos, Vector3.down);
 		RaycastHit hit = new RaycastHit();
-		HittableObject obj = null;
+		HittableObject groundObject = null;
 		// Looks 0.2 up and casts down up to 5 units to find the surface landed on, which may stop
 		// auto-launch, mark a pointless launch as useful, or block standing up.
-		if (Physics.Raycast(ray, out hit, 5f, (int)groundCheckLayerMask))
+		if (Physics.Raycast(ray, out hit, 5f, groundCheckLayerMask))
 		{
-			obj = hit.collider.gameObject.GetComponent<HittableObject>();
+			groundObject = hit.collider.gameObject.GetComponent<HittableObject>();
 		}
 		
 		
 		// Checks for a ceiling within one unit above chest height; a hit forces the ragdoll off.
-		Ray ray_c = new Ray(transform.TransformPoint(0f, 0.5f, 0f), Vector3.up);
+		Ray ceilingRay = new Ray(transform.TransformPoint(0f, 0.5f, 0f), Vector3.up);
 		
-		RaycastHit hit_c = new RaycastHit();
+		RaycastHit ceilingHit = new RaycastHit();
 		
-		bool bAutoLaunch = true;
+		bool autoLaunch = true;
 		bool canStandUp = true;
 		
-		if (obj != null)
+		if (groundObject != null)
 		{
-			if (obj.overrideUseless)
+			if (groundObject.overrideUseless)
 			{
 				pointlessLaunch = false;
 			}
-			if (obj.overrideAutoLaunch)
+			if (groundObject.overrideAutoLaunch)
 			{
-				bAutoLaunch = false;
+				autoLaunch = false;
 			}		
-			canStandUp = !obj.cantStandUP;
+			canStandUp = !groundObject.cantStandUP;
 		}
 
 		if(bubbleOrigin != null && GameGUIController.instance != null)
@@ -1010,9 +1010,9 @@ public class KnightController : MonoBehaviour
 			if (!firstValidLandingCheck)
 			{
 				firstValidLandingCheck = true;
-				if (bAutoLaunch)
+				if (autoLaunch)
 				{
-					MainController.actualGolfLevel.PlayerLanded(thisTransform.position, obj);					
+					MainController.actualGolfLevel.PlayerLanded(thisTransform.position, groundObject);					
 				}
 
 				if (pointlessLaunch)
@@ -1023,7 +1023,7 @@ public class KnightController : MonoBehaviour
 			}
 		}
 		
-		if (Physics.Raycast(ray_c, out hit_c, 1f, (int)groundCheckLayerMask))
+		if (Physics.Raycast(ceilingRay, out ceilingHit, 1f, groundCheckLayerMask))
 		{
 			canStandUp = false;
 			ToggleRagdoll(false);
@@ -1037,7 +1037,7 @@ public class KnightController : MonoBehaviour
 		Vector3 castPos = thisTransform.position + new Vector3(0f, 0.5f, 0f);
 		Ray ray = new Ray(castPos, Vector3.down);
 		RaycastHit hit = new RaycastHit();
-		if (Physics.Raycast(ray, out hit, 5f, (int)groundCheckLayerMask))
+		if (Physics.Raycast(ray, out hit, 5f, groundCheckLayerMask))
 		{
 			thisTransform.position = hit.point;
 		}
@@ -1071,14 +1071,12 @@ public class KnightController : MonoBehaviour
 		landedChecking = false;
 		landedChecking_2 = false;
 		thisRigidbody.transform.parent = null;
-		Rigidbody rigid = thisRigidbody;
 		
 		// Once a separate ragdoll body exists, thisRigidbody points at it for the rest of the
 		// flight; ToggleRagdoll(false) and GetUp_2 set it back to this object's own rigidbody.
 		if (bipedRagdoll != null && bipedRagdoll.ragdoll != null)
 		{
-			rigid = bipedRagdoll.ragdoll.rigidbody;
-			thisRigidbody = rigid;
+			thisRigidbody = bipedRagdoll.ragdoll.rigidbody;
 		}
 		
 		bipedCollisionCheck = false;
@@ -1090,8 +1088,7 @@ public class KnightController : MonoBehaviour
 		
 		// The force is scaled by the fixed step and applied as an impulse, so a force F gives the
 		// same change in momentum as F applied for one physics step.
-		Vector3 fVector = force * Time.fixedDeltaTime;
-		thisRigidbody.AddForce(fVector, ForceMode.Impulse);
+		thisRigidbody.AddForce(force * Time.fixedDeltaTime, ForceMode.Impulse);
 
 		launchedCheck = true;
 		// Counts as a wasted launch until a score, TNT, drum, finish or an overriding landing
@@ -1141,7 +1138,7 @@ public class KnightController : MonoBehaviour
 		ToggleRagdoll(false);
 	}
 	
-	public void ToggleRagdoll(bool st)
+	public void ToggleRagdoll(bool enable)
 	{
 		if (bipedRagdoll)
 		{
@@ -1151,7 +1148,7 @@ public class KnightController : MonoBehaviour
 			{
 				for (int i = 0; i < bodyPartsToRagdoll.Length; i++)
 				{
-					if (st)
+					if (enable)
 					{
 						bodyPartsToRagdoll[i].EnableRagdoll(EnableRagdollMode.Duplicate);
 					}
@@ -1161,7 +1158,7 @@ public class KnightController : MonoBehaviour
 					}
 				}
 			}
-			else if (st)
+			else if (enable)
 			{
 				bipedRagdoll.EnableRagdoll();
 				thisAnimator.enabled = false;
@@ -1196,8 +1193,8 @@ public class KnightController : MonoBehaviour
 		{
 			// Without a biped, ragdoll mode means the Animator is off and every gathered rigidbody
 			// is dynamic.
-			thisAnimator.enabled = !st;
-			SetRigidbodiesKinematic(!st);
+			thisAnimator.enabled = !enable;
+			SetRigidbodiesKinematic(!enable);
 		}
 	}
 	
@@ -1253,25 +1250,25 @@ public class KnightController : MonoBehaviour
 		thisAnimator.SetBool("Flying", false);
 		thisAnimator.SetBool("Swimming", true);
 		
-		WaterInfo wi = waterObject.GetComponent<WaterInfo>();
+		WaterInfo waterInfo = waterObject.GetComponent<WaterInfo>();
 		
 		ToggleRagdoll(false);
 		thisRigidbody.isKinematic = true;
 		thisAnimator.enabled = true;
 		
-		if (wi != null)
+		if (waterInfo != null)
 		{
 			Vector3 newPos = thisTransform.position;
-			newPos.y = wi.swimHeightTransform.position.y;
-			float dist = Vector3.Distance(newPos, wi.swimHeightTransform.position);
+			newPos.y = waterInfo.swimHeightTransform.position.y;
+			float dist = Vector3.Distance(newPos, waterInfo.swimHeightTransform.position);
 			
 			
 			// Puts the knight at swim height, then pulls it toward the water's centre so it is at
 			// most minDistFromCenter away; 5 from the centre with a limit of 3 moves it 2 inward.
-			if (dist > wi.minDistFromCenter)
+			if (dist > waterInfo.minDistFromCenter)
 			{
-				Vector3 dirVec = newPos - wi.swimHeightTransform.position;
-				newPos -= dirVec.normalized * (dist - wi.minDistFromCenter);
+				Vector3 dirVec = newPos - waterInfo.swimHeightTransform.position;
+				newPos -= dirVec.normalized * (dist - waterInfo.minDistFromCenter);
 				
 				if (Debug.isDebugBuild)
 				{
@@ -1337,9 +1334,9 @@ public class KnightController : MonoBehaviour
 			GameGUIController.instance.mainGameGUIPanel.inFlightGUI.HidePanel();
 			GameController.instance.LerpTimeScale(1f, false, 1f);
 			
-			if (wi != null && wi.cameraPosition != null)
+			if (waterInfo != null && waterInfo.cameraPosition != null)
 			{
-				MainController.gameCamera.SetTarget(wi.cameraPosition);
+				MainController.gameCamera.SetTarget(waterInfo.cameraPosition);
 				
 				MainController.gameCamera.distance = 0.001f;
 				MainController.gameCamera.height = 0f;
@@ -1373,23 +1370,23 @@ public class KnightController : MonoBehaviour
 		
 		inWater = true;
 		
-		WaterInfo wi = waterObject.GetComponent<WaterInfo>();
+		WaterInfo waterInfo = waterObject.GetComponent<WaterInfo>();
 		
 		ToggleRagdoll(false);
 		thisRigidbody.isKinematic = true;
 		thisAnimator.enabled = true;
 		
-		if (wi != null)
+		if (waterInfo != null)
 		{
 			Vector3 newPos = thisTransform.position;
-			newPos.y = wi.swimHeightTransform.position.y;
-			float dist = Vector3.Distance(newPos, wi.swimHeightTransform.position);
+			newPos.y = waterInfo.swimHeightTransform.position.y;
+			float dist = Vector3.Distance(newPos, waterInfo.swimHeightTransform.position);
 			
 			
-			if (dist > wi.minDistFromCenter)
+			if (dist > waterInfo.minDistFromCenter)
 			{
-				Vector3 dirVec = newPos - wi.swimHeightTransform.position;
-				newPos -= dirVec.normalized * (dist - wi.minDistFromCenter);
+				Vector3 dirVec = newPos - waterInfo.swimHeightTransform.position;
+				newPos -= dirVec.normalized * (dist - waterInfo.minDistFromCenter);
 				
 				if (Debug.isDebugBuild)
 				{
@@ -1448,9 +1445,9 @@ public class KnightController : MonoBehaviour
 			GameGUIController.instance.mainGameGUIPanel.inFlightGUI.HidePanel();
 			GameController.instance.LerpTimeScale(1f, false, 1f);
 			
-			if (wi != null && wi.cameraPosition != null)
+			if (waterInfo != null && waterInfo.cameraPosition != null)
 			{
-				MainController.gameCamera.SetTarget(wi.cameraPosition);
+				MainController.gameCamera.SetTarget(waterInfo.cameraPosition);
 				
 				MainController.gameCamera.distance = 0.001f;
 				MainController.gameCamera.height = 0f;
@@ -1544,7 +1541,7 @@ public class KnightController : MonoBehaviour
 		Die();
 	}
 
-	public void Disappear(Transform tr)
+	public void Disappear(Transform target)
 	{
 		if (deathEffect_1 != null)
 		{
@@ -1566,7 +1563,7 @@ public class KnightController : MonoBehaviour
 			thisRigidbody = rigidbody;
 		}
 		thisRigidbody.isKinematic = true;
-		thisTransform.position = tr.position;
+		thisTransform.position = target.position;
 		thisTransform.rotation = Quaternion.identity;
 		
 		thisAnimator.enabled = true;
@@ -1627,15 +1624,15 @@ public class KnightController : MonoBehaviour
 		}
 	}
 
-	public void ScoreTrigger(GameObject obj)
+	public void ScoreTrigger(GameObject other)
 	{
 		pointlessLaunch = false;
 		
-		ScoreTrigger st = obj.GetComponent<ScoreTrigger>();
+		ScoreTrigger trigger = other.GetComponent<ScoreTrigger>();
 		
-		if (st != null)
+		if (trigger != null)
 		{
-			switch(st.scoreType)
+			switch(trigger.scoreType)
 			{
 			case GameLevel.ScoreType.Apple:
 				break;
@@ -1645,21 +1642,21 @@ public class KnightController : MonoBehaviour
 	
 	public void OnCollisionEnter(Collision other)
 	{
-		float velocity = other.relativeVelocity.magnitude;
+		float impactSpeed = other.relativeVelocity.magnitude;
 		
 		hitObj = other.gameObject.GetComponent<HittableObject>();
 		if (hitObj)
 		{
-			HandleHittableObject(hitObj, velocity);
+			HandleHittableObject(hitObj, impactSpeed);
 		}
 		
 		// Any contact above this speed costs health equal to the speed and drops all accessories;
 		// the Animator gets health as a fraction of maxHealth.
-		if (velocity > accessoryDetachOnCollisionGreaterThan)
+		if (impactSpeed > accessoryDetachOnCollisionGreaterThan)
 		{
 			// Health is not clamped and can go below zero; nothing here kills the knight when it
 			// does.
-			health -= velocity;
+			health -= impactSpeed;
 			thisAnimator.SetFloat("Health", health / maxHealth);
 			DetachAccessories();
 		}
@@ -1672,8 +1669,8 @@ public class KnightController : MonoBehaviour
 			Debug.Log("Knight OnTriggerEnter other=" + other.gameObject.name, other);
 		}
 		
-		HittableObject hObj = other.gameObject.GetComponent<HittableObject>();
-		if (hObj != null)
+		HittableObject hittable = other.gameObject.GetComponent<HittableObject>();
+		if (hittable != null)
 		{
 			// The same trigger is handled at most once per unscaled second, so it still holds
 			// during slow motion and re-entering contacts do not stack.
@@ -1681,25 +1678,25 @@ public class KnightController : MonoBehaviour
 			{
 				lastTriggerEnterTime = Time.unscaledTime;
 				// With no rigidbody the speed counts as 999, so it is treated as a very hard hit.
-				float mag = 999f;
+				float speed = 999f;
 				Rigidbody rig = thisRigidbody;
 				if (rig)
 				{
-					mag = rig.velocity.magnitude;
+					speed = rig.velocity.magnitude;
 				}
-				HandleHittableObject(hObj, mag);
+				HandleHittableObject(hittable, speed);
 			}
 		}
 	}
 	
-	private void HandleHittableObject(HittableObject obj, float mag)
+	private void HandleHittableObject(HittableObject hittable, float speed)
 	{
 		if (knightSoundController)
 		{
-			knightSoundController.Hit(obj.type, mag);
+			knightSoundController.Hit(hittable.type, speed);
 		}
 		
-		switch(obj.type)
+		switch(hittable.type)
 		{
 		case HittableObjectType.Sticky:
 			// The delay lets the knight hit and settle a little before the ragdoll is switched off
@@ -1791,7 +1788,7 @@ public class KnightController : MonoBehaviour
 		}
 	}
 	
-	public void HitAtPart(BodyPart bp, Vector3 force)
+	public void HitAtPart(BodyPart part, Vector3 force)
 	{
 		// Pokes only count once the knight has got up; while down or getting up they are ignored,
 		// as are pokes the level refuses.
@@ -1805,8 +1802,7 @@ public class KnightController : MonoBehaviour
 			return;
 		}
 		
-		float ran = UnityEngine.Random.value;
-		if (ran > 0.5f)
+		if (UnityEngine.Random.value > 0.5f)
 		{
 			GuiSoundController.PlayClip("Punch1");
 		}
@@ -1816,22 +1812,22 @@ public class KnightController : MonoBehaviour
 		}
 		
 		// Hits on a child part go to its parent part.
-		if (bp.parentPart != null)
+		if (part.parentPart != null)
 		{
-			bp = bp.parentPart;
+			part = part.parentPart;
 		}
 		
-		KnockDown(force * 2f, bp);
+		KnockDown(force * 2f, part);
 	}
 	
-	private BodyPartHitInfo CheckBpHitInfo(BodyPart bp)
+	private BodyPartHitInfo CheckBpHitInfo(BodyPart part)
 	{
 		if (bpHitInfos != null)
 		{
 			for (int i = 0; i < bpHitInfos.Count; i++)
 			{
 				// Entries are matched only by their first body part.
-				if (bpHitInfos[i] != null && bpHitInfos[i].bodyPart[0] == bp)
+				if (bpHitInfos[i] != null && bpHitInfos[i].bodyPart[0] == part)
 				{
 					return bpHitInfos[i];
 				}
@@ -1883,7 +1879,7 @@ public class KnightController : MonoBehaviour
 		}
 	}
 	
-	public void KnockDown(Vector3 force, BodyPart bp = null)
+	public void KnockDown(Vector3 force, BodyPart part = null)
 	{
 		if (Debug.isDebugBuild)
 		{
@@ -1980,7 +1976,7 @@ public class KnightController : MonoBehaviour
 			Detach(Vector3.zero);
 		}
 		
-		public void Detach(Vector3 detachV3)
+		public void Detach(Vector3 force)
 		{
 			accessoryTransform.parent = null;
 			
@@ -2004,7 +2000,7 @@ public class KnightController : MonoBehaviour
 				tmpRigidbody.AddExplosionForce(60f, originalParent.position, 4f);
 				break;
 			case DetachType.AddForce:
-				tmpRigidbody.AddForce(detachV3);
+				tmpRigidbody.AddForce(force);
 				break;
 			}
 		}
@@ -2082,34 +2078,34 @@ public class KnightController : MonoBehaviour
 		rigidbodies = rigids.ToArray();
 	}
 	
-	public void SetRigidbodiesKinematic(bool st)
+	public void SetRigidbodiesKinematic(bool kinematic)
 	{
 		if (thisRigidbody != null)
 		{
-			thisRigidbody.isKinematic = st;
+			thisRigidbody.isKinematic = kinematic;
 		}
 		
 		if (rigidbodies != null)
 		{
 			for (int i = 0; i < rigidbodies.Length; i++)
 			{
-				rigidbodies[i].isKinematic = st;
+				rigidbodies[i].isKinematic = kinematic;
 			}
 		}
 	}
 	
-	public void SetWaterLevel(float vl)
+	public void SetWaterLevel(float level)
 	{
 		if (buoyancy != null)
 		{
-			buoyancy.currentWaterLevel = vl;
+			buoyancy.currentWaterLevel = level;
 		}
 		
 		if (buoyancies != null)
 		{
 			for (int i = 0; i < buoyancies.Length; i++)
 			{
-				buoyancies[i].currentWaterLevel = vl;
+				buoyancies[i].currentWaterLevel = level;
 			}
 		}
 	}
@@ -2119,31 +2115,31 @@ public class KnightController : MonoBehaviour
 	{
 		if (rigidbodies != null)
 		{
-			List<Buoyancy> bs = new List<Buoyancy>();
+			List<Buoyancy> gathered = new List<Buoyancy>();
 			for (int i = 0; i < rigidbodies.Length; i++)
 			{
-				Buoyancy b = rigidbodies[i].gameObject.GetComponent<Buoyancy>();
-				if (b == null)
+				Buoyancy partBuoyancy = rigidbodies[i].gameObject.GetComponent<Buoyancy>();
+				if (partBuoyancy == null)
 				{
-					b = rigidbodies[i].gameObject.AddComponent<Buoyancy>();
+					partBuoyancy = rigidbodies[i].gameObject.AddComponent<Buoyancy>();
 				}
-				bs.Add(b);
+				gathered.Add(partBuoyancy);
 			}
-			buoyancies = bs.ToArray();
+			buoyancies = gathered.ToArray();
 		}
 	}
 	
-	public void ToggleBuoyancy(bool st)
+	public void ToggleBuoyancy(bool enable)
 	{
 		if (buoyancy != null)
 		{
-			buoyancy.enabled = st;
+			buoyancy.enabled = enable;
 		}
 		if (buoyancies != null)
 		{
 			for (int i = 0; i < buoyancies.Length; i++)
 			{
-				buoyancies[i].enabled = st;
+				buoyancies[i].enabled = enable;
 			}
 		}
 	}
