@@ -20,10 +20,10 @@ public class DartKnightController : MonoBehaviour
 
         void SetLayers()
             {
-            var wTransforms = transform.GetComponentsInChildren<Transform>();
-            for (int i = 0; i < wTransforms.Length; i++)
+            var childTransforms = transform.GetComponentsInChildren<Transform>();
+            for (int i = 0; i < childTransforms.Length; i++)
                 {
-                wTransforms[i].gameObject.layer = LayerMask.NameToLayer("Player");
+                childTransforms[i].gameObject.layer = LayerMask.NameToLayer("Player");
                 }
             }
 
@@ -42,16 +42,16 @@ public class DartKnightController : MonoBehaviour
         /// With a biped, partial ragdoll is used only when parts are listed and full mode is off;
         /// without a biped, the animator is simply switched off while ragdolled.
         /// </summary>
-        public void ToggleRagdoll(bool st)
+        public void ToggleRagdoll(bool enable)
             {
-            Debug.Log("DartKnightController ToggleRagdoll(" + st + ")");
+            Debug.Log("DartKnightController ToggleRagdoll(" + enable + ")");
             if (bipedRagdoll)
                 {
                 if ((bodyPartsToRagdoll != null) && (bodyPartsToRagdoll.Length > 0) && !fullRagdollMode)
                     {
                     for (int i = 0; i < bodyPartsToRagdoll.Length; i++)
                         {
-                        if (st)
+                        if (enable)
                             {
                             bodyPartsToRagdoll[i].EnableRagdoll(EnableRagdollMode.Normal);
                             }
@@ -65,7 +65,7 @@ public class DartKnightController : MonoBehaviour
                     }
                 else
                     {
-                    if (st)
+                    if (enable)
                         {
                         bipedRagdoll.EnableRagdoll();
                         }
@@ -77,7 +77,7 @@ public class DartKnightController : MonoBehaviour
                 }
             else
                 {
-                thisAnimator.enabled = !st;
+                thisAnimator.enabled = !enable;
                 }
             }
         }

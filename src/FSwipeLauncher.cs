@@ -68,9 +68,9 @@ public class FSwipeLauncher : MonoBehaviour {
 		LoadShot(toLaunchObject);
 	}
 
-	public void LoadShot(Rigidbody tlo)
+	public void LoadShot(Rigidbody body)
 	{
-		toLaunchObject = tlo;
+		toLaunchObject = body;
 		
 		if(toLaunchObject == null) return;
 		
@@ -90,9 +90,9 @@ public class FSwipeLauncher : MonoBehaviour {
 		toLaunchObject.gameObject.SendMessage("ResetLaunch",SendMessageOptions.DontRequireReceiver);
 	}
 	
-	public void LoadKnight(KnightController kn)
+	public void LoadKnight(KnightController knight)
 	{
-		currentKnight = kn;
+		currentKnight = knight;
 		// toLaunchObject tracks the knight's body so Update's null check and the ResetLaunch
 		// message reach it. A null knight clears both.
 		toLaunchObject = currentKnight != null ? currentKnight.thisRigidbody : null;
@@ -157,14 +157,14 @@ public class FSwipeLauncher : MonoBehaviour {
 		}
 		else if(Input.touchCount > 0)
 		{
-			Touch t = Input.GetTouch(0);
+			Touch touch = Input.GetTouch(0);
 			
 			//start swipe
 			if(swiping == false)
 			{
-				if(t.phase == TouchPhase.Began)
+				if(touch.phase == TouchPhase.Began)
 				{
-					Vector2 swipeScreenStart = GetScreenNormalizedPosition(t.position);
+					Vector2 swipeScreenStart = GetScreenNormalizedPosition(touch.position);
 					if(swipeArea.Contains(swipeScreenStart))
 					{
 						swipeStartPos = swipeScreenStart;
@@ -176,14 +176,14 @@ public class FSwipeLauncher : MonoBehaviour {
 			}
 			else//end swipe, process additional shots
 			{
-				if(t.phase == TouchPhase.Ended)
+				if(touch.phase == TouchPhase.Ended)
 				{
-					swipeEndPos = GetScreenNormalizedPosition(t.position);
+					swipeEndPos = GetScreenNormalizedPosition(touch.position);
 					swipeEndTime = Time.time;
 					
 					ProcessLaunch();
 				}
-				else if(t.phase == TouchPhase.Canceled)
+				else if(touch.phase == TouchPhase.Canceled)
 				{
 					// A cancelled touch drops the swipe without launching.
 					swiping = false;
@@ -198,14 +198,14 @@ public class FSwipeLauncher : MonoBehaviour {
 	}
 
 	
-	private Vector2 GetScreenNormalizedPosition(Vector3 invc)
+	private Vector2 GetScreenNormalizedPosition(Vector3 screenPosition)
 	{
-		Vector2 vc = (Vector2)invc;
+		Vector2 normalized = screenPosition;
 		// Example: (540, 480) on a 1080x1920 screen gives (0.5, 0.25).
-		vc.x /= Screen.width;
-		vc.y /= Screen.height;
+		normalized.x /= Screen.width;
+		normalized.y /= Screen.height;
 		
-		return vc;
+		return normalized;
 	}
 	
 	private float dtMov;
@@ -247,10 +247,10 @@ public class FSwipeLauncher : MonoBehaviour {
 		// Examples: a forward swipe of 0.2 with maxForce_swipeSpace 0.4 gives min plus half the
 		// force range. A side swipe of 0.2 with maxRotation_swipeSpace 0.4 and maxRotAngle 15
 		// gives 7.5 degrees. Wider swipes clamp at ±15.
-		Vector3 finalE = defaultLaunchTransformEulers;
-		finalE.y += finalYRotation;
+		Vector3 eulers = defaultLaunchTransformEulers;
+		eulers.y += finalYRotation;
 		// Yaw is added to the default eulers, so it never builds up across shots.
-		launchTransform.localEulerAngles = finalE;
+		launchTransform.localEulerAngles = eulers;
 		
 		//launch toLaunchObject
 		if(currentKnight == null)
@@ -261,14 +261,14 @@ public class FSwipeLauncher : MonoBehaviour {
 	
 
 	
-	public void DartLaunch(Vector3 fForce)
+	public void DartLaunch(Vector3 force)
 	{
 		toLaunchObject.transform.rotation = launchTransform.rotation;
 		// Both the transform and the body are aligned so physics starts from the aimed pose.
 		toLaunchObject.rotation = launchTransform.rotation;
 		toLaunchObject.isKinematic = false;
 		// The force is relative to the dart, so its z points along the aimed launchTransform.
-		toLaunchObject.AddRelativeForce(fForce);
+		toLaunchObject.AddRelativeForce(force);
 		
 		// The dart is reparented to the launcher's root so moving launchTransform no longer drags
 		// it.
@@ -278,15 +278,15 @@ public class FSwipeLauncher : MonoBehaviour {
 			toLaunchObject.gameObject.SendMessage(onLaunchMessage,SendMessageOptions.DontRequireReceiver);
 	}
 	
-	public void KnightLaunch(Vector3 fForce)
+	public void KnightLaunch(Vector3 force)
 	{
 		currentKnight.thisTransform.rotation = launchTransform.rotation;
 		currentKnight.thisRigidbody.rotation = launchTransform.rotation;
 		
 		// The knight receives a world-space force, so the local z force is converted through
 		// launchTransform.
-		fForce = launchTransform.TransformDirection(fForce);
-		currentKnight.Launch(fForce);
+		force = launchTransform.TransformDirection(force);
+		currentKnight.Launch(force);
 		
 		if(setLaunchedObjectAsCameraTarget)
 		{

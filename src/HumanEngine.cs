@@ -48,20 +48,20 @@ public class HumanEngine : MonoBehaviour {
             musicController.audio_source.pitch = 1f;
     }
 
-    public void ToggleEngine(bool st) {
+    public void ToggleEngine(bool turnOn) {
 
         // Repeated calls with the same state do nothing, so ResetKnight is not re-run while
         // already on.
-        if (st == on) return; //we do not dobule toogle
+        if (turnOn == on) return; //we do not dobule toogle
 
-        if (st)
+        if (turnOn)
         {
             ResetKnight();
         }
-        this.on = st;
+        this.on = turnOn;
         for (int r = 0; r < rotators.Length; r++)
         {
-            rotators[r].enabled = st;
+            rotators[r].enabled = turnOn;
         }
         
     }

@@ -27,8 +27,8 @@ public class KnightGrabber : MonoBehaviour
 
 	float launchV;
 
-	Vector3 pmpos;
-	Vector3 lmpos;
+	Vector3 previousMousePosition;
+	Vector3 releaseMousePosition;
 
 	Vector3 tgtVel;
 	Vector3 tgtPos;
@@ -100,14 +100,14 @@ public class KnightGrabber : MonoBehaviour
 			return;
 		}
 
-		// While held, pmpos tracks the previous mouse position, so the throw comes from the last
-		// frame's mouse movement only.
+		// While held, previousMousePosition tracks the previous mouse position, so the throw comes
+		// from the last frame's mouse movement only.
 		if(Input.GetMouseButtonUp(0)){
 
-			lmpos = Input.mousePosition;
+			releaseMousePosition = Input.mousePosition;
 			Toss();
 		}else{
-			pmpos = Input.mousePosition;
+			previousMousePosition = Input.mousePosition;
 		}
 
 	}
@@ -115,7 +115,7 @@ public class KnightGrabber : MonoBehaviour
 		Debug.Log("TOSS");
 		// Screen-space delta scaled per axis; a mouse that did not move on release gives a zero
 		// launch.
-		Vector3 launchNormal = lmpos - pmpos;
+		Vector3 launchNormal = releaseMousePosition - previousMousePosition;
 		launchNormal = Vector3.Scale(launchNormal, launchForceMultipliers);
 		dragging = false;
 		tgtRigidbody.isKinematic = false;
@@ -125,9 +125,9 @@ public class KnightGrabber : MonoBehaviour
 	void  AddRagdollTimer (Biped biped, BodyPart part){
 		
 		biped.EnableRagdoll();
-		foreach(var o in biped.GetComponentsInChildren<RagdollTimer>()){
+		foreach(var timer in biped.GetComponentsInChildren<RagdollTimer>()){
 			
-			Destroy(o);
+			Destroy(timer);
 		}
 	}	
 

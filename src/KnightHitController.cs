@@ -49,11 +49,11 @@ public class KnightHitController : MonoBehaviour {
 			Ray ray = mainCamera.ScreenPointToRay(Input.mousePosition);
 			RaycastHit hit = new RaycastHit();
 			if (Physics.Raycast(ray, out hit, 10, clickHittableMask)){
-				BodyPart bPart = hit.collider.gameObject.GetComponent<BodyPart>();
-				if(bPart != null){
-					KnightController bKnight = hit.collider.gameObject.GetComponentInParent<KnightController>();
-					if(bKnight != null){
-						bKnight.HitAtPart(bPart,ray.direction * hitForce);
+				BodyPart part = hit.collider.gameObject.GetComponent<BodyPart>();
+				if(part != null){
+					KnightController knight = hit.collider.gameObject.GetComponentInParent<KnightController>();
+					if(knight != null){
+						knight.HitAtPart(part,ray.direction * hitForce);
 					}
 				}
 			}
@@ -69,8 +69,8 @@ public class KnightHitController : MonoBehaviour {
 				Ray ray = mainCamera.ScreenPointToRay(Input.GetTouch(0).position);
 				RaycastHit hit = new RaycastHit();
 			if (Physics.Raycast(ray, out hit, 10, clickHittableMask)){
-				BodyPart bPart = hit.collider.gameObject.GetComponent<BodyPart>();
-				if(bPart != null){
+				BodyPart part = hit.collider.gameObject.GetComponent<BodyPart>();
+				if(part != null){
 					InputBegunOnPlayer = true;
 				}
 			}
@@ -80,11 +80,11 @@ public class KnightHitController : MonoBehaviour {
 				RaycastHit hit = new RaycastHit();
 				if (Physics.Raycast(ray, out hit, 10, clickHittableMask))
 				{
-				BodyPart bPart = hit.collider.gameObject.GetComponent<BodyPart>();
-				if(bPart != null){
-					KnightController bKnight = hit.collider.gameObject.GetComponentInParent<KnightController>();
-					if(bKnight != null){
-						bKnight.HitAtPart(bPart,ray.direction * hitForce);
+				BodyPart part = hit.collider.gameObject.GetComponent<BodyPart>();
+				if(part != null){
+					KnightController knight = hit.collider.gameObject.GetComponentInParent<KnightController>();
+					if(knight != null){
+						knight.HitAtPart(part,ray.direction * hitForce);
 					}
 				}
 				}
@@ -140,9 +140,9 @@ public class KnightHitController : MonoBehaviour {
 				
 				
 				biped.EnableRagdoll();
-				foreach(var o in biped.GetComponentsInChildren<RagdollTimer>()){
+				foreach(var timer in biped.GetComponentsInChildren<RagdollTimer>()){
 					
-					Destroy(o);
+					Destroy(timer);
 				}
 				
 				RagdollTimer ragTimer = biped.gameObject.AddComponent<RagdollTimer>();
@@ -151,11 +151,11 @@ public class KnightHitController : MonoBehaviour {
 				
 				
 			}else if(!biped.isRagdoll){
-				var newParts = (part as BodyPart).EnableRagdoll(EnableRagdollMode.Duplicate);
+				var newParts = part.EnableRagdoll(EnableRagdollMode.Duplicate);
 				
-				foreach(var _bodypart in newParts)
+				foreach(var newPart in newParts)
 				{
-					var oldTimer = _bodypart.GetComponent<RagdollTimer>();
+					var oldTimer = newPart.GetComponent<RagdollTimer>();
 					if(oldTimer != null) Destroy(oldTimer);
 				}
 

@@ -99,8 +99,8 @@ public class KnightLaunchController : MonoBehaviour {
 		currentSpoonYFloat = 0;
 	}
 
-	public void KnightChange(KnightController kn){
-		knight = kn;
+	public void KnightChange(KnightController newKnight){
+		knight = newKnight;
 		// Delayed so the new knight is set up before it is placed on the spoon.
 		Invoke("ResetKnightPosition",0.1f);
 	}
@@ -157,8 +157,7 @@ public class KnightLaunchController : MonoBehaviour {
 			}
 			// Turn speed grows with how long the button is held: at rotSpeed 5, rotMultiplier 25,
 			// after 1 s it is 30 per second.
-			var amount = xInput * (rotSpeed + rotMultiplier * rotTime * rotTime) * Time.deltaTime;
-			currentSpoonYFloat += amount;
+			currentSpoonYFloat += xInput * (rotSpeed + rotMultiplier * rotTime * rotTime) * Time.deltaTime;
 
 			// Clamps the angle to the spoon's range and stops the turning sound at either end.
 			if(currentSpoonYFloat > currentSpoon.spoonRotRange.y){
@@ -291,8 +290,7 @@ public class KnightLaunchController : MonoBehaviour {
 		SelectView(defaultView);
 		// Force is the launch transform's up direction times actualForce (0 to 1) times maxPower;
 		// at 0.5 and maxPower 20 that is 10.
-		var launchVector = currentSpoon.launchTransform.up.normalized;
-		knight.Launch(launchVector * (actualForce * currentSpoon.maxPower));
+		knight.Launch(currentSpoon.launchTransform.up.normalized * (actualForce * currentSpoon.maxPower));
 		launched = true;
 		doingLaunch = false;
 
@@ -459,22 +457,22 @@ public class KnightLaunchController : MonoBehaviour {
 	}
 
 	int actual_view;
-	public void  SelectView (int state){
+	public void  SelectView (int view){
 		
-		Debug.Log("SelectView     Received state is: " + state +  " while actual view is: " + actual_view);
+		Debug.Log("SelectView     Received state is: " + view +  " while actual view is: " + actual_view);
 		
 		if(knight == null) {
 			return;
 		}
 
 		
-		if (state == 1){
+		if (view == 1){
 			knight.cameraOffsetVector = new Vector3(0, 0, 0);
 			actual_view = 1;
 			knight.cameraPosOffset = view1OffsetPosition;
 			GameGUIController.instance.bubbleGUI.HidePanel();
 			drawLine = true;
-		}else if (state == 0){
+		}else if (view == 0){
 			knight.cameraOffsetVector = new Vector3(0, 0, 0);
 			actual_view = 0;
 			knight.cameraPosOffset = view0OfssetPosition;
@@ -482,7 +480,7 @@ public class KnightLaunchController : MonoBehaviour {
 			if(!alwaysDrawTrajectory){
 				trajectory.ResetTrajectory();
 			}
-		}else if (state == 2){
+		}else if (view == 2){
 			actual_view = 2;
 			knight.cameraOffsetVector = new Vector3(0, -2.0f, 0);
 		}
@@ -503,8 +501,8 @@ public class KnightLaunchController : MonoBehaviour {
 
 }
 
-	public void SetLaunchTarget(Transform tr){
-		currentLaunchTarget = tr;
+	public void SetLaunchTarget(Transform target){
+		currentLaunchTarget = target;
 		}
 
 

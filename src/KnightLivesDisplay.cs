@@ -6,11 +6,11 @@ public class KnightLivesDisplay : MonoBehaviour {
 	public ParticleSystem deathEffect;
 
 	/// <summary>
-	/// Shows the first lvs icons and hides the rest, without the death effect; for setting up.
+	/// Shows the first <paramref name="lives"/> icons and hides the rest, without the death effect; for setting up.
 	/// </summary>
-	public void SetLives(int lvs){
+	public void SetLives(int lives){
 		for(int i=0; i<knightsIcons.Length;i++){
-			if(i < lvs){
+			if(i < lives){
 				// open animation;
 				if(!knightsIcons[i].gameObject.activeSelf){
 					knightsIcons[i].OpenObject();
@@ -27,9 +27,9 @@ public class KnightLivesDisplay : MonoBehaviour {
 	/// <summary>
 	/// Same as SetLives, but each icon that closes plays the death effect at that icon.
 	/// </summary>
-	public void UpdateLives(int lvs){
+	public void UpdateLives(int lives){
 		for(int i=0; i<knightsIcons.Length;i++){
-			if(i < lvs){
+			if(i < lives){
 				// open animation;
 				if(!knightsIcons[i].gameObject.activeSelf){
 					knightsIcons[i].OpenObject();

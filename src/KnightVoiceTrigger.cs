@@ -7,16 +7,16 @@ using UnityEngine;
 public class KnightVoiceTrigger : MonoBehaviour {
 	
 	// private vars
-	private KnightSoundController ksc;
-	public void OnTriggerEnter(Collider go)
+	private KnightSoundController soundController;
+	public void OnTriggerEnter(Collider other)
 	{
-		UnityEngine.Debug.Log("OnTriggerEnter Object: "+ go.name);
+		UnityEngine.Debug.Log("OnTriggerEnter Object: "+ other.name);
 		// Searches the entering collider's object and its children. Colliders without the
 		// controller are ignored.
-		ksc = go.GetComponentInChildren<KnightSoundController>();
-		if (ksc != null)
+		soundController = other.GetComponentInChildren<KnightSoundController>();
+		if (soundController != null)
 		{
-			ksc.Fall();
+			soundController.Fall();
 		}
 	}
 }

@@ -28,7 +28,7 @@ public class TrajectoryDrawer : MonoBehaviour {
 	private Vector3[] vVertices;
 	public bool disableDrawTrajectory;
 
-	private int aVertex;
+	private int vertexCount;
 
 	void Awake () {
 		if (!lineRenderer) {
@@ -87,18 +87,18 @@ public class TrajectoryDrawer : MonoBehaviour {
 		Vector3d lastPosition;
 		Ray drawedTrajectoryRay = new Ray();
 		RaycastHit drawedTrajectoryHit = new RaycastHit();
-		aVertex = 0;
-		float tmpDist;
+		vertexCount = 0;
+		float stepDistance;
 		bool hitFound = false;
 		for (int i = 0; i < nVertex; i++) {
 			vVertices[i] = position.ToVector3();
-			aVertex++;
+			vertexCount++;
 			// Gravity is added before the move, so the first segment already bends.
 			velocity+=(Vector3d)Physics.gravity*deltaTime;
 			lastPosition = position;
 			position+= velocity*deltaTime;
-			tmpDist = (float)(position-lastPosition).magnitude;
-			distance+= tmpDist;
+			stepDistance = (float)(position-lastPosition).magnitude;
+			distance+= stepDistance;
 			// Damping is applied after the move, once per step, as a simple drag per sample.
 			velocity*=velocityMultiplier;
 
@@ -108,12 +108,12 @@ public class TrajectoryDrawer : MonoBehaviour {
 					drawedTrajectoryRay.origin = lastPosition.ToVector3();
 					// Casts only along the latest segment, so the first surface crossed ends the
 					// walk and later points are not drawn.
-					if (Physics.Raycast(drawedTrajectoryRay, out drawedTrajectoryHit, tmpDist, hitAreaLMask)) {
+					if (Physics.Raycast(drawedTrajectoryRay, out drawedTrajectoryHit, stepDistance, hitAreaLMask)) {
 						if (!hitAreaProjector.gameObject.activeSelf) {
 							hitAreaProjector.gameObject.SetActive(true);
 						}
-						Vector3 h = drawedTrajectoryHit.point+projectorOffset;
-						hitAreaProjector.transform.position = h;
+						Vector3 projectorPosition = drawedTrajectoryHit.point+projectorOffset;
+						hitAreaProjector.transform.position = projectorPosition;
 						hitAreaProjector.transform.rotation = Quaternion.LookRotation(drawedTrajectoryRay.direction);
 
 						// Size grows with path length: range (1,3), maxDist 20, distance 10 gives
@@ -133,9 +133,9 @@ public class TrajectoryDrawer : MonoBehaviour {
 		}
 		// Drops the last points so the line stops short of the landing marker; too few points
 		// clears the line entirely.
-		if (aVertex>drawedLineVerticesToRemoveAtEnd) {
-			lineRenderer.SetVertexCount(aVertex-drawedLineVerticesToRemoveAtEnd);
-			for (int i = 0; i < aVertex-drawedLineVerticesToRemoveAtEnd; i++) {
+		if (vertexCount>drawedLineVerticesToRemoveAtEnd) {
+			lineRenderer.SetVertexCount(vertexCount-drawedLineVerticesToRemoveAtEnd);
+			for (int i = 0; i < vertexCount-drawedLineVerticesToRemoveAtEnd; i++) {
 				lineRenderer.SetPosition(i, vVertices[i]);
 			}
 		} else {
@@ -143,22 +143,22 @@ public class TrajectoryDrawer : MonoBehaviour {
 		}
 
 		if (lineMaterial != null) {
-			Vector2 s = lineMaterial.mainTextureScale;
+			Vector2 textureScale = lineMaterial.mainTextureScale;
 			// Tiles the texture by path length so dashes keep a fixed world size however long the
 			// line is.
-			s.x = distance/uvLengthPerUnit;
-			lineMaterial.mainTextureScale = s;
+			textureScale.x = distance/uvLengthPerUnit;
+			lineMaterial.mainTextureScale = textureScale;
 		}
 	}
 
-	public void ToggleTrajectoryDrawing (bool st) {
-		disableDrawTrajectory = !st;
+	public void ToggleTrajectoryDrawing (bool show) {
+		disableDrawTrajectory = !show;
 		if (hitAreaProjector != null) {
-			hitAreaProjector.gameObject.SetActive(st);
+			hitAreaProjector.gameObject.SetActive(show);
 		}
 		// Only hides an active line; re-enabling is left to the next DrawTrajectory.
 		if (lineRenderer.gameObject.activeSelf) {
-			lineRenderer.gameObject.SetActive(st);
+			lineRenderer.gameObject.SetActive(show);
 		}
 	}
 
