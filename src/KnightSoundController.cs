@@ -52,10 +52,10 @@ public class KnightSoundController : MonoBehaviour
 		switch(type)
 		{
 			case HittableObjectType.Metal:	break;
-			case HittableObjectType.Glass:	if(coll_snd!=null){coll_snd.Play(transform.position, mag, 1);}	break;
-			case HittableObjectType.Wood:	if(coll_snd!=null){coll_snd.Play(transform.position, mag, 0);}	break;
+			case HittableObjectType.Glass:	if(coll_snd!=null){coll_snd.Play(transform.position, mag, (int)HittableObjectType.Glass);}	break;
+			case HittableObjectType.Wood:	if(coll_snd!=null){coll_snd.Play(transform.position, mag, (int)HittableObjectType.Wood);}	break;
 			case HittableObjectType.Soft:	break;
-			case HittableObjectType.Liquid:	if(coll_snd!=null){coll_snd.Play(transform.position, mag, 2);}	break;
+			case HittableObjectType.Liquid:	if(coll_snd!=null){coll_snd.Play(transform.position, mag, (int)HittableObjectType.Liquid);}	break;
 			case HittableObjectType.None:	break;
 		}
 	}
