@@ -208,8 +208,8 @@ public class FSwipeLauncher : MonoBehaviour {
 		return normalized;
 	}
 	
-	private float dtMov;
-	private float dtSideMov;
+	private float forwardSwipe;
+	private float sideSwipe;
 	private float launchTimeDelta;
 	private Vector3 finalForce;
 	private float finalYRotation;
@@ -220,11 +220,11 @@ public class FSwipeLauncher : MonoBehaviour {
 		swiping = false;
 		
 		//find distance in bottom -> top ( 0f->1f )
-		dtMov = (swipeEndPos.y - swipeStartPos.y);
+		forwardSwipe = (swipeEndPos.y - swipeStartPos.y);
 		
 		// A short swipe leaves canLaunch true so the player can retry. A long downward swipe still
 		// launches at minLaunchForce, because Clamp01 turns the negative ratio into 0.
-		if(Mathf.Abs(dtMov) < minSwipeDist)return;//cancel, too short swipe
+		if(Mathf.Abs(forwardSwipe) < minSwipeDist)return;//cancel, too short swipe
 		
 		//make shot
 		canLaunch = false;
@@ -232,17 +232,17 @@ public class FSwipeLauncher : MonoBehaviour {
 		GuiSoundController.PlayClip("DartLaunch1");
 		
 		//get distance in left -> right (0f -> 1f)
-		dtSideMov = (swipeEndPos.x - swipeStartPos.x);
+		sideSwipe = (swipeEndPos.x - swipeStartPos.x);
 		
 		
 		//find velocity
 		launchTimeDelta = (swipeEndTime - swipeStartTime);
 
 		//find final force
-		finalForce = new Vector3(0,0,minLaunchForce + Mathf.Clamp01(dtMov / maxForce_swipeSpace) * (maxLaunchForce-minLaunchForce) );
+		finalForce = new Vector3(0,0,minLaunchForce + Mathf.Clamp01(forwardSwipe / maxForce_swipeSpace) * (maxLaunchForce-minLaunchForce) );
 		
 		//find final angle
-		finalYRotation = (Mathf.Clamp(dtSideMov / maxRotation_swipeSpace,-1,1) * maxRotAngle);
+		finalYRotation = (Mathf.Clamp(sideSwipe / maxRotation_swipeSpace,-1,1) * maxRotAngle);
 		
 		// Examples: a forward swipe of 0.2 with maxForce_swipeSpace 0.4 gives min plus half the
 		// force range. A side swipe of 0.2 with maxRotation_swipeSpace 0.4 and maxRotAngle 15

@@ -111,13 +111,13 @@ public class KnightHitController : MonoBehaviour {
 		Biped tgtBiped = null;
 		var creature = part.transform.root;
 		var bipeds = creature.GetComponentsInChildren<Biped>();
-		foreach(var b in bipeds){
+		foreach(var candidate in bipeds){
 			
 			// Copies allParts into a list just to test membership; with no match tgtBiped stays
 			// null.
-			if(new System.Collections.Generic.List<BodyPart>(b.allParts).Contains(part)){
+			if(new System.Collections.Generic.List<BodyPart>(candidate.allParts).Contains(part)){
 				
-				tgtBiped = b;
+				tgtBiped = candidate;
 			}
 			}
 
