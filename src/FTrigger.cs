@@ -317,14 +317,14 @@ public class FTrigger : MonoBehaviour
 		}
 	}
 	
-	public virtual void Triggered(GameObject obj)
+	public virtual void Triggered(GameObject triggerer)
 	{
 		// A trigger that disables itself fires only once until ResetTrigger clears the flag;
 		// without disableAfterTrigger it fires on every entry.
 		if(disableAfterTrigger && triggered) return;
 		
 		triggered = true;
-		Communicate(obj);
+		Communicate(triggerer);
 		
 		if(disableAfterTrigger)
 		{
@@ -332,33 +332,33 @@ public class FTrigger : MonoBehaviour
 		}
 	}
 	
-	public virtual void TriggeredExit(GameObject obj)
+	public virtual void TriggeredExit(GameObject triggerer)
 	{
 		// Exit messages are suppressed after a self-disabling trigger has fired.
 		if(disableAfterTrigger && triggered) return;
-		CommunicateExit(obj);
+		CommunicateExit(triggerer);
 	}
 	
 	/// <summary>
 	/// An empty or null tag list accepts every object; otherwise any matching tag is enough.
 	/// </summary>
-	public virtual bool CheckTag(GameObject obj)
+	public virtual bool CheckTag(GameObject triggerer)
 	{
 		if(tagsMask == null || tagsMask.Length == 0) return true;
 	
 		for(int i = 0; i < tagsMask.Length; i++)
 		{
-			if(obj.CompareTag(tagsMask[i])) return true;
+			if(triggerer.CompareTag(tagsMask[i])) return true;
 		}
 		
 		return false;
 	}
 	
-	public virtual bool CheckLayer(GameObject obj)
+	public virtual bool CheckLayer(GameObject triggerer)
 	{
 		if(checkLayer)
 		{
-			return FTools.IsInLayerMask(obj,layerMask);		
+			return FTools.IsInLayerMask(triggerer,layerMask);		
 		}
 		else
 		{
@@ -369,13 +369,13 @@ public class FTrigger : MonoBehaviour
 	/// <summary>
 	/// sendTriggererObject wins over sendTriggerGO when both are set.
 	/// </summary>
-	public virtual void Communicate(GameObject obj)
+	public virtual void Communicate(GameObject triggerer)
 	{
 		if(messages != null)
 		{
 			if(sendTriggererObject)
 			{
-				messages.Communicate(obj);
+				messages.Communicate(triggerer);
 			}
 			else if(sendTriggerGO)
 			{
@@ -391,7 +391,7 @@ public class FTrigger : MonoBehaviour
 		{
 			// The target must be set before Communicate so the messages reach the object that
 			// triggered.
-			toTriggererMessages.SetTarget(obj);
+			toTriggererMessages.SetTarget(triggerer);
 			
 			if(sendTriggerGO)
 			{
@@ -427,13 +427,13 @@ public class FTrigger : MonoBehaviour
 		}
 	}
 	
-	public virtual void CommunicateExit(GameObject obj)
+	public virtual void CommunicateExit(GameObject triggerer)
 	{
 		if(onExitMessages != null)
 		{
 			if(sendTriggererObject)
 			{
-				onExitMessages.Communicate(obj);
+				onExitMessages.Communicate(triggerer);
 			}
 			else
 			{

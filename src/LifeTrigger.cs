@@ -11,7 +11,7 @@ public class LifeTrigger : ScoreTrigger {
 	public float knightResetTime = 8;
 	public Vector3 knightCrateBrakeForce = new Vector3(0, 100, 0);
 
-	public override void  Communicate (GameObject obj){
+	public override void  Communicate (GameObject triggerer){
 
 		// Returns before base.Communicate, so a crate already used this level gives no knight or
 		// life.
@@ -26,7 +26,7 @@ public class LifeTrigger : ScoreTrigger {
 
 
 
-		base.Communicate (obj);
+		base.Communicate (triggerer);
 
 		GameController.instance.AddLife();
 

@@ -101,7 +101,7 @@ public class ScoreTrigger : FTrigger {
                 renderers[i].enabled = true;
     }
 
-    public override void Communicate(GameObject obj) {
+    public override void Communicate(GameObject triggerer) {
 
         // On repeat hits the material is still set, but particles, break and score are skipped
         // until GameLevelReset clears levelTriggered.
@@ -122,14 +122,14 @@ public class ScoreTrigger : FTrigger {
             // A break passes a null object, so substitute the last matching collider and
             // base.Communicate gets a real triggerer.
             if (validTriggererObject != null)
-                obj = validTriggererObject;
+                triggerer = validTriggererObject;
         }
 
         if (disableRenderersOnTrigger && renderers != null)
             for (int i = 0; i < renderers.Length; i++)
                 renderers[i].enabled = false;
 
-        base.Communicate(obj);
+        base.Communicate(triggerer);
 
         // The score is dropped when no golf level is active.
         if (MainController.actualGolfLevel != null) {

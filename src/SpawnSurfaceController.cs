@@ -12,7 +12,7 @@ public class SpawnSurfaceController : FTrigger
 	/// Records this surface as the last respawn point. Only a knight, or a mimic biped whose target
 	/// is a knight, counts.
 	/// </summary>
-	public override void Triggered(GameObject obj)
+	public override void Triggered(GameObject triggerer)
 	{
 		if (this.disableAfterTrigger && this.triggered)
 		{
@@ -23,12 +23,12 @@ public class SpawnSurfaceController : FTrigger
 		// change the trigger state.
 		if (Time.time < nextTriggerTime) return;
 		
-		base.Triggered(obj);
+		base.Triggered(triggerer);
 		
-		KnightController knightController = obj.GetComponentInParent<KnightController>();
+		KnightController knightController = triggerer.GetComponentInParent<KnightController>();
 		
 		if(knightController==null){
-			MimicBiped bi=obj.GetComponentInParent<MimicBiped>();
+			MimicBiped bi=triggerer.GetComponentInParent<MimicBiped>();
 			if(bi!=null && bi.target!=null){
 				knightController=bi.target.transform.GetComponentInParent<KnightController>();
 				if(knightController==null)return;
@@ -43,7 +43,7 @@ public class SpawnSurfaceController : FTrigger
 		
 		if(Debug.isDebugBuild){
 			Debug.LogWarning("SpawnSurfaceController Set Spawnable Surface", this);
-			Debug.LogWarning("SpawnSurfaceController Set Spawnable Surface due to object= "+obj.name, obj);
+			Debug.LogWarning("SpawnSurfaceController Set Spawnable Surface due to object= "+triggerer.name, triggerer);
 		}
 	}
 	
