@@ -84,8 +84,8 @@ public class DoublePortalAnimator : MonoBehaviour
 		ResetPositions();
 		
 		// Turns a point index into a loop fraction. For example, id 1 of 4 gives 0.25.
-		portal1DPosition = (float)portal1PosId/(float)animationPoints.Length;
-		portal2DPosition = (float)portal2PosId/(float)animationPoints.Length;
+		portal1DPosition = (float)portal1PosId/animationPoints.Length;
+		portal2DPosition = (float)portal2PosId/animationPoints.Length;
 		
 		portal1.position = GetPortalPos(portal1DPosition);
 		portal2.position = GetPortalPos(portal2DPosition);

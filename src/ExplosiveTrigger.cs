@@ -70,7 +70,7 @@ public class ExplosiveTrigger : FBounceTrigger
 
 			if (explosionPrefab)
             {
-				GameObject go = (GameObject)GameObject.Instantiate(explosionPrefab, graphics_root.transform.position, Quaternion.identity);
+				GameObject.Instantiate(explosionPrefab, graphics_root.transform.position, Quaternion.identity);
 			}
 		}
 	}
