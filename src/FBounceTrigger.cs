@@ -75,18 +75,18 @@ public class FBounceTrigger : MonoBehaviour
         onTriggerMessages.Communicate();
         // The collider may sit on a child part; in that case the controller is found through the
         // CollisionBroadcaster's target.
-        KnightController kc = other.gameObject.GetComponent<KnightController>();
+        KnightController knight = other.gameObject.GetComponent<KnightController>();
 
-        if (kc == null)
+        if (knight == null)
         {
-            CollisionBroadcaster cb = other.gameObject.GetComponent<CollisionBroadcaster>();
-            if (cb != null)
+            CollisionBroadcaster broadcaster = other.gameObject.GetComponent<CollisionBroadcaster>();
+            if (broadcaster != null)
             {
-                kc = cb.target.GetComponentInParent<KnightController>();
+                knight = broadcaster.target.GetComponentInParent<KnightController>();
             }
         }
 
-		if (kc == null)
+		if (knight == null)
         {
 			Debug.Log("FBounceTrigger ERROR !!! Could not get knight controller on obj " + other.gameObject.name);
 			return;
@@ -98,7 +98,7 @@ public class FBounceTrigger : MonoBehaviour
 		}
 
 		nextForceApplyTime = Time.unscaledTime + forceApplyRate;
-        Rigidbody target = kc.thisRigidbody;
+        Rigidbody target = knight.thisRigidbody;
 
 		if (target != null)
         {
@@ -146,8 +146,8 @@ public class FBounceTrigger : MonoBehaviour
     {
 		if (!trajectoryDraw)
         {
-			GameController g = FindObjectOfType<GameController>();
-			trajectoryDraw = g.generalTrajectoryDrawer;
+			GameController gameController = FindObjectOfType<GameController>();
+			trajectoryDraw = gameController.generalTrajectoryDrawer;
 		}
 
 		if (trajectoryDraw)
@@ -157,24 +157,24 @@ public class FBounceTrigger : MonoBehaviour
 		}
 	}
 
-	IEnumerator AddFinalForce(Rigidbody tgtBd)
+	IEnumerator AddFinalForce(Rigidbody body)
     {
 		// Waiting one frame lets the kinematic switch take effect before the body becomes dynamic
 		// again.
 		yield return null;
 		Vector3 finalForce = Vector3.zero;
-		tgtBd.isKinematic = false;
+		body.isKinematic = false;
 		if (forceDirectionTransform)
         {
 			finalForce = forceDirectionTransform.up * force;
 			finalForce  *= Time.fixedDeltaTime;
 			
-			tgtBd.AddForce (finalForce, ForceMode.Impulse);
+			body.AddForce (finalForce, ForceMode.Impulse);
 		}
 		else
         {
 			Debug.LogError("FBOUNCETRIGGER - PlayerRIGIDBODY IS NULL!!!");
-			tgtBd.AddExplosionForce(force, transform.position, Mathf.Abs((transform.position - tgtBd.transform.position).magnitude));
+			body.AddExplosionForce(force, transform.position, Mathf.Abs((transform.position - body.transform.position).magnitude));
 		}
 	}
 }

@@ -10,15 +10,15 @@ public class MissionStepAdvancer : MonoBehaviour
 
     public void Advance(GameObject go)
     {
-        KnightController kc = go.GetComponentInParent<KnightController>();
-        if (kc == null)
+        KnightController knight = go.GetComponentInParent<KnightController>();
+        if (knight == null)
         {
             //we may have hit an mimic biped - search through parents
-            MimicBiped mb = go.GetComponentInParent<MimicBiped>();
-            if (mb != null && mb.target != null)
+            MimicBiped mimic = go.GetComponentInParent<MimicBiped>();
+            if (mimic != null && mimic.target != null)
             {
-                kc = mb.target.transform.GetComponentInParent<KnightController>();
-                if (kc == null)
+                knight = mimic.target.transform.GetComponentInParent<KnightController>();
+                if (knight == null)
                 {
                     return;
                 }

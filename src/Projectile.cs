@@ -25,9 +25,9 @@ public class Projectile : MonoBehaviour {
 		if (part == null) return;
 		
 		// See if we've hit a collision broadcaster
-		CollisionBroadcaster cb = part.GetComponent<CollisionBroadcaster>();
+		CollisionBroadcaster broadcaster = part.GetComponent<CollisionBroadcaster>();
 		// If we have, make sure we use the proper body part
-		if (cb != null) part = cb.target.GetComponent<BodyPart>();
+		if (broadcaster != null) part = broadcaster.target.GetComponent<BodyPart>();
 		
 		// Find biped
 		Biped biped = null;
@@ -53,10 +53,10 @@ public class Projectile : MonoBehaviour {
 		}
 		
 		// Apply force from projectile to character ragdoll
-		BodyPart r = part.ragdoll;
+		BodyPart ragdollPart = part.ragdoll;
 		// Force is velocity times mass times impactForceScalar. It is applied at the first contact
 		// point to the part's ragdoll counterpart.
-		r.rigidbody.AddForceAtPosition(rigidbody.velocity * rigidbody.mass * impactForceScalar, collision.contacts[0].point);
+		ragdollPart.rigidbody.AddForceAtPosition(rigidbody.velocity * rigidbody.mass * impactForceScalar, collision.contacts[0].point);
 	}
 	
 	void AddRagdollTimer (Biped biped, BodyPart part) {

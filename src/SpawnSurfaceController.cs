@@ -28,9 +28,9 @@ public class SpawnSurfaceController : FTrigger
 		KnightController knightController = triggerer.GetComponentInParent<KnightController>();
 		
 		if(knightController==null){
-			MimicBiped bi=triggerer.GetComponentInParent<MimicBiped>();
-			if(bi!=null && bi.target!=null){
-				knightController=bi.target.transform.GetComponentInParent<KnightController>();
+			MimicBiped mimic=triggerer.GetComponentInParent<MimicBiped>();
+			if(mimic!=null && mimic.target!=null){
+				knightController=mimic.target.transform.GetComponentInParent<KnightController>();
 				if(knightController==null)return;
 			}else{
 				return;
@@ -58,23 +58,23 @@ public class SpawnSurfaceController : FTrigger
 	
 	public Transform GetClosestSpawnPosition(Vector3 wPos){
 		if(safeSpawnTransform!=null && safeSpawnTransform.Length>0){
-			int id=0;
+			int closestId=0;
 			// Inactive spawn points are skipped. If all are inactive, or none is within 9999
 			// units, index 0 is returned anyway.
-			float cDist=9999;
+			float closestDistance=9999;
 			for(int i=0; i<safeSpawnTransform.Length;i++){
 				if(safeSpawnTransform[i].gameObject.activeSelf){
-					Vector3 tVec=wPos-safeSpawnTransform[i].position;
-					float magn=tVec.magnitude;
-					if(magn<cDist){
-						cDist=magn;
-						id=i;
+					Vector3 offset=wPos-safeSpawnTransform[i].position;
+					float distance=offset.magnitude;
+					if(distance<closestDistance){
+						closestDistance=distance;
+						closestId=i;
 					}
 				}
 			}
 			
 
-			return safeSpawnTransform[id];
+			return safeSpawnTransform[closestId];
 		}
 		return null;
 	}
@@ -90,10 +90,10 @@ public class SpawnSurfaceController : FTrigger
 				// Points that miss are deactivated, which also drops them from
 				// GetClosestSpawnPosition.
 				Vector3 top=safeSpawnTransform[i].TransformPoint(0,1.0f,0);
-				RaycastHit rt;
-				LayerMask lm=LayerMask.GetMask(new string[]{"PlayGround"});
-				if(Physics.Raycast(top, -Vector3.up, out rt, 10f, lm)){
-					safeSpawnTransform[i].position=rt.point;
+				RaycastHit hit;
+				LayerMask playGroundMask=LayerMask.GetMask(new string[]{"PlayGround"});
+				if(Physics.Raycast(top, -Vector3.up, out hit, 10f, playGroundMask)){
+					safeSpawnTransform[i].position=hit.point;
 				}else{
 					Debug.LogError("WARNING : safeSpawnTransform["+i+"] failed raycast check for playground !!!");
 					safeSpawnTransform[i].gameObject.SetActive(false);
