@@ -15,7 +15,7 @@ public class FinishTrigger : MonoBehaviour
 	public Transform customTransform;
 	
 	private RaycastHit info;
-	private Transform cachedColl;
+	private Transform cachedRoot;
 	
 	private bool victoryTriggered;
 	
@@ -33,14 +33,14 @@ public class FinishTrigger : MonoBehaviour
 	{
 		victoryTriggered = false;
 		ready = false;
-		cachedColl = null;
+		cachedRoot = null;
 	}
 
 	public void OnTriggerEnter(Collider other)
 	{
 		if(other.transform.root.gameObject.CompareTag("Player"))
 		{
-			cachedColl = other.transform.root;
+			cachedRoot = other.transform.root;
 			// Entering again restarts the stay timer; e.g. entering at 10.0 s with endStayTime 2
 			// allows a finish after 12.0 s.
 			endStayTime_r = Time.time + endStayTime;
@@ -50,7 +50,7 @@ public class FinishTrigger : MonoBehaviour
 	
 	public void OnTriggerStay(Collider other)
 	{		
-		if(victoryTriggered || cachedColl == null) return;
+		if(victoryTriggered || cachedRoot == null) return;
 
 		// A burning knight can never finish, however long he stays.
 		if(MainController.actualGolfLevel.actualKnight.onFire)
@@ -58,29 +58,29 @@ public class FinishTrigger : MonoBehaviour
 			Debug.Log("Knight is on Fire can't let him complete level!!!");
 			return;
 		}
-		if(Time.time > endStayTime_r && cachedColl != null)
+		if(Time.time > endStayTime_r && cachedRoot != null)
 		{
 			
 			if(customTransform != null)
 			{
-				if(other.transform.root == cachedColl && !Physics.Linecast(customTransform.position,other.transform.root.position, out info, playerCheckMask))
+				if(other.transform.root == cachedRoot && !Physics.Linecast(customTransform.position,other.transform.root.position, out info, playerCheckMask))
 				{
 					GameGUIController.instance.skipButton.SetActive(false);
 					// Set before LevelFinished so later stay callbacks cannot finish the level
 					// twice.
 					victoryTriggered = true;
-					cachedColl.gameObject.SendMessage("FinishedLevel",SendMessageOptions.DontRequireReceiver);
+					cachedRoot.gameObject.SendMessage("FinishedLevel",SendMessageOptions.DontRequireReceiver);
 					MainController.actualGolfLevel.LevelFinished();
 				}
 			}
 			
 			if(customTransform == null)
 			{
-				if(other.transform.root == cachedColl && !Physics.Linecast(transform.position,other.transform.root.position, out info, playerCheckMask))
+				if(other.transform.root == cachedRoot && !Physics.Linecast(transform.position,other.transform.root.position, out info, playerCheckMask))
 				{
 					GameGUIController.instance.skipButton.SetActive(false);
 					victoryTriggered = true;
-					cachedColl.gameObject.SendMessage("FinishedLevel",SendMessageOptions.DontRequireReceiver);
+					cachedRoot.gameObject.SendMessage("FinishedLevel",SendMessageOptions.DontRequireReceiver);
 					MainController.actualGolfLevel.LevelFinished();
 				}
 			}

@@ -10,7 +10,7 @@ public class ForkBlocker : MonoBehaviour
 	public bool knightHit = false;
 	
 	private Collider coll;
-	private FixedJoint fj;
+	private FixedJoint joint;
 	private KnightController knight;
 	
 	void OnEnable()
@@ -27,9 +27,9 @@ public class ForkBlocker : MonoBehaviour
 		if(hit != null)
 		{	
 			// Detaching the joint frees the knight before the fork freezes in place.
-			if(fj)
+			if(joint)
 			{
-				fj.connectedBody = null;
+				joint.connectedBody = null;
 			}		
 			
 			coll.enabled = false;
@@ -51,8 +51,8 @@ public class ForkBlocker : MonoBehaviour
 			{
 				knight = MainController.actualKnight;
 			
-				fj = gameObject.AddComponent<FixedJoint>();			
-				fj.connectedBody = rb;
+				joint = gameObject.AddComponent<FixedJoint>();			
+				joint.connectedBody = rb;
 				
 				knight.ForkHit();
 			}
@@ -78,11 +78,11 @@ public class ForkBlocker : MonoBehaviour
 		knightHit = false;
 		// Any joint from the previous drop is destroyed so the fork is not still attached to the
 		// knight.
-		FixedJoint fj = gameObject.GetComponent<FixedJoint>();		
+		FixedJoint joint = gameObject.GetComponent<FixedJoint>();		
 		
-		if(fj)
+		if(joint)
 		{
-			Destroy(fj);
+			Destroy(joint);
 		}
 	}
 }

@@ -22,7 +22,7 @@ public class ForkRain : MonoBehaviour
 	public bool started = false;
 	public KnightController actualKnight;
 	bool registered;
-	private int x;
+	private int nextForkId;
 	
 	private void RegisterEvents()
 	{
@@ -100,18 +100,18 @@ public class ForkRain : MonoBehaviour
 			{
 					// After the last fork drops, the cycle restarts only when the last fork has
 					// become blocked.
-					if(x+1 <= forks.Length) {
-						forks[x].MySetup(original_rot,min_pos_offset,max_pos_offset,start_pos);
-						forks[x].gameObject.SetActive(true);	
-						forks[x].rigidbody.useGravity = true;
+					if(nextForkId+1 <= forks.Length) {
+						forks[nextForkId].MySetup(original_rot,min_pos_offset,max_pos_offset,start_pos);
+						forks[nextForkId].gameObject.SetActive(true);	
+						forks[nextForkId].rigidbody.useGravity = true;
 						act_time = Time.time;
-						x++;
+						nextForkId++;
 					}
 					else
 					{
 						if(forks[forks.Length-1].isBlocked)
 						{
-							x = 0;
+							nextForkId = 0;
 							act_time = Time.time;
 						}
 					}

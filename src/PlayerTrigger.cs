@@ -6,7 +6,7 @@ public class PlayerTrigger : FTrigger
 	private float endStayTime_r;
 	private bool ready;
 
-	private Transform cachedColl;
+	private Transform cachedRoot;
 
 	public Transform customTransform;
 	public LayerMask playerCheckMask;
@@ -24,7 +24,7 @@ public class PlayerTrigger : FTrigger
         // restarts the stay delay.
         if ( other.transform.root.gameObject.CompareTag("Player") )
 		{
-       		cachedColl = other.transform.root;
+       		cachedRoot = other.transform.root;
        		endStayTime_r = Time.time + endStayTime;
 			ready = true;
 		}
@@ -37,13 +37,13 @@ public class PlayerTrigger : FTrigger
 		
 		// Fires only after endStayTime seconds (2 by default) since the last enter, and never
 		// while customTransform is set.
-		if(cachedColl!=null && Time.time > endStayTime_r && customTransform==null)
+		if(cachedRoot!=null && Time.time > endStayTime_r && customTransform==null)
 		{
 			//test for visibility might be important in things like firewheel triggers
 			RaycastHit hit;
 			
 			//this allows us to prevent explosives or other obstacles from triggering this
-			if(other.transform.root==cachedColl && !Physics.Linecast(transform.position, other.transform.root.position, out hit, playerCheckMask.value))
+			if(other.transform.root==cachedRoot && !Physics.Linecast(transform.position, other.transform.root.position, out hit, playerCheckMask.value))
 			{
                 // This runs on every stay callback after the delay while the line stays clear, so
                 // Triggered can fire repeatedly.
