@@ -17,11 +17,11 @@ public class BubbleDialogue : MonoBehaviour
         }
     }
 
-    public void Bubble(string text, float inc_time, float delay = 0f) // Just activate the Text prefab and deactivate it after some time, easy
+    public void Bubble(string text, float showTime, float delay = 0f) // Just activate the Text prefab and deactivate it after some time, easy
     {
         if (delay == 0f)
         {
-            time = inc_time;
+            time = showTime;
             text_obj.text = text;
             bubble.SetActive(true);
             // Invoke finds methods by name. Pending calls are not cancelled, so an earlier
@@ -30,7 +30,7 @@ public class BubbleDialogue : MonoBehaviour
         }
         else
         {
-            time = inc_time;
+            time = showTime;
             // A second delayed call overwrites text and time for any pending one.
             actual_text = text;
             Invoke("Internal_Bubble", delay);

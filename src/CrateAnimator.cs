@@ -32,9 +32,9 @@ public class CrateAnimator : MonoBehaviour
             _anim = GetComponent<Animation>();
 	}
 
-    void KnightChange(KnightController act_knight) 
+    void KnightChange(KnightController newKnight) 
     {
-        knight = act_knight;
+        knight = newKnight;
     }
 
 	void Update () 

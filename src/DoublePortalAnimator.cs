@@ -144,11 +144,11 @@ public class DoublePortalAnimator : MonoBehaviour
 	{
 		// Blends between the point before the segment index and the segment index itself. For
 		// example, with 4 points dPos 0.3 gives ids 0 and 1 with t = 0.2.
-		Transform tgtPos = animationPoints[GetPrevPosId(dPos)];
+		Transform prevPos = animationPoints[GetPrevPosId(dPos)];
 		Transform nextPos = animationPoints[GetTgtPosId(dPos)];
 		
 		// Runs straight from one point to the next.
-		Vector3 portalPos = Vector3.Lerp(tgtPos.position,nextPos.position,GetLocalDeltaPosition(dPos));
+		Vector3 portalPos = Vector3.Lerp(prevPos.position,nextPos.position,GetLocalDeltaPosition(dPos));
 		
 		return portalPos;
 	}

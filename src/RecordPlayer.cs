@@ -17,14 +17,14 @@ public class RecordPlayer : MonoBehaviour {
 	/// <summary>
 	/// A state it already has is ignored. Start applies the inspector value of on.
 	/// </summary>
-	public void ToggleEngine(bool st)	
+	public void ToggleEngine(bool turnOn)	
 	{
-		if(st == on)
+		if(turnOn == on)
 			return;
-		on = st;
+		on = turnOn;
 		for(int i=0; i<rotators.Length; i++)
 		{
-			rotators[i].enabled = st;
+			rotators[i].enabled = turnOn;
 		}
 	}
 

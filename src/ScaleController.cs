@@ -72,7 +72,7 @@ public class ScaleController : MonoBehaviour
 	/// <summary>
 	/// Ignored while a tilt runs, so that press and its message are dropped.
 	/// </summary>
-	public void AnimateTowards(float tgt, FGeneralObjMessageHandler tgtA = null)
+	public void AnimateTowards(float tgt, FGeneralObjMessageHandler doneMessage = null)
 	{
 		if(animating)
 			return;
@@ -80,26 +80,26 @@ public class ScaleController : MonoBehaviour
 		
 		animEndTime = Time.time + animationTime;
 		animStartTime = Time.time;
-		StartCoroutine(AnimateTowardsCo(tgt, tgtA));
+		StartCoroutine(AnimateTowardsCo(tgt, doneMessage));
 	}
 	
-	IEnumerator AnimateTowardsCo(float tgt, FGeneralObjMessageHandler tgtA = null)
+	IEnumerator AnimateTowardsCo(float tgt, FGeneralObjMessageHandler doneMessage = null)
 	{
 		while(Time.time < animEndTime)
 		{
 			Vector3 oRot = harm.localRotation.eulerAngles;
-			float deltaT = (Time.time - animStartTime) / animationTime;
+			float progress = (Time.time - animStartTime) / animationTime;
             // Each frame moves z a Time.deltaTime fraction toward tgt scaled by progress, so z
             // trails and need not reach tgt by the end.
-            oRot.z = Mathf.LerpAngle(oRot.z, tgt * deltaT, Time.deltaTime);
+            oRot.z = Mathf.LerpAngle(oRot.z, tgt * progress, Time.deltaTime);
 			harm.localRotation = Quaternion.Euler(oRot);
  
             yield return null;
 		}
 
         // The message is sent only once the tilt time ends.
-        if (tgtA != null)
-            tgtA.Communicate();
+        if (doneMessage != null)
+            doneMessage.Communicate();
         animating = false;
 	}
 	

@@ -62,10 +62,10 @@ public class SharkAi : MonoBehaviour {
 		
 		// The clamp runs after the state step, so no state can leave the shark above waterLevel
 		// for a frame.
-		Vector3 tp=thisTransform.position;
-		if(tp.y>waterLevel){
-			tp.y=waterLevel;
-			thisTransform.position=tp;					
+		Vector3 position=thisTransform.position;
+		if(position.y>waterLevel){
+			position.y=waterLevel;
+			thisTransform.position=position;					
 		}
 	}
 	

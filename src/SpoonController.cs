@@ -93,10 +93,10 @@ public class SpoonController : MonoBehaviour
 	}
 	
 	public void ResetRotation(){
-		Vector3 st=spoonRoot.localRotation.eulerAngles;
+		Vector3 euler=spoonRoot.localRotation.eulerAngles;
 		// Only z is restored to the charge pose. The x and y currently set stay as they are.
-		st.z=spoonChargeRot.eulerAngles.z;
-		spoonRoot.localRotation=Quaternion.Euler(st);
+		euler.z=spoonChargeRot.eulerAngles.z;
+		spoonRoot.localRotation=Quaternion.Euler(euler);
 		
 		doingLaunchAnimation=false;
 		launchAnimationComplete=false;
@@ -114,9 +114,9 @@ public class SpoonController : MonoBehaviour
 			doingLaunchAnimation=true;
 			
 			spoonDischargeRot=spoonRoot.localRotation;
-			Vector3 tv=spoonDischargeRot.eulerAngles;
-			tv.z=dischargeZRot;
-			spoonDischargeRot=Quaternion.Euler(tv);
+			Vector3 euler=spoonDischargeRot.eulerAngles;
+			euler.z=dischargeZRot;
+			spoonDischargeRot=Quaternion.Euler(euler);
 			
 		}else if(! launchAnimationComplete){
 			spoonRoot.localRotation=Quaternion.RotateTowards(spoonRoot.localRotation, spoonDischargeRot, Time.deltaTime*spoonLaunchRotSpeed);

@@ -58,8 +58,8 @@ public class TwinklingLight : MonoBehaviour {
 		}
 	}
 
-	public void Toggle (bool st) {
-		tgtLight.gameObject.SetActive(st);
-		gameObject.SetActive(st);
+	public void Toggle (bool on) {
+		tgtLight.gameObject.SetActive(on);
+		gameObject.SetActive(on);
 	}
 }
