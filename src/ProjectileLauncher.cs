@@ -7,13 +7,13 @@ public class ProjectileLauncher : MonoBehaviour {
 	
 	void Update () {
 		if (Input.GetMouseButtonDown(0)) {
-			Projectile p = Instantiate(projectilePrefab) as Projectile;
+			Projectile projectile = Instantiate(projectilePrefab) as Projectile;
 			Vector3 position = Input.mousePosition;
 			// The projectile spawns on the near clip plane under the cursor, so its path starts at
 			// the camera and follows the click ray.
 			position.z = Camera.main.nearClipPlane;
-			p.transform.localPosition = Camera.main.ScreenToWorldPoint(position);
-			p.rigidbody.AddForce(Camera.main.ScreenPointToRay(Input.mousePosition).direction * throwForce);
+			projectile.transform.localPosition = Camera.main.ScreenToWorldPoint(position);
+			projectile.rigidbody.AddForce(Camera.main.ScreenPointToRay(Input.mousePosition).direction * throwForce);
 		}
 	}
 }
