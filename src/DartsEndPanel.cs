@@ -126,12 +126,12 @@ public class DartsEndPanel : FUGUIBasePanel{
 	/// Shows the rank 1 all-time global score, or falls back to the placeholders on failure or no
 	/// score.
 	/// </summary>
-	void GPlayAndroid_HandleOnScoresListLoaded (GP_LeaderboardResult obj)
+	void GPlayAndroid_HandleOnScoresListLoaded (GP_LeaderboardResult result)
 	{
 		GooglePlayManager.ActionScoresListLoaded -= GPlayAndroid_HandleOnScoresListLoaded;
-		if(obj!=null && obj.IsSucceeded)
+		if(result!=null && result.IsSucceeded)
 		{
-			GPScore score = obj.Leaderboard.GetScore(1, GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL);
+			GPScore score = result.Leaderboard.GetScore(1, GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL);
 			if(score!=null)
 			{
 				globalBestUsernameDisplay.text = score.Player.name;
@@ -157,13 +157,13 @@ public class DartsEndPanel : FUGUIBasePanel{
 	/// <summary>
 	/// Game Center counterpart of the handler above, with the same fallback.
 	/// </summary>
-	void HandleOnScoresListLoaded (GK_LeaderboardResult obj)
+	void HandleOnScoresListLoaded (GK_LeaderboardResult result)
 	{
 		GameCenterManager.OnScoresListLoaded -= HandleOnScoresListLoaded;
 
-		if(obj!=null && obj.IsSucceeded)
+		if(result!=null && result.IsSucceeded)
 		{
-			GK_Score score = obj.Leaderboard.GetScore(1, GK_TimeSpan.ALL_TIME, GK_CollectionType.GLOBAL);
+			GK_Score score = result.Leaderboard.GetScore(1, GK_TimeSpan.ALL_TIME, GK_CollectionType.GLOBAL);
 			if(score!=null)
 			{
 				globalBestUsernameDisplay.text = score.Player.Alias;

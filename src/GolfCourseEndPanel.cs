@@ -94,19 +94,19 @@ public class GolfCourseEndPanel : FUGUIBasePanel
 	}
 	
 
-	void GPlayAndroid_HandleOnScoresListLoaded (GP_LeaderboardResult obj)
+	void GPlayAndroid_HandleOnScoresListLoaded (GP_LeaderboardResult result)
 	{
 		// The handler removes itself first, so each request fills the labels at most once.
 		GooglePlayManager.ActionScoresListLoaded -= GPlayAndroid_HandleOnScoresListLoaded;
 		
-		if (obj != null && obj.IsSucceeded)
+		if (result != null && result.IsSucceeded)
 		{
-			GPScore gbb =  obj.Leaderboard.GetScore(1, GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL);
+			GPScore topScore =  result.Leaderboard.GetScore(1, GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL);
 			
-			if (gbb != null)
+			if (topScore != null)
 			{
-				globalBest_username.text = gbb.Player.name;
-				globalBest_score.text 	 = "" + gbb.LongScore;
+				globalBest_username.text = topScore.Player.name;
+				globalBest_score.text 	 = "" + topScore.LongScore;
 				
 			}else{
 				globalBest_username.text = " ------- ";
@@ -120,18 +120,18 @@ public class GolfCourseEndPanel : FUGUIBasePanel
 	
 	
 	
-	void HandleOnScoresListLoaded (GK_LeaderboardResult obj)
+	void HandleOnScoresListLoaded (GK_LeaderboardResult result)
 	{
 		GameCenterManager.OnScoresListLoaded -= HandleOnScoresListLoaded;
 		
-		if (obj != null && obj.IsSucceeded)
+		if (result != null && result.IsSucceeded)
 		{
-			GK_Score gbb =  obj.Leaderboard.GetScore(1, GK_TimeSpan.ALL_TIME, GK_CollectionType.GLOBAL);
+			GK_Score topScore =  result.Leaderboard.GetScore(1, GK_TimeSpan.ALL_TIME, GK_CollectionType.GLOBAL);
 			
-			if (gbb != null)
+			if (topScore != null)
 			{
-				globalBest_username.text = gbb.Player.Alias;
-				globalBest_score.text 	 = "" + gbb.LongScore;
+				globalBest_username.text = topScore.Player.Alias;
+				globalBest_score.text 	 = "" + topScore.LongScore;
 				
 			}else{
 				globalBest_username.text = " ------- ";

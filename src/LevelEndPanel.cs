@@ -92,17 +92,17 @@ public class LevelEndPanel : FUGUIBasePanel {
 		coroutineHalt = true;
 	}
 	
-	private void GPlayAndroid_HandleOnScoresListLoaded (GP_LeaderboardResult obj)
+	private void GPlayAndroid_HandleOnScoresListLoaded (GP_LeaderboardResult result)
 	{
 		GooglePlayManager.ActionScoresListLoaded -= GPlayAndroid_HandleOnScoresListLoaded;
 		
-		if(obj != null){
-			if(obj.IsSucceeded){
+		if(result != null){
+			if(result.IsSucceeded){
 				// Only rank 1 is asked for, so the display shows the single global top score.
-				GPScore gp = obj.Leaderboard.GetScore(1, GPBoardTimeSpan.ALL_TIME , GPCollectionType.GLOBAL);
-				if(gp != null){
-					globalBestUsernameDisplay.text = gp.Player.name;
-					globalBestDisplay.text = string.Empty+gp.LongScore;
+				GPScore topScore = result.Leaderboard.GetScore(1, GPBoardTimeSpan.ALL_TIME , GPCollectionType.GLOBAL);
+				if(topScore != null){
+					globalBestUsernameDisplay.text = topScore.Player.name;
+					globalBestDisplay.text = string.Empty+topScore.LongScore;
 				} else {
 					globalBestUsernameDisplay.text = " ------- ";
 					globalBestDisplay.text = "--------";
@@ -121,16 +121,16 @@ public class LevelEndPanel : FUGUIBasePanel {
 	/// Same as the Google Play handler but for GameCenter results; nothing in this panel subscribes
 	/// it.
 	/// </summary>
-	private void HandleOnScoresListLoaded (GK_LeaderboardResult obj)
+	private void HandleOnScoresListLoaded (GK_LeaderboardResult result)
 	{
 		GameCenterManager.OnScoresListLoaded -= HandleOnScoresListLoaded;
 		
-		if(obj != null){
-			if(obj.IsSucceeded){
-				GK_Score gp = obj.Leaderboard.GetScore(1, GK_TimeSpan.ALL_TIME , GK_CollectionType.GLOBAL);
-				if(gp != null){
-					globalBestUsernameDisplay.text = gp.Player.Alias;
-					globalBestDisplay.text = string.Empty+gp.LongScore;
+		if(result != null){
+			if(result.IsSucceeded){
+				GK_Score topScore = result.Leaderboard.GetScore(1, GK_TimeSpan.ALL_TIME , GK_CollectionType.GLOBAL);
+				if(topScore != null){
+					globalBestUsernameDisplay.text = topScore.Player.Alias;
+					globalBestDisplay.text = string.Empty+topScore.LongScore;
 				} else {
 					globalBestUsernameDisplay.text = " ------- ";
 					globalBestDisplay.text = "--------";

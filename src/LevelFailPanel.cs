@@ -49,16 +49,16 @@ public class LevelFailPanel : FUGUIBasePanel {
         SA_Singleton<GooglePlayManager>.Instance.ShowLeaderBoardById(GameController.instance.currentLevelInfo.scoreboardId);
 	}
 	
-	private void GPlayAndroid_HandleOnScoresListLoaded (GP_LeaderboardResult obj)
+	private void GPlayAndroid_HandleOnScoresListLoaded (GP_LeaderboardResult result)
 	{
 		GooglePlayManager.ActionScoresListLoaded -= GPlayAndroid_HandleOnScoresListLoaded;
 		
-		if(obj != null){
-			if(obj.IsSucceeded){
-				GPScore gp = obj.Leaderboard.GetScore(1, GPBoardTimeSpan.ALL_TIME , GPCollectionType.GLOBAL);
-				if(gp != null){
-					globalBestUsernameDisplay.text = gp.Player.name;
-					globalBestDisplay.text = string.Empty+gp.LongScore;
+		if(result != null){
+			if(result.IsSucceeded){
+				GPScore topScore = result.Leaderboard.GetScore(1, GPBoardTimeSpan.ALL_TIME , GPCollectionType.GLOBAL);
+				if(topScore != null){
+					globalBestUsernameDisplay.text = topScore.Player.name;
+					globalBestDisplay.text = string.Empty+topScore.LongScore;
 				} else {
 					globalBestUsernameDisplay.text = " ------- ";
 					globalBestDisplay.text = "--------";
@@ -76,15 +76,15 @@ public class LevelFailPanel : FUGUIBasePanel {
     /// <summary>
     /// GameCenter version of the handler; nothing in this panel subscribes it.
     /// </summary>
-    private void HandleOnScoresListLoaded(GK_LeaderboardResult obj) {
+    private void HandleOnScoresListLoaded(GK_LeaderboardResult result) {
         GameCenterManager.OnScoresListLoaded -= HandleOnScoresListLoaded;
 
-        if (obj != null) {
-            if (obj.IsSucceeded) {
-                GK_Score gp = obj.Leaderboard.GetScore(1, GK_TimeSpan.ALL_TIME, GK_CollectionType.GLOBAL);
-                if (gp != null) {
-                    globalBestUsernameDisplay.text = gp.Player.Alias;
-                    globalBestDisplay.text = string.Empty + gp.LongScore;
+        if (result != null) {
+            if (result.IsSucceeded) {
+                GK_Score topScore = result.Leaderboard.GetScore(1, GK_TimeSpan.ALL_TIME, GK_CollectionType.GLOBAL);
+                if (topScore != null) {
+                    globalBestUsernameDisplay.text = topScore.Player.Alias;
+                    globalBestDisplay.text = string.Empty + topScore.LongScore;
                 } else {
                     globalBestUsernameDisplay.text = " ------- ";
                     globalBestDisplay.text = "--------";
