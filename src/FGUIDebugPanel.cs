@@ -83,36 +83,36 @@ public class FGUIDebugPanel : FUGUIBasePanel {
 	}
 
 
-	void FXPro_FocalDistSlider(float vl)
+	void FXPro_FocalDistSlider(float multiplier)
 	{
-		fxProController.DOFParams.FocalDistMultiplier = vl;
+		fxProController.DOFParams.FocalDistMultiplier = multiplier;
 		dof_strength_disp.text = string.Empty + dof_strength_slider.value;
 	}
 
-	void FXPro_FocalLengthSlider(float vl)
+	void FXPro_FocalLengthSlider(float multiplier)
 	{
-		fxProController.DOFParams.FocalLengthMultiplier = vl;
-		dof_focalLengthM_disp.text = string.Empty + vl;
+		fxProController.DOFParams.FocalLengthMultiplier = multiplier;
+		dof_focalLengthM_disp.text = string.Empty + multiplier;
 	}
 
-	void FxProToggleListener(bool st)
+	void FxProToggleListener(bool on)
 	{
-		fxProController.enabled = st;
+		fxProController.enabled = on;
 	}
 
-	void FXPro_DOFToggle(bool st)
+	void FXPro_DOFToggle(bool on)
 	{
-		fxProController.DOFEnabled = st;
+		fxProController.DOFEnabled = on;
 	}
 
-	void TouchDisplayToggle(bool st)
+	void TouchDisplayToggle(bool on)
 	{
-		touchDisplayPanel.SetActive (st);
+		touchDisplayPanel.SetActive (on);
 	}
 
-	public void SetQualityLevel(int vl)
+	public void SetQualityLevel(int level)
 	{
-		QualitySettings.SetQualityLevel (vl);
+		QualitySettings.SetQualityLevel (level);
 	}
 
 	public void UpdateAdsStatus()

@@ -30,9 +30,9 @@ public class FGUIPausePanel : FUGUIBasePanel {
 	/// <summary>
 	/// 1 means accepted; 0 and any other value leave the game paused.
 	/// </summary>
-	void GolfSessionRetryResult(int st)
+	void GolfSessionRetryResult(int choice)
 	{
-		switch(st)
+		switch(choice)
 		{
 		default:break;
 		case 0:break;//Cancel
@@ -44,9 +44,9 @@ public class FGUIPausePanel : FUGUIBasePanel {
 		}
 	}
 
-	void GolfLevelRetryResult(int st)
+	void GolfLevelRetryResult(int choice)
 	{
-		switch(st)
+		switch(choice)
 		{
 		default:break;
 		case 0:break;//Cancel

@@ -54,9 +54,9 @@ public class FUGUIBasePanel : MonoBehaviour {
         }
     }
 
-    public virtual void Toggle(bool st)
+    public virtual void Toggle(bool show)
     {
-        if (st)
+        if (show)
         {
             ShowPanel();
         }
@@ -66,7 +66,7 @@ public class FUGUIBasePanel : MonoBehaviour {
         }
     }
 
-    protected virtual void ToggleToActivateGameObjects(bool st)
+    protected virtual void ToggleToActivateGameObjects(bool active)
     {
         if (toActivateGameObjects != null)
         {
@@ -74,19 +74,19 @@ public class FUGUIBasePanel : MonoBehaviour {
             {
                 if (toActivateGameObjects[i] != null)
                 {
-                    toActivateGameObjects[i].SetActive(st);
+                    toActivateGameObjects[i].SetActive(active);
                 }
             }
         }
     }
 
-    protected virtual void ToggleSubPanels(bool st)
+    protected virtual void ToggleSubPanels(bool show)
     {
         if (subPanels != null)
         {
             for (int i = 0; i < subPanels.Length; i++)
             {
-                if (st)
+                if (show)
                 {
                     subPanels[i].ShowPanel();
                 }

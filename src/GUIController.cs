@@ -17,11 +17,11 @@ public class GUIController : MonoBehaviour {
         rootPanel.offsetMax = newOffset;
     }
 
-    public virtual void ResizeRootForAdsScreenNormalized(float vl)
+    public virtual void ResizeRootForAdsScreenNormalized(float heightFraction)
     {
-        // vl is a fraction of screen height. Example: 0.1 with a height of 1920 gives a 192-unit
+        // heightFraction is a fraction of screen height. Example: 0.1 with a height of 1920 gives a 192-unit
         // offset.
-        lastBannerSize = vl * mainGUITransform.sizeDelta.y;
+        lastBannerSize = heightFraction * mainGUITransform.sizeDelta.y;
         ResizeRootForAds(lastBannerSize);
     }
 }

@@ -106,9 +106,9 @@ public class GameGUIController : GUIController
 		prevLBStartPos = prevLaunchBar.transform.localPosition;
 	}
 
-	public void ToggleGUI(bool st)
+	public void ToggleGUI(bool active)
 	{
-		gameObject.SetActive(st);
+		gameObject.SetActive(active);
 	}
 
 	void OnDisable()
@@ -119,9 +119,9 @@ public class GameGUIController : GUIController
 			fadeImage.gameObject.SetActive(false);
 	}
 
-	public void ToggleGameGUI(bool st)
+	public void ToggleGameGUI(bool show)
 	{
-		if (st)
+		if (show)
 		{
 			mainGameGUIPanel.ShowPanel();
 		}else{
@@ -129,9 +129,9 @@ public class GameGUIController : GUIController
 		}
 	}
 	
-	public void ToggleDartsGUI(bool st)
+	public void ToggleDartsGUI(bool show)
 	{
-		if (st)
+		if (show)
 		{
 			dartsGameGUIPanel.ShowPanel();
 		}else{
@@ -176,12 +176,12 @@ public class GameGUIController : GUIController
 	}
 
 
-	public void UpdateTimeIndicator(float vl)
+	public void UpdateTimeIndicator(float timeLeftFraction)
 	{
-		// The two bars split one value. For example, vl = 0.3 gives green 0.3 and red 0.7, so vl
-		// is expected to be in 0..1.
-		timeIndicatorGreen.fillAmount = vl;
-		timeIndicatorRed.fillAmount = 1-vl;
+		// The two bars split one value. For example, timeLeftFraction = 0.3 gives green 0.3 and red 0.7,
+		// so it is expected to be in 0..1.
+		timeIndicatorGreen.fillAmount = timeLeftFraction;
+		timeIndicatorRed.fillAmount = 1-timeLeftFraction;
 	}
 
 	public void LoadMainMenu()
@@ -200,9 +200,9 @@ public class GameGUIController : GUIController
 		TogglePause(false);
 	}
 
-	public void TogglePause(bool st)
+	public void TogglePause(bool pause)
 	{
-		if (st)
+		if (pause)
 		{
 			GameController.TogglePause(true);
 
@@ -218,9 +218,9 @@ public class GameGUIController : GUIController
 	float prePauseTS;
 
 
-	public void UpdatePowerBar(float vl)
+	public void UpdatePowerBar(float power)
 	{
-		powerBar.fillAmount = vl;
+		powerBar.fillAmount = power;
 	}
 
 	public Vector2 prevLaunchBarMoveRange;
@@ -231,7 +231,7 @@ public class GameGUIController : GUIController
 	/// The argument is ignored. The marker follows the current power-bar fill inside
 	/// prevLaunchBarMoveRange; with a range of (10, 110) and a fill of 0.4, y becomes 50.
 	/// </summary>
-	public void SetPrevLaunchBar(float vl)
+	public void SetPrevLaunchBar(float power)
 	{
 		prevRangeD = prevLaunchBarMoveRange.y - prevLaunchBarMoveRange.x;
 
@@ -244,7 +244,7 @@ public class GameGUIController : GUIController
 	}
 		
 	bool showingMainDisplay = false;
-	public void ShowMainDisplay(string txt, Color cl, float time = 5.0f)
+	public void ShowMainDisplay(string txt, Color color, float time = 5.0f)
 	{
 		// A new message cuts off the running one. The coroutine is started by its string name so
 		// that StopCoroutine with the same name can find it.
@@ -256,7 +256,7 @@ public class GameGUIController : GUIController
 		
 		if (mainDisplay != null && !showingMainDisplay)
 		{
-			mainDisplay.color = cl;
+			mainDisplay.color = color;
 			mainDisplay.text = txt;
 
 			showingMainDisplay = true;
@@ -402,16 +402,16 @@ public class GameGUIController : GUIController
 		return actualScore;
 	}
 
-	public void SetScoreBarValue(float vl)
+	public void SetScoreBarValue(float score)
 	{
-		actualScore = vl;
+		actualScore = score;
 		UpdateScoreBarValue(actualScore);
 	}
 
-	public void AddScoreBarValue(float vl)
+	public void AddScoreBarValue(float score)
 	{
-		Debug.Log("Actual score is: " + actualScore + "AddingScoreBarValue: " + vl);
-		actualScore += vl;
+		Debug.Log("Actual score is: " + actualScore + "AddingScoreBarValue: " + score);
+		actualScore += score;
 		// The running score never goes below zero. For example, 20 plus -50 gives 0.
 		actualScore = Mathf.Clamp(actualScore, 0, Mathf.Infinity);
 		UpdateScoreBarValue(actualScore);
@@ -419,20 +419,20 @@ public class GameGUIController : GUIController
 
 	float lastScore = -1;
 
-	public void UpdateScoreBarValue(float vl)
+	public void UpdateScoreBarValue(float score)
 	{
 		// Skips rebuilding the label when the value has not changed. lastScore starts at -1 so the
 		// first update of 0 is still drawn.
-		if (vl == lastScore)
+		if (score == lastScore)
 		{
 			return;
 		}
 
-		lastScore = vl;
+		lastScore = score;
 
 		if (scoreDisplayBar != null)
 		{
-			scoreDisplayBar.text = "" + Mathf.RoundToInt(vl);
+			scoreDisplayBar.text = "" + Mathf.RoundToInt(score);
 		}
 	}
 
@@ -441,14 +441,14 @@ public class GameGUIController : GUIController
 		MainController.actualGolfLevel.AddScore(GameLevel.ScoreType.TNT, 30);
 	}
 
-	public void DisplayScore(string vl, System.Action<float> cbk = null, float rScore = 0)
+	public void DisplayScore(string txt, System.Action<float> cbk = null, float rScore = 0)
 	{
-		DisplayScore(vl, Color.green, Vector3.zero, cbk, rScore);
+		DisplayScore(txt, Color.green, Vector3.zero, cbk, rScore);
 	}
 
-	public void DisplayScore(string vl, Color cl, System.Action<float> cbk = null,  float rScore = 0)
+	public void DisplayScore(string txt, Color color, System.Action<float> cbk = null,  float rScore = 0)
 	{
-		DisplayScore(vl, cl, Vector3.zero, cbk, rScore);
+		DisplayScore(txt, color, Vector3.zero, cbk, rScore);
 	}
 
 	public void DisplayChain(string txt, Color wColor, System.Action<float> cbk = null)
@@ -566,7 +566,7 @@ public class GameGUIController : GUIController
 	/// Fades fadeImage in to the colour, holds it, then fades it out, all in unscaled time. A
 	/// request made while a fade is running is dropped rather than queued.
 	/// </summary>
-	public void FateToAndFromColor(Color cl, float halfTime = 0.1f, float haltTime = 0.05f)
+	public void FateToAndFromColor(Color color, float halfTime = 0.1f, float haltTime = 0.05f)
 	{
 		if (fading)
 		{
@@ -575,15 +575,15 @@ public class GameGUIController : GUIController
 
 		fading = true;
 
-		StartCoroutine(FateToAndFromColor_Co(cl, halfTime, haltTime));
+		StartCoroutine(FateToAndFromColor_Co(color, halfTime, haltTime));
 	}
 
-	public IEnumerator FateToAndFromColor_Co(Color cl, float halfTime = 0.5f, float haltTime = 0.5f)
+	public IEnumerator FateToAndFromColor_Co(Color color, float halfTime = 0.5f, float haltTime = 0.5f)
 	{
 		// Fate To Color
 
 		float t1 = Time.unscaledTime + halfTime;
-		Color tmpCl = cl;
+		Color tmpCl = color;
 		tmpCl.a = 0;
 		fadeImage.color = tmpCl;
 		fadeImage.gameObject.SetActive(true);

@@ -23,9 +23,9 @@ public class InFlightGolfPanel : FUGUIBasePanel {
 	}
 
 	// invoked by the time scale slider
-	public void UpdateTimeScale(float vl){
+	public void UpdateTimeScale(float timeScale){
 		// Slider OnValueChanged handler; the value is passed on unchanged.
-		GameController.instance.SetInFlightTiemScale(vl);
+		GameController.instance.SetInFlightTiemScale(timeScale);
 	}
 
 	/// <summary>

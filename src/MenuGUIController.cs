@@ -37,16 +37,16 @@ public class MenuGUIController : GUIController
 	/// A positive value shows the banner strip and sets its height to lastBannerSize; zero or below
 	/// hides it.
 	/// </summary>
-	public override void ResizeRootForAdsScreenNormalized( float vl ) 
+	public override void ResizeRootForAdsScreenNormalized( float heightFraction ) 
 	{
-		base.ResizeRootForAdsScreenNormalized(vl);
+		base.ResizeRootForAdsScreenNormalized(heightFraction);
 
-		if( vl > 0f )
+		if( heightFraction > 0f )
 		{
 			cAdBanner.gameObject.SetActive(true);
-			Vector2 v = cAdBanner.sizeDelta;
-			v.y = lastBannerSize;
-			cAdBanner.sizeDelta = v;
+			Vector2 bannerSize = cAdBanner.sizeDelta;
+			bannerSize.y = lastBannerSize;
+			cAdBanner.sizeDelta = bannerSize;
 		}
 		else
 		{
@@ -110,9 +110,9 @@ public class MenuGUIController : GUIController
 		settingsPanel.ShowPanel();
 	}
 	
-	public void ToggleGUI( bool st )
+	public void ToggleGUI( bool active )
 	{
-		gameObject.SetActive(st);
+		gameObject.SetActive(active);
 	}
 	
 	public void ShownewsPanel()

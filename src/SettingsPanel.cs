@@ -80,34 +80,34 @@ public class SettingsPanel : FUGUIBasePanel
 		base.HidePanel();
 	}
 	
-	void PerformanceModeListener( bool st )
+	void PerformanceModeListener( bool on )
 	{
-		GameController.instance.TogglePerformanceMode(st);
+		GameController.instance.TogglePerformanceMode(on);
 	}
 	
-	void TrajectoryDrawListener( bool st )
+	void TrajectoryDrawListener( bool on )
 	{
-		GameController.instance.ToggleMainTrajectoryDraw(st);
+		GameController.instance.ToggleMainTrajectoryDraw(on);
 	}	
 	
-	public void SetQualityLevel( int vl )
+	public void SetQualityLevel( int level )
 	{
-		QualitySettings.SetQualityLevel(vl);
+		QualitySettings.SetQualityLevel(level);
 	}
 	
-	public void VolumeSliderUpdate( float vl )
+	public void VolumeSliderUpdate( float volume )
 	{
-		GameController.instance.SetMainVolume(vl);
+		GameController.instance.SetMainVolume(volume);
 	}
 	
-	public void AccelSliderUpdate( float vl )
+	public void AccelSliderUpdate( float sensitivity )
 	{
-		AccellerometerController.instance.SetAccelSens(vl);
+		AccellerometerController.instance.SetAccelSens(sensitivity);
 	}
 	
-	public void MusicVolumeSliderUpdate( float vl )
+	public void MusicVolumeSliderUpdate( float volume )
 	{
-		GameController.instance.SetMusicVolume(vl);
+		GameController.instance.SetMusicVolume(volume);
 	}
 	
 	public void CloseButton()
