@@ -32,11 +32,11 @@ public class BubbleGUI : FUGUIBasePanel
 	/// <summary>
 	/// With bubbleRayCheck, a target hidden from the game camera gets no bubble at all.
 	/// </summary>
-	public void ShowBubble(Transform tgtTr, string text, float showTime)
+	public void ShowBubble(Transform target, string text, float showTime)
 	{
 		if(bubbleRayCheck)
 		{
-			if(!LinecastCheck(tgtTr.position))
+			if(!LinecastCheck(target.position))
 			{
 				if(Debug.isDebugBuild) Debug.Log("BubbleGUI stopped bubble due to linecast check !!");
 				return;
@@ -45,7 +45,7 @@ public class BubbleGUI : FUGUIBasePanel
 		
 		endTime = Time.time + showTime;
 		shown = true;
-		tgtTransform = tgtTr;
+		tgtTransform = target;
 		bubbleText.text = text;
 		ShowPanel();	
 		UpdatePosition();
@@ -53,12 +53,12 @@ public class BubbleGUI : FUGUIBasePanel
 	
 	void UpdatePosition()
 	{
-		Vector3 scrPos = MainController.gameCamera.camera.WorldToViewportPoint(tgtTransform.position); 	
+		Vector3 viewportPos = MainController.gameCamera.camera.WorldToViewportPoint(tgtTransform.position); 	
 		// Clamping keeps the bubble within the middle 30% of the width and between 10% and 90% of
 		// the height.
-		scrPos.x = Mathf.Clamp(scrPos.x,0.35f,0.65f);
-		scrPos.y = Mathf.Clamp(scrPos.y,0.1f,0.9f);
-		Vector3 wPos = guiCamera.ViewportToWorldPoint(scrPos);
+		viewportPos.x = Mathf.Clamp(viewportPos.x,0.35f,0.65f);
+		viewportPos.y = Mathf.Clamp(viewportPos.y,0.1f,0.9f);
+		Vector3 wPos = guiCamera.ViewportToWorldPoint(viewportPos);
 		Vector3 lPos = thisTransform.position;
 		lPos.y = wPos.y;
 		if(allowLateralMov)

@@ -10,20 +10,20 @@ public class DartsPlayerLIne : MonoBehaviour {
 	public Text playerScoreDisp;
 	public Color wColor;
 
-	public void DisplayPlayer(string nm, string sc)
+	public void DisplayPlayer(string playerName, string score)
 	{
-		playerNameDisp.text = nm;
-		playerScoreDisp.text = sc;
+		playerNameDisp.text = playerName;
+		playerScoreDisp.text = score;
 	}
 	/// <summary>
 	/// The colour is stored in wColor and applied to both texts.
 	/// </summary>
-	public void DisplayPlayer(string nm, string sc, Color cl)
+	public void DisplayPlayer(string playerName, string score, Color color)
 	{
-		playerNameDisp.text = nm;
-		playerScoreDisp.text = sc;
+		playerNameDisp.text = playerName;
+		playerScoreDisp.text = score;
 
-		wColor = cl;
+		wColor = color;
 
 		playerNameDisp.color = wColor;
 		playerScoreDisp.color = wColor;

@@ -18,18 +18,18 @@ public class FGUILevelSelectButton : MonoBehaviour {
 	/// <summary>
 	/// A null level hides the button; pages with fewer levels than buttons show fewer buttons.
 	/// </summary>
-	public void UpdateLevel(GameController.LevelInfo lv)
+	public void UpdateLevel(GameController.LevelInfo level)
 	{
-		if(lv==null)
+		if(level==null)
 		{
 			SetEmpty();
 			return;
 		}
-		aLevel = lv;
-		lv.CheckLevel ();
-		isLocked = lv.isLocked;
+		aLevel = level;
+		level.CheckLevel ();
+		isLocked = level.isLocked;
 		// Loads the image from Resources/Images by the level's imageRes name.
-		levelImage.texture = (Texture2D)Resources.Load("Images/" + lv.imageRes);
+		levelImage.texture = (Texture2D)Resources.Load("Images/" + level.imageRes);
 		if(isLocked)
 		{
 			levelImage.color = imageLockedColor;
@@ -41,7 +41,7 @@ public class FGUILevelSelectButton : MonoBehaviour {
 		}
 		if (numberDisplay!=null) {
 			// The id counts from 0, so the shown number counts from 1, e.g. id 4 shows 5.
-			numberDisplay.text = string.Empty + (lv.id + 1);
+			numberDisplay.text = string.Empty + (level.id + 1);
 		}
 		gameObject.SetActive (true);
 	}

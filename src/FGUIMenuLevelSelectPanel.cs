@@ -39,9 +39,9 @@ public class FGUIMenuLevelSelectPanel : FGUIBasePanel {
 	/// Restores the last selected level saved in PlayerPrefs and marks its button if it is on the
 	/// first page.
 	/// </summary>
-	public void ShowPanel(GameController.LevelInfo[] lvls)
+	public void ShowPanel(GameController.LevelInfo[] levelInfos)
 	{
-		levels = lvls;
+		levels = levelInfos;
 		ShowPanel ();
 		startDisplayedLevelId = 0;
 		UpdatePage ();
@@ -95,10 +95,10 @@ public class FGUIMenuLevelSelectPanel : FGUIBasePanel {
 
 		for(int i=0;i<levelButtons.Length;i++)
 		{
-			int ind = startDisplayedLevelId + i;
-			if(ind<levels.Length)
+			int levelIndex = startDisplayedLevelId + i;
+			if(levelIndex<levels.Length)
 			{
-				levelButtons[i].UpdateLevel(levels[ind]);
+				levelButtons[i].UpdateLevel(levels[levelIndex]);
 			}
 			else{
 				levelButtons[i].UpdateLevel(null);
@@ -120,13 +120,13 @@ public class FGUIMenuLevelSelectPanel : FGUIBasePanel {
 		}
 	}
 
-	public void LevelSelected(GameController.LevelInfo lv)
+	public void LevelSelected(GameController.LevelInfo level)
 	{
-		if(lv==null)return;
-		if(!lv.isLocked)
+		if(level==null)return;
+		if(!level.isLocked)
 		{
-			aLevelSelected = lv;
-			selectedLevelId = lv.id;
+			aLevelSelected = level;
+			selectedLevelId = level.id;
 			loadButton.SetActive (true);
 			RefreshLevelButtons();
 		}

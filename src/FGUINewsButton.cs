@@ -25,17 +25,17 @@ public class FGUINewsButton : MonoBehaviour {
 	/// </summary>
 	IEnumerator LoadImage()
 	{
-		string cPath = string.Empty;
+		string imagePath = string.Empty;
 		bool hasToSave = false;
 		if (!string.IsNullOrEmpty(actualnews.localImagePath)) {
-			cPath = "file://" + actualnews.localImagePath;
+			imagePath = "file://" + actualnews.localImagePath;
 		}
 		else{
-			cPath = actualnews.imageUrl;
+			imagePath = actualnews.imageUrl;
 			hasToSave = true;
 		}
 
-		WWW www = new WWW (cPath);
+		WWW www = new WWW (imagePath);
 		// Waits one frame at a time until the request finishes.
 		while(!www.isDone)
 		{
@@ -43,17 +43,17 @@ public class FGUINewsButton : MonoBehaviour {
 		}
 		
 		// A failed request still gives a placeholder texture, so its error decides.
-		Texture2D txt = string.IsNullOrEmpty(www.error) ? www.texture : null;
+		Texture2D texture = string.IsNullOrEmpty(www.error) ? www.texture : null;
 		www.Dispose();
 		
-		if (txt != null) {
+		if (texture != null) {
 			if(hasToSave)
-				actualnews.SaveImage(txt);
-			image.texture = txt;
+				actualnews.SaveImage(texture);
+			image.texture = texture;
 
 		}
 		else{
-			Debug.LogError("Could Not Load News Image at path " + cPath);
+			Debug.LogError("Could Not Load News Image at path " + imagePath);
 		}
 		if (loadingGUI) {
 			loadingGUI.SetActive(false);
