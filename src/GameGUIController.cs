@@ -460,9 +460,9 @@ public class GameGUIController : GUIController
 
 	public void DisplayScore(string txt, Color wColor, Vector3 wPosition, System.Action<float> cbk = null, float rScore = 0)
 	{
-		GuiScoreDynamic sPD = GetScorePoolInstance();
+		GuiScoreDynamic scorePopup = GetScorePoolInstance();
 
-		if (sPD == null)
+		if (scorePopup == null)
 		{
 			Debug.LogError("No Score pool instance");
 			return;
@@ -473,23 +473,23 @@ public class GameGUIController : GUIController
 		// the GUI camera, clamped to the middle 80% of the screen so the pop-up stays visible.
 		if (wPosition != Vector3.zero && wColor != Color.blue)
 		{
-			Vector3 ssPos = MainController.gameCamera.camera.WorldToViewportPoint(wPosition);
+			Vector3 viewportPos = MainController.gameCamera.camera.WorldToViewportPoint(wPosition);
 			
-			ssPos.x = Mathf.Clamp(ssPos.x, 0.1f, 0.9f);
-			ssPos.y = Mathf.Clamp(ssPos.y, 0.1f, 0.9f);
+			viewportPos.x = Mathf.Clamp(viewportPos.x, 0.1f, 0.9f);
+			viewportPos.y = Mathf.Clamp(viewportPos.y, 0.1f, 0.9f);
 
-			wPosition = guiCamera.ViewportToWorldPoint(ssPos);
+			wPosition = guiCamera.ViewportToWorldPoint(viewportPos);
 		}
 
 
-		sPD.Show(txt, wColor, wPosition, cbk, rScore);
+		scorePopup.Show(txt, wColor, wPosition, cbk, rScore);
 	}
 
 	public void DisplayScore_ViewPortPos(string txt, Color wColor, Vector3 wPosition, System.Action<float> cbk = null, float rScore = 0)
 	{
-		GuiScoreDynamic sPD = GetScorePoolInstance();
+		GuiScoreDynamic scorePopup = GetScorePoolInstance();
 
-		if (sPD == null)
+		if (scorePopup == null)
 		{
 			Debug.LogError("No Score pool instance");
 			return;
@@ -498,7 +498,7 @@ public class GameGUIController : GUIController
 		// The position here is already in viewport units (0..1) and is converted without clamping.
 		wPosition	= guiCamera.ViewportToWorldPoint(wPosition);
 
-		sPD.Show(txt, wColor, wPosition, cbk, rScore);
+		scorePopup.Show(txt, wColor, wPosition, cbk, rScore);
 	}
 
 	public void GameLevelReset()
@@ -582,31 +582,31 @@ public class GameGUIController : GUIController
 	{
 		// Fate To Color
 
-		float t1 = Time.unscaledTime + halfTime;
-		Color tmpCl = color;
-		tmpCl.a = 0;
-		fadeImage.color = tmpCl;
+		float phaseEnd = Time.unscaledTime + halfTime;
+		Color fadeColor = color;
+		fadeColor.a = 0;
+		fadeImage.color = fadeColor;
 		fadeImage.gameObject.SetActive(true);
 
-		while (Time.unscaledTime < t1)
+		while (Time.unscaledTime < phaseEnd)
 		{
 			// The fade progress runs from 0 to 1 over halfTime. For halfTime = 0.1 with 0.05 s
 			// left, alpha is 0.5.
-			tmpCl.a = Mathf.Lerp(0, 1, 1 - ((t1 - Time.unscaledTime) / halfTime ));
+			fadeColor.a = Mathf.Lerp(0, 1, 1 - ((phaseEnd - Time.unscaledTime) / halfTime ));
 			
-			fadeImage.color = tmpCl;
+			fadeImage.color = fadeColor;
 			
 			yield return null;
 		}
 
-		tmpCl.a = 1;
-		fadeImage.color = tmpCl;
+		fadeColor.a = 1;
+		fadeImage.color = fadeColor;
 
 		// Wait sometime
 
-		t1 = Time.unscaledTime + haltTime;
+		phaseEnd = Time.unscaledTime + haltTime;
 		
-		while (Time.unscaledTime < t1)
+		while (Time.unscaledTime < phaseEnd)
 		{
 			yield return null;
 		}
@@ -614,22 +614,22 @@ public class GameGUIController : GUIController
 		
 		// From Color to Transparent
 
-		t1 = Time.unscaledTime + halfTime;
-		tmpCl.a = 1;
-		fadeImage.color = tmpCl;
+		phaseEnd = Time.unscaledTime + halfTime;
+		fadeColor.a = 1;
+		fadeImage.color = fadeColor;
 
-		while (Time.unscaledTime < t1)
+		while (Time.unscaledTime < phaseEnd)
 		{
-			tmpCl.a = Mathf.Lerp(1, 0, 1 - ((t1 - Time.unscaledTime) / halfTime ));
+			fadeColor.a = Mathf.Lerp(1, 0, 1 - ((phaseEnd - Time.unscaledTime) / halfTime ));
 			
-			fadeImage.color = tmpCl;
+			fadeImage.color = fadeColor;
 			
 			yield return null;
 		}
 
-		tmpCl.a = 0;
+		fadeColor.a = 0;
 
-		fadeImage.color = tmpCl;
+		fadeImage.color = fadeColor;
 		fadeImage.gameObject.SetActive(false);
 
 
