@@ -566,7 +566,7 @@ public class GameGUIController : GUIController
 	/// Fades fadeImage in to the colour, holds it, then fades it out, all in unscaled time. A
 	/// request made while a fade is running is dropped rather than queued.
 	/// </summary>
-	public void FateToAndFromColor(Color color, float halfTime = 0.1f, float haltTime = 0.05f)
+	public void FadeToAndFromColor(Color color, float halfTime = 0.1f, float haltTime = 0.05f)
 	{
 		if (fading)
 		{
@@ -575,12 +575,12 @@ public class GameGUIController : GUIController
 
 		fading = true;
 
-		StartCoroutine(FateToAndFromColor_Co(color, halfTime, haltTime));
+		StartCoroutine(FadeToAndFromColor_Co(color, halfTime, haltTime));
 	}
 
-	public IEnumerator FateToAndFromColor_Co(Color color, float halfTime = 0.5f, float haltTime = 0.5f)
+	public IEnumerator FadeToAndFromColor_Co(Color color, float halfTime = 0.5f, float haltTime = 0.5f)
 	{
-		// Fate To Color
+		// Fade To Color
 
 		float phaseEnd = Time.unscaledTime + halfTime;
 		Color fadeColor = color;

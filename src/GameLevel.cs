@@ -1151,7 +1151,7 @@ public class GameLevel : MonoBehaviour {
 	}
 	
 	public void GuiFadeBasic(){
-		GameGUIController.instance.FateToAndFromColor(Color.black,0.1f,0.05f);
+		GameGUIController.instance.FadeToAndFromColor(Color.black,0.1f,0.05f);
 	}
 
 	[ContextMenu("CycleKnights")]
