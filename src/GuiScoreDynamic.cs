@@ -99,29 +99,29 @@ public class GuiScoreDynamic : MonoBehaviour {
 	}
 
 	// Show different status effect string
-	public void Show(string vl, System.Action<float> dCbk = null, float rScore = 0){
+	public void Show(string message, System.Action<float> dCbk = null, float rScore = 0){
 		// The overloads fill in red, surviveTime and defaultPosition for whatever the caller
 		// leaves out.
-		Show(vl, Color.red, surviveTime, defaultPosition, dCbk, rScore);
+		Show(message, Color.red, surviveTime, defaultPosition, dCbk, rScore);
 	}
 
-	public void Show(string vl, Vector3 wPos, System.Action<float> dCbk = null, float rScore = 0){
-		Show (vl, Color.red, surviveTime, wPos, dCbk, rScore);
+	public void Show(string message, Vector3 wPos, System.Action<float> dCbk = null, float rScore = 0){
+		Show (message, Color.red, surviveTime, wPos, dCbk, rScore);
 	}
 
-	public void Show(string vl, Color cl,  System.Action<float> dCbk = null, float rScore = 0){
-		Show (vl, cl, surviveTime, defaultPosition, dCbk, rScore);
+	public void Show(string message, Color cl,  System.Action<float> dCbk = null, float rScore = 0){
+		Show (message, cl, surviveTime, defaultPosition, dCbk, rScore);
 	}
 
-	public void Show(string vl, Color cl, Vector3 wPos, System.Action<float> dCbk = null, float rScore = 0){
-		Show (vl, cl, surviveTime, wPos, dCbk, rScore);
+	public void Show(string message, Color cl, Vector3 wPos, System.Action<float> dCbk = null, float rScore = 0){
+		Show (message, cl, surviveTime, wPos, dCbk, rScore);
 	}
 
-	public void Show(string vl, Color cl, float wTime, System.Action<float> dCbk = null, float rScore = 0){
-		Show (vl, cl, wTime, defaultPosition, dCbk, rScore);
+	public void Show(string message, Color cl, float wTime, System.Action<float> dCbk = null, float rScore = 0){
+		Show (message, cl, wTime, defaultPosition, dCbk, rScore);
 	}
 
-	public void Show(string vl, Color cl, float wTime, Vector3 wPos, System.Action<float> dCbk = null, float rScore = 0){
+	public void Show(string message, Color cl, float wTime, Vector3 wPos, System.Action<float> dCbk = null, float rScore = 0){
 		inUse = true;
 		done = false;
 		doneCallback = dCbk;
@@ -137,7 +137,7 @@ public class GuiScoreDynamic : MonoBehaviour {
 			wTime = surviveTime;
 		}
 		
-		text.text = vl;
+		text.text = message;
 		text.color = cl;
 
 		// Vector3.zero means no position was given, so the pop-up goes to the screen centre; a
@@ -175,7 +175,7 @@ public class GuiScoreDynamic : MonoBehaviour {
 	}
 
 	// Show chain combo
-    public void ShowChain(string vl, Color cl, System.Action<float> dCbk, float rScore = 0){
+    public void ShowChain(string message, Color cl, System.Action<float> dCbk, float rScore = 0){
 		inUse = true;
 		doneCallback = dCbk;
 		
@@ -183,7 +183,7 @@ public class GuiScoreDynamic : MonoBehaviour {
 		
 		lastScore = rScore;
 		actualOpacity = 0;
-		text.text = vl;
+		text.text = message;
 		text.color = cl;
 
 		// Chain pop-ups always sit at chainHolder, whatever position earlier pop-ups used.
@@ -210,7 +210,7 @@ public class GuiScoreDynamic : MonoBehaviour {
 		StartCoroutine(HideCo2());
 	}
 
-	void OpacityShow(AbstractGoTween abs){
+	void OpacityShow(AbstractGoTween completedTween){
 	}
 
 	// run the show sequence, then hide
@@ -377,15 +377,15 @@ public class GuiScoreDynamic : MonoBehaviour {
         this.fadeInTweenInfo = new TweenInfoHolder();
         this.fadeInTweenInfo.scale = Vector3.zero;
 
-        FloatTweenProperty handDataProperty = new FloatTweenProperty("alpha", 1, false);
-        Vector3TweenProperty handDataProperty2 = new Vector3TweenProperty("scale", Vector3.one, false);
+        FloatTweenProperty alphaProperty = new FloatTweenProperty("alpha", 1, false);
+        Vector3TweenProperty scaleProperty = new Vector3TweenProperty("scale", Vector3.one, false);
 
         GoTweenConfig goTweenConfig = new GoTweenConfig();
-        goTweenConfig.addTweenProperty(handDataProperty);
+        goTweenConfig.addTweenProperty(alphaProperty);
         // Time-scale-independent updates keep the pop-up speed unaffected by the slow-motion
         // slider.
         goTweenConfig.setUpdateType(GoUpdateType.TimeScaleIndependentUpdate);
-        goTweenConfig.addTweenProperty(handDataProperty2);
+        goTweenConfig.addTweenProperty(scaleProperty);
         goTweenConfig.easeType = this.fadeInEase;
 
         // Duration and ease are read only here, so later changes to fadeinTime or fadeInEase in
@@ -417,7 +417,7 @@ public class GuiScoreDynamic : MonoBehaviour {
         this.transform.localScale = this.fadeInTweenInfo.scale;
     }
 
-    private void FadeInComplete(AbstractGoTween abs)
+    private void FadeInComplete(AbstractGoTween completedTween)
     {
         this.fadingIn = false;
     }
@@ -430,13 +430,13 @@ public class GuiScoreDynamic : MonoBehaviour {
         // it.
         this.showTweenInfo.scale = this.transform.localScale;
 
-        FloatTweenProperty handDataProperty = new FloatTweenProperty("alpha", 1, false);
-        Vector3TweenProperty handDataProperty2 = new Vector3TweenProperty("scale", this.showTargetScale, false);
+        FloatTweenProperty alphaProperty = new FloatTweenProperty("alpha", 1, false);
+        Vector3TweenProperty scaleProperty = new Vector3TweenProperty("scale", this.showTargetScale, false);
 
         GoTweenConfig goTweenConfig = new GoTweenConfig();
-        goTweenConfig.addTweenProperty(handDataProperty);
+        goTweenConfig.addTweenProperty(alphaProperty);
         goTweenConfig.setUpdateType(GoUpdateType.TimeScaleIndependentUpdate);
-        goTweenConfig.addTweenProperty(handDataProperty2);
+        goTweenConfig.addTweenProperty(scaleProperty);
         goTweenConfig.easeType = this.showEaseType;
         
         GoTween goTween = new GoTween(this.showTweenInfo, this.showTime, goTweenConfig, new Action<AbstractGoTween>(this.ShowComplete));
@@ -459,7 +459,7 @@ public class GuiScoreDynamic : MonoBehaviour {
         this.transform.localScale = this.showTweenInfo.scale;
     }
 
-    private void ShowComplete(AbstractGoTween abs)
+    private void ShowComplete(AbstractGoTween completedTween)
     {
         this.showing = false;
     }
@@ -474,14 +474,14 @@ public class GuiScoreDynamic : MonoBehaviour {
         this.fadeOutTweenInfo.position = this.transform.position;
         this.fadeOutTweenInfo.scale = this.transform.localScale;
 
-        FloatTweenProperty handDataProperty = new FloatTweenProperty("alpha", this.fadeOutTargetAlpha, false);
-        Vector3TweenProperty handDataProperty2 = new Vector3TweenProperty("position", this.endPosTarget.position, false);
-        Vector3TweenProperty handDataProperty3 = new Vector3TweenProperty("scale", this.fadeOutTargetScale, false);
+        FloatTweenProperty alphaProperty = new FloatTweenProperty("alpha", this.fadeOutTargetAlpha, false);
+        Vector3TweenProperty positionProperty = new Vector3TweenProperty("position", this.endPosTarget.position, false);
+        Vector3TweenProperty scaleProperty = new Vector3TweenProperty("scale", this.fadeOutTargetScale, false);
 
         GoTweenConfig goTweenConfig = new GoTweenConfig();
-        goTweenConfig.addTweenProperty(handDataProperty);
-        goTweenConfig.addTweenProperty(handDataProperty2);
-        goTweenConfig.addTweenProperty(handDataProperty3);
+        goTweenConfig.addTweenProperty(alphaProperty);
+        goTweenConfig.addTweenProperty(positionProperty);
+        goTweenConfig.addTweenProperty(scaleProperty);
         goTweenConfig.easeType = this.fadeOutEase;
         goTweenConfig.setUpdateType(GoUpdateType.TimeScaleIndependentUpdate);
         GoTween goTween = new GoTween(this.fadeOutTweenInfo, this.fadeOutTime, goTweenConfig, new Action<AbstractGoTween>(this.FadeOutComplete));
@@ -512,7 +512,7 @@ public class GuiScoreDynamic : MonoBehaviour {
         this.transform.localScale = this.fadeOutTweenInfo.scale;
     }
 
-    private void FadeOutComplete(AbstractGoTween abs)
+    private void FadeOutComplete(AbstractGoTween completedTween)
     {
         this.fadingOut = false;
     }
@@ -523,13 +523,13 @@ public class GuiScoreDynamic : MonoBehaviour {
         this.finalTweenInfo = new TweenInfoHolder();
         this.finalTweenInfo.scale = this.transform.localScale;
 
-        FloatTweenProperty handDataProperty = new FloatTweenProperty("alpha", this.finalOpacity, false);
-        Vector3TweenProperty handDataProperty2 = new Vector3TweenProperty("scale", this.finalTargetScale, false);
+        FloatTweenProperty alphaProperty = new FloatTweenProperty("alpha", this.finalOpacity, false);
+        Vector3TweenProperty scaleProperty = new Vector3TweenProperty("scale", this.finalTargetScale, false);
 
         GoTweenConfig goTweenConfig = new GoTweenConfig();
-        goTweenConfig.addTweenProperty(handDataProperty);
+        goTweenConfig.addTweenProperty(alphaProperty);
         goTweenConfig.setUpdateType(GoUpdateType.TimeScaleIndependentUpdate);
-        goTweenConfig.addTweenProperty(handDataProperty2);
+        goTweenConfig.addTweenProperty(scaleProperty);
         goTweenConfig.easeType = this.finalEaseType;
         GoTween goTween = new GoTween(this.finalTweenInfo, this.finalTime, goTweenConfig, new Action<AbstractGoTween>(this.FinalComplete));
         goTween.dontAutoDestroyOnComplete = true;
@@ -556,7 +556,7 @@ public class GuiScoreDynamic : MonoBehaviour {
         this.transform.localScale = this.finalTweenInfo.scale;
     }
 
-    private void FinalComplete(AbstractGoTween abs)
+    private void FinalComplete(AbstractGoTween completedTween)
     {
         this.showingFinal = false;
     }
