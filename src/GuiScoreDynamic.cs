@@ -194,7 +194,7 @@ public class GuiScoreDynamic : MonoBehaviour {
 		this.transform.position = tgtPos;
 		// Scale is reset to 1 because the previous final or fade-out tween may have left it at
 		// zero.
-		this.transform.localScale = new Vector3(1.0f,1.0f,1.0f);
+		this.transform.localScale = Vector3.one;
 
 		if(tween && !tween.IsObjectOpened()){
 			tween.OpenCloseObjectAnimation();
