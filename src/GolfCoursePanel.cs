@@ -27,11 +27,9 @@ public class GolfCoursePanel : FUGUIBasePanel
 		resumeButtons.SetActive(false);
 		newSessionsButtons.SetActive(false);
 		
-		int st = GameController.instance.currentGolfCourse.sessionStatus;
-		
 		// A sessionStatus of 1 means a session can be resumed. Any other value offers a new
 		// session.
-		if ( st == 1)
+		if (GameController.instance.currentGolfCourse.sessionStatus == 1)
 		{
 			resumeButtons.SetActive(true);
 		}else{
