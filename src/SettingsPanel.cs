@@ -16,7 +16,7 @@ public class SettingsPanel : FUGUIBasePanel
 	public Slider musicVolumeSlider;
 	public Slider accelSensSlider;
 	
-	bool hEngineSt;
+	bool savedBlockMouseInput;
 	
 	/// <summary>
 	/// Toggle and slider values are set before the listeners are added, so filling in the current
@@ -58,7 +58,7 @@ public class SettingsPanel : FUGUIBasePanel
 		
 		// Remembers the previous block state so HidePanel restores it instead of forcing input
 		// back on.
-		hEngineSt = MenuGUIController.instance.humanEngine.blockMouseInput;
+		savedBlockMouseInput = MenuGUIController.instance.humanEngine.blockMouseInput;
 		
 		MenuGUIController.instance.humanEngine.blockMouseInput = true;
 	}
@@ -75,7 +75,7 @@ public class SettingsPanel : FUGUIBasePanel
 		musicVolumeSlider.onValueChanged.RemoveListener(MusicVolumeSliderUpdate);
 		accelSensSlider.onValueChanged.RemoveListener(AccelSliderUpdate);
 		
-		MenuGUIController.instance.humanEngine.blockMouseInput = hEngineSt;
+		MenuGUIController.instance.humanEngine.blockMouseInput = savedBlockMouseInput;
 			
 		base.HidePanel();
 	}

@@ -10,9 +10,9 @@ public class StoryPanel : FUGUIBasePanel
 	public StoryPanelPage[] pages;
 	public int actualPage;
 	
-	StoryPanelPage currentPg;
+	StoryPanelPage currentPage;
 	
-	bool lkState;
+	bool savedBlockMouseInput;
 	
 	public override void ShowPanel()
 	{
@@ -21,7 +21,7 @@ public class StoryPanel : FUGUIBasePanel
 		actualPage = 0;
 		DisplayPage();
 		
-		lkState = MenuGUIController.instance.humanEngine.blockMouseInput;
+		savedBlockMouseInput = MenuGUIController.instance.humanEngine.blockMouseInput;
 		// Mouse input is blocked while the story is open; the earlier state is saved and restored
 		// in HidePanel.
 		MenuGUIController.instance.humanEngine.blockMouseInput = true;
@@ -33,9 +33,9 @@ public class StoryPanel : FUGUIBasePanel
 		
 		// Needs a current page, which ShowPanel always sets; calling HidePanel twice without a
 		// show in between would hit a null page.
-		currentPg.PageOut();
-		currentPg = null;
-		MenuGUIController.instance.humanEngine.blockMouseInput = lkState;
+		currentPage.PageOut();
+		currentPage = null;
+		MenuGUIController.instance.humanEngine.blockMouseInput = savedBlockMouseInput;
 	}
 	
 	/// <summary>
@@ -44,13 +44,13 @@ public class StoryPanel : FUGUIBasePanel
 	/// </summary>
 	public void DisplayPage( float dir = 1 )
 	{
-		if( currentPg != null )
+		if( currentPage != null )
 		{
-			currentPg.PageOut(dir);
+			currentPage.PageOut(dir);
 		}
 		
-		currentPg = pages[actualPage];
-		currentPg.PageIn(dir);
+		currentPage = pages[actualPage];
+		currentPage.PageIn(dir);
 	}
 	
 	public void NextPage()
@@ -81,9 +81,9 @@ public class StoryPanel : FUGUIBasePanel
 		MenuGUIController.instance.ShowFirstPanel();
 		
 		//hide the last page smoothly
-		if( currentPg )
+		if( currentPage )
 		{
-			currentPg.PageOut();
+			currentPage.PageOut();
 		}
 	}
 }
