@@ -84,13 +84,13 @@ public class BasePanel : MonoBehaviour
 		}
 	}
 	
-	public IEnumerator AnimateScoreTextStep(int vl, int step, Text label, float time, bool timeIsPerStep = false, int startValue = 0, System.Action onComplete = null)
+	public IEnumerator AnimateScoreTextStep(int endValue, int step, Text label, float time, bool timeIsPerStep = false, int startValue = 0, System.Action onComplete = null)
 	{	
 		float tC = 0.0f;
-		int toAnimateValue = vl - startValue; 
+		int toAnimateValue = endValue - startValue; 
 		if(!timeIsPerStep)
 		{	
-			// Integer division: vl 100, startValue 0 and step 10 give 10 steps, so a 1 s time
+			// Integer division: endValue 100, startValue 0 and step 10 give 10 steps, so a 1 s time
 			// means 0.1 s per step. A difference below step is one step.
 			tC = time / Mathf.Max(1, toAnimateValue / step);
 		}
@@ -109,14 +109,14 @@ public class BasePanel : MonoBehaviour
 		{
 			if(Time.realtimeSinceStartup > nTime)
 			{
-				if(rValue >= vl)
+				if(rValue >= endValue)
 				{
 					animating = false;	
 				}
 				else
 				{
-					// The last step is shortened so the count lands exactly on vl.
-					if(rValue + step > vl) step = vl - rValue;
+					// The last step is shortened so the count lands exactly on endValue.
+					if(rValue + step > endValue) step = endValue - rValue;
 					
 					rValue += step;
 					nTime = Time.realtimeSinceStartup + tC;
@@ -126,7 +126,7 @@ public class BasePanel : MonoBehaviour
 			yield return null;
 		}
 		// Shows the exact final value even when the animation was halted early.
-		label.text = string.Empty+vl;
+		label.text = string.Empty+endValue;
 		if(onComplete != null)
 		{
 			onComplete();
@@ -135,13 +135,13 @@ public class BasePanel : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Counts linearly from startValue to vl over time real seconds with a counter sound, then
+	/// Counts linearly from startValue to endValue over time real seconds with a counter sound, then
 	/// passes id to onComplete.
 	/// </summary>
-	public IEnumerator AnimateScoreText(int vl, Text label, float time, int startValue = 0, System.Action<int> onComplete = null,int id = -1)
+	public IEnumerator AnimateScoreText(int endValue, Text label, float time, int startValue = 0, System.Action<int> onComplete = null,int id = -1)
 	{
 		float tC = 0.0f;
-		int toAnimateValue = vl - startValue; 
+		int toAnimateValue = endValue - startValue; 
 		bool animating = true;
 		string aText = string.Empty;
 		int stepId = 0;
@@ -173,7 +173,7 @@ public class BasePanel : MonoBehaviour
 		
 		GuiSoundController.StopClip("CounterFX",soundId);
 		sndStarted = false;
-		label.text = string.Empty + vl;
+		label.text = string.Empty + endValue;
 		
 		if(onComplete != null)
 		{

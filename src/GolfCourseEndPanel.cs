@@ -213,11 +213,11 @@ public class GolfCourseEndPanel : FUGUIBasePanel
 		yield break;
 	}
 
-	public IEnumerator AnimateScoreTextStep(int vl, int step, Text label, float time, bool timeIsPerStep = false, int startValue = 0, System.Action onComplete = null)
+	public IEnumerator AnimateScoreTextStep(int endValue, int step, Text label, float time, bool timeIsPerStep = false, int startValue = 0, System.Action onComplete = null)
 	{ 
 		float tC = 0;
 
-		int toAnimateValue = vl - startValue;
+		int toAnimateValue = endValue - startValue;
 
 
 		if (!timeIsPerStep)
@@ -241,14 +241,14 @@ public class GolfCourseEndPanel : FUGUIBasePanel
 		{
 			if (Time.realtimeSinceStartup > nTime)
 			{
-				if (rValue >= vl)
+				if (rValue >= endValue)
 				{
 					animating = false;
 				}else{
-					// The last step is shortened so the count lands exactly on vl.
-					if (rValue + step > vl)
+					// The last step is shortened so the count lands exactly on endValue.
+					if (rValue + step > endValue)
 					{
-						step = vl - rValue;
+						step = endValue - rValue;
 					}
 
 					rValue += step;
@@ -260,7 +260,7 @@ public class GolfCourseEndPanel : FUGUIBasePanel
 			yield return null;
 		}
 
-		label.text = "" + vl;
+		label.text = "" + endValue;
 		
 		if (onComplete != null)
 		{
@@ -270,11 +270,11 @@ public class GolfCourseEndPanel : FUGUIBasePanel
 		yield break;
 	}
 
-	public IEnumerator AnimateScoreText(int vl, Text label, float time, int startValue = 0, System.Action<int> onComplete = null, int id = -1)
+	public IEnumerator AnimateScoreText(int endValue, Text label, float time, int startValue = 0, System.Action<int> onComplete = null, int id = -1)
 	{
 		float tC = 0;
 		
-		int toAnimateValue = vl - startValue;
+		int toAnimateValue = endValue - startValue;
 
 		bool animating 	= true;
 		string aText 	= string.Empty;
@@ -291,7 +291,7 @@ public class GolfCourseEndPanel : FUGUIBasePanel
 		soundId = -1;
 
 		// Interpolates linearly by elapsed real time and starts the counter sound once. After the
-		// loop, or after a halt, the label snaps to vl.
+		// loop, or after a halt, the label snaps to endValue.
 		while (Time.realtimeSinceStartup < nTime && !coroutineHalt)
 		{
 			rDelta = (Time.realtimeSinceStartup - startTime) / time;
@@ -312,7 +312,7 @@ public class GolfCourseEndPanel : FUGUIBasePanel
 		GuiSoundController.StopClip("CounterFX", soundId);
 		sndStarted = false;
 		
-		label.text = "" + vl;
+		label.text = "" + endValue;
 		
 		if (onComplete != null)
 		{

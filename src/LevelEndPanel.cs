@@ -195,9 +195,9 @@ public class LevelEndPanel : FUGUIBasePanel {
 		}
 	}
 	
-	public IEnumerator AnimateScoreTextStep(int vl, int step, Text label, float time, bool timeIsPerStep = false, int startValue = 0, System.Action onComplete = null){
+	public IEnumerator AnimateScoreTextStep(int endValue, int step, Text label, float time, bool timeIsPerStep = false, int startValue = 0, System.Action onComplete = null){
 		float tC = 0;
-		int toAnimateValue = vl-startValue;
+		int toAnimateValue = endValue-startValue;
 		if(!timeIsPerStep){
 			// Integer division: with fewer than step units to go the divisor is 0 and tC becomes
 			// infinity, so after the first step it waits forever unless stopped.
@@ -212,12 +212,12 @@ public class LevelEndPanel : FUGUIBasePanel {
 		float nTime = 0;
 		while(animating && !coroutineHalt){
 			if(Time.realtimeSinceStartup > nTime){
-				if(rValue >= vl){
+				if(rValue >= endValue){
 					animating = false;
 				} else {
-					// The last step is clipped so the count lands exactly on vl.
-					if((rValue+step) > vl){
-						step = vl - rValue;
+					// The last step is clipped so the count lands exactly on endValue.
+					if((rValue+step) > endValue){
+						step = endValue - rValue;
 					}
 					rValue += step;
 					nTime = Time.realtimeSinceStartup + tC;
@@ -227,15 +227,15 @@ public class LevelEndPanel : FUGUIBasePanel {
 			yield return 0;
 		}
 		// The final value is always written, even when stopped through coroutineHalt.
-		label.text = string.Empty+vl;
+		label.text = string.Empty+endValue;
 		if(onComplete != null){
 			onComplete();
 		}
 	}
 	
-	public IEnumerator AnimateScoreText(int vl, Text label, float time, int startValue = 0, System.Action<int> onComplete = null, int id = -1){
+	public IEnumerator AnimateScoreText(int endValue, Text label, float time, int startValue = 0, System.Action<int> onComplete = null, int id = -1){
 		float tC = 0;
-		int toAnimateValue = vl-startValue;
+		int toAnimateValue = endValue-startValue;
 		bool animating = true;
 		string aText = string.Empty;
 		int stepId = 0;
@@ -264,8 +264,8 @@ public class LevelEndPanel : FUGUIBasePanel {
 			GuiSoundController.StopClip("CounterFX", soundId);
 			sndStarted = false;
 
-		// Written after the loop so the label ends exactly on vl despite rounding or a halt.
-		label.text = string.Empty+vl;
+		// Written after the loop so the label ends exactly on endValue despite rounding or a halt.
+		label.text = string.Empty+endValue;
 		if(onComplete != null){
 			onComplete(id);
 		}
