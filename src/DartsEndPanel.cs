@@ -49,10 +49,10 @@ public class DartsEndPanel : FUGUIBasePanel{
 		currentLines = new DartsPlayerLIne[players.Length];
 
 		// Sorts a copy so the caller's player array keeps its order.
-		List<DartsGameMode.DartPlayer> actualList = new List<DartsGameMode.DartPlayer>(players);
+		List<DartsGameMode.DartPlayer> sortedPlayers = new List<DartsGameMode.DartPlayer>(players);
 		// Highest first. The comparer never returns 0, so players with equal scores come out in
 		// no fixed order.
-		actualList.Sort( delegate(DartsGameMode.DartPlayer a, DartsGameMode.DartPlayer b) {
+		sortedPlayers.Sort( delegate(DartsGameMode.DartPlayer a, DartsGameMode.DartPlayer b) {
 			if(a.score<b.score)
 			{
 				return 1;
@@ -70,26 +70,26 @@ public class DartsEndPanel : FUGUIBasePanel{
 			// Only the first line after sorting gets the winning colour.
 			if(i==0)
 			{
-				currentLines[i].DisplayPlayer(actualList[i].name, string.Empty + actualList[i].score, winningPlayerColor);
+				currentLines[i].DisplayPlayer(sortedPlayers[i].name, string.Empty + sortedPlayers[i].score, winningPlayerColor);
 			}
 			else{
-				currentLines[i].DisplayPlayer(actualList[i].name, string.Empty + actualList[i].score, basePlayerColor);
+				currentLines[i].DisplayPlayer(sortedPlayers[i].name, string.Empty + sortedPlayers[i].score, basePlayerColor);
 			}
 		}
 		// The prototype is kept as a template but hidden; clones are activated before this runs.
 		playerLinePrototype.gameObject.SetActive (false);
 	}
 
-	public void ShowPanel(DartsGameMode gm, bool isGameEnd = false)
+	public void ShowPanel(DartsGameMode gameMode, bool isGameEnd = false)
 	{
 		challengeButton.SetActive (false);
-		currentGameMode = gm;
+		currentGameMode = gameMode;
 
 		nextPlayerButton.gameObject.SetActive (false);
 		retryButton.gameObject.SetActive (false);
-		DisplayPlayerLines(gm.currentPlayers);
+		DisplayPlayerLines(gameMode.currentPlayers);
 
-		localBestDisplay.text = string.Empty + gm.bestScore;
+		localBestDisplay.text = string.Empty + gameMode.bestScore;
 		// Placeholders stay until the leaderboard callback fills them in.
 		globalBestUsernameDisplay.text = " ------- ";
 		globalBestDisplay.text = "--------";
@@ -106,7 +106,7 @@ public class DartsEndPanel : FUGUIBasePanel{
 		}
 
 		// Solo play always offers retry; multiplayer offers next player until the game has ended.
-		if(gm.currentPlayers.Length==1)
+		if(gameMode.currentPlayers.Length==1)
 		{
 			retryButton.gameObject.SetActive(true);
 		}
