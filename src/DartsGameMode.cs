@@ -122,7 +122,7 @@ public class DartsGameMode : MonoBehaviour
             }
         }
 
-    private void DestroyossModeKnights()
+    private void DestroyTossModeKnights()
         {
         if (this.tossModeKnights != null)
             {
@@ -135,7 +135,7 @@ public class DartsGameMode : MonoBehaviour
 
     private void SetupTossModeKnights()
         {
-        this.DestroyossModeKnights();
+        this.DestroyTossModeKnights();
         // Toss mode also uses dartsPerPlayer as the knight pool size; knights are recycled through
         // ResetKnights when all are active.
         this.tossModeKnights = new KnightController[this.dartsPerPlayer];
@@ -542,7 +542,7 @@ public class DartsGameMode : MonoBehaviour
     private void PlayerSessionEnd()
         {
         this.currentPlayer.score = this.currentScore;
-        int num = this.currentPlayerId + 1;
+        int nextPlayerId = this.currentPlayerId + 1;
         this.newScoreRecord = false;
         // Submitted only in single-player with a scoreboard id and a signed-in player; the score
         // is truncated to long.
@@ -551,7 +551,7 @@ public class DartsGameMode : MonoBehaviour
             GooglePlayManager.Instance.SubmitScoreById(GameController.instance.currentLevelInfo.scoreboardId, (long)this.currentPlayer.score);
             }
         base.StartCoroutine(GameController.instance.AdLevelReset());
-        if (num < this.currentPlayers.Length)
+        if (nextPlayerId < this.currentPlayers.Length)
             {
             GameGUIController.instance.dartsGameEndPanel.ShowPanel(this, false);
             }
@@ -579,8 +579,8 @@ public class DartsGameMode : MonoBehaviour
     /// </summary>
     public FDart PickDart()
         {
-        int num = UnityEngine.Random.Range(0, this.darts.Length);
-        for (int i = num; i < this.darts.Length; i++)
+        int startIndex = UnityEngine.Random.Range(0, this.darts.Length);
+        for (int i = startIndex; i < this.darts.Length; i++)
             {
             if (!this.darts[i].inUse)
                 {
@@ -614,8 +614,8 @@ public class DartsGameMode : MonoBehaviour
     /// </summary>
     public KnightController PickTossModeKnight()
         {
-        int num = UnityEngine.Random.Range(0, this.tossModeKnights.Length);
-        for (int i = num; i < this.tossModeKnights.Length; i++)
+        int startIndex = UnityEngine.Random.Range(0, this.tossModeKnights.Length);
+        for (int i = startIndex; i < this.tossModeKnights.Length; i++)
             {
             if (!this.tossModeKnights[i].gameObject.activeSelf)
                 {
@@ -688,14 +688,14 @@ public class DartsGameMode : MonoBehaviour
             }
         // Range(0,10) gives 0-9, so a fan turns on with chance (fanChances+1)/10; 0 still means
         // 10%, and 9 or more means always.
-        int num = UnityEngine.Random.Range(0, 10);
+        int fanRoll = UnityEngine.Random.Range(0, 10);
         if ((this.fans != null) && (this.fans.Length > 0))
             {
             for (int i = 0; i < this.fans.Length; i++)
                 {
                 this.fans[i].SetActive(false);
                 }
-            if (num <= this.fanChances)
+            if (fanRoll <= this.fanChances)
                 {
                 this.fans[UnityEngine.Random.Range(0, this.fans.Length)].SetActive(true);
                 }
@@ -725,7 +725,7 @@ public class DartsGameMode : MonoBehaviour
             {
             this.actualKnight.onChangeState -= KnightStateChange;
             }
-        this.DestroyossModeKnights();
+        this.DestroyTossModeKnights();
         this.dartHoles.ClearInstances();
         GameGUIController.instance.mainGameGUIPanel.dartLaunchGUI.gameObject.SetActive(false);
         }
