@@ -323,16 +323,14 @@ public class DartsGameMode : MonoBehaviour
         {
         this.currentScore += sc;
         HandleHitSound();
-        Vector3 touchPos = hitPosition;
-        string str = string.Empty;
-        str = str + "+" + Mathf.RoundToInt(sc) + " pts";
+        string str = "+" + Mathf.RoundToInt(sc) + " pts";
         if (sc > 0f)
             {
-            GameGUIController.instance.DisplayScore(str, Color.green, touchPos, new Action<float>(this.ScoreDisplayed), sc);
+            GameGUIController.instance.DisplayScore(str, Color.green, hitPosition, new Action<float>(this.ScoreDisplayed), sc);
             }
         else
             {
-            GameGUIController.instance.DisplayScore(str, Color.red, touchPos, new Action<float>(this.ScoreDisplayed), sc);
+            GameGUIController.instance.DisplayScore(str, Color.red, hitPosition, new Action<float>(this.ScoreDisplayed), sc);
             }
         if (this.usedDarts >= this.dartsPerPlayer)
             {
@@ -350,10 +348,8 @@ public class DartsGameMode : MonoBehaviour
     public void DartAddScore(int sc, Vector3 hitPosition)
         {
         this.currentScore += sc;
-        Vector3 touchPos = hitPosition;
-        string str = string.Empty;
-        str = str + "+" + Mathf.RoundToInt((float) sc) + " pts";
-        GameGUIController.instance.DisplayScore(str, Color.green, touchPos, new Action<float>(this.ScoreDisplayed), (float) sc);
+        string str = "+" + Mathf.RoundToInt(sc) + " pts";
+        GameGUIController.instance.DisplayScore(str, Color.green, hitPosition, new Action<float>(this.ScoreDisplayed), sc);
         }
 
     private void KnightStateChange(KnightController.KnightState st)
