@@ -879,7 +879,7 @@ public class GameController : MonoBehaviour
     }
     #endregion
 
-    public void SetInFlightTiemScale(float vl)
+    public void SetInFlightTimeScale(float vl)
     {
         inFlightTimeScale = vl;
         PlayerPrefs.SetFloat("InF_TS", inFlightTimeScale);

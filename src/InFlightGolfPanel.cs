@@ -25,7 +25,7 @@ public class InFlightGolfPanel : FUGUIBasePanel {
 	// invoked by the time scale slider
 	public void UpdateTimeScale(float timeScale){
 		// Slider OnValueChanged handler; the value is passed on unchanged.
-		GameController.instance.SetInFlightTiemScale(timeScale);
+		GameController.instance.SetInFlightTimeScale(timeScale);
 	}
 
 	/// <summary>
