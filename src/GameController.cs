@@ -917,11 +917,11 @@ public class GameController : MonoBehaviour
     public void TogglePerformanceMode(bool st)
     {
         fxPro.enabled = !st;
-        int _s = 0;
+        int perfModeSetting = 0;
         if (st == true)
-            _s = 1;
+            perfModeSetting = 1;
         performanceMode = st;
-        PlayerPrefs.SetInt("PerfMode", _s);
+        PlayerPrefs.SetInt("PerfMode", perfModeSetting);
     }
 
 
@@ -1095,16 +1095,16 @@ public class GameController : MonoBehaviour
         {
             inGolfSession = true;
             playerLifes = currentGolfCourse.currentLifes;
-            int lastLevel = currentGolfCourse.lastLevel;
-            lastLevel++;
-            if (lastLevel < currentGolfCourse.levels.Length)
+            int levelToResume = currentGolfCourse.lastLevel;
+            levelToResume++;
+            if (levelToResume < currentGolfCourse.levels.Length)
             {
-                LoadGolfLevel(lastLevel);
+                LoadGolfLevel(levelToResume);
             }
             else
             {
                 // Every level was played but the course was left before its end: it ends now.
-                Debug.Log("Error with session to restore level " + lastLevel);
+                Debug.Log("Error with session to restore level " + levelToResume);
                 GolfSessionComplete();
             }
         }
@@ -1247,8 +1247,8 @@ public class GameController : MonoBehaviour
         currentLevelInfo = currentGolfCourse.levels[id];
         currentLevel = id;
 
-        GameObject obj = Instantiate(Resources.Load("GameLevels/" + currentLevelInfo.levelRes)) as GameObject;
-        GameLevel levelMode = obj.GetComponent<GameLevel>();
+        GameObject levelObject = Instantiate(Resources.Load("GameLevels/" + currentLevelInfo.levelRes)) as GameObject;
+        GameLevel levelMode = levelObject.GetComponent<GameLevel>();
 
         if (levelMode == null)
         {
@@ -1283,8 +1283,8 @@ public class GameController : MonoBehaviour
 
         currentLevelInfo = darts_levelInfos[id];
 
-        GameObject obj = Instantiate(Resources.Load("GameLevels/" + darts_levelInfos[id].levelRes)) as GameObject;
-        DartsGameMode levelMode = obj.GetComponent<DartsGameMode>();
+        GameObject levelObject = Instantiate(Resources.Load("GameLevels/" + darts_levelInfos[id].levelRes)) as GameObject;
+        DartsGameMode levelMode = levelObject.GetComponent<DartsGameMode>();
 
         if (levelMode == null)
         {
@@ -1320,8 +1320,8 @@ public class GameController : MonoBehaviour
 
         currentLevelInfo = knightToss_levelInfos[id];
 
-        GameObject obj = Instantiate(Resources.Load("GameLevels/" + knightToss_levelInfos[id].levelRes)) as GameObject;
-        DartsGameMode levelMode = obj.GetComponent<DartsGameMode>();
+        GameObject levelObject = Instantiate(Resources.Load("GameLevels/" + knightToss_levelInfos[id].levelRes)) as GameObject;
+        DartsGameMode levelMode = levelObject.GetComponent<DartsGameMode>();
 
         if (levelMode == null)
         {
@@ -1371,7 +1371,7 @@ public class GameController : MonoBehaviour
         tsLock = false;
     }
 
-    public void LerpTimeScale(float tgtTS, bool clock = false, float lerpMultiplier = 1)
+    public void LerpTimeScale(float tgtTS, bool lockScale = false, float lerpMultiplier = 1)
     {
         if (Debug.isDebugBuild)
         {
@@ -1381,7 +1381,7 @@ public class GameController : MonoBehaviour
             return;
 
         tsLerpM = lerpMultiplier;
-        tsLock = clock;
+        tsLock = lockScale;
 
         if (tgtTS == tgtTimeScale)
         {
