@@ -62,11 +62,11 @@ public class DartsTarget : MonoBehaviour
         /// X is dropped, so depth along world X is ignored. Example: (5,3,4) against (0,0,0) gives
         /// 5. This assumes the board faces along X.
         /// </summary>
-        private float GetRelativeDistanceBetweenTransforms(Vector3 tr1, Vector3 tr2)
+        private float GetRelativeDistanceBetweenTransforms(Vector3 pos1, Vector3 pos2)
             {
-            Vector3 wPos1 = tr1;
+            Vector3 wPos1 = pos1;
             wPos1.x = 0f;
-            Vector3 wPos2 = tr2;
+            Vector3 wPos2 = pos2;
             wPos2.x = 0f;
             float wDist = (wPos2 - wPos1).magnitude;
             return wDist;

@@ -244,10 +244,10 @@ public class GameCameraController:MonoBehaviour
 		if( noClip )
 		{			
 			//bumper ray
-			Vector3 up = target.transform.TransformDirection(-1*Vector3.forward);
+			Vector3 back = target.transform.TransformDirection(-1*Vector3.forward);
 			// A hit on the target itself is skipped so the camera is not pulled into the object it
 			// follows.
-			if( Physics.Raycast(target.TransformPoint(bumperRayOffset), up, out tmpHit, distance, noClipLayerMask) && tmpHit.transform != target )
+			if( Physics.Raycast(target.TransformPoint(bumperRayOffset), back, out tmpHit, distance, noClipLayerMask) && tmpHit.transform != target )
 			{
 				newPos.x = tmpHit.point.x;
 				newPos.z = tmpHit.point.z;
@@ -285,8 +285,8 @@ public class GameCameraController:MonoBehaviour
 		if( noClip )
 		{			
 			//bumper ray
-			Vector3 up = target.transform.TransformDirection(-1*Vector3.forward);
-			if( Physics.Raycast(target.TransformPoint(bumperRayOffset), up, out tmpHit, distance, noClipLayerMask) && tmpHit.transform != target )
+			Vector3 back = target.transform.TransformDirection(-1*Vector3.forward);
+			if( Physics.Raycast(target.TransformPoint(bumperRayOffset), back, out tmpHit, distance, noClipLayerMask) && tmpHit.transform != target )
 			{
 				newPos.x = tmpHit.point.x;
 				newPos.z = tmpHit.point.z;

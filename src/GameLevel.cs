@@ -348,17 +348,17 @@ public class GameLevel : MonoBehaviour {
 			return;
 		}
 		
-		float gt = levelTimePar - levelElapsedTime;
+		float timeLeft = levelTimePar - levelElapsedTime;
 		
 		//dont animate upwards after reaching the par(0 secs)
-		if(gt > 0){
+		if(timeLeft > 0){
 			
 			// The time indicator is the fraction of the time par left, from 1 down to 0. A
-			// levelTimePar of zero would make this a division by zero, but gt is not positive in
+			// levelTimePar of zero would make this a division by zero, but timeLeft is not positive in
 			// that case.
-			gt /= levelTimePar;
+			timeLeft /= levelTimePar;
 			
-			GameGUIController.instance.UpdateTimeIndicator(gt);
+			GameGUIController.instance.UpdateTimeIndicator(timeLeft);
 		}else{
 			GameGUIController.instance.UpdateTimeIndicator(0);
 		}
@@ -591,9 +591,9 @@ public class GameLevel : MonoBehaviour {
 		
 		 
 
-		// ps is negative when under par.
-		int ps = launches - par;
-		GameController.instance.LevelCompleted(GameController.instance.currentLevel,finalScore,levelElapsedTime,ps);
+		// parDiff is negative when under par.
+		int parDiff = launches - par;
+		GameController.instance.LevelCompleted(GameController.instance.currentLevel,finalScore,levelElapsedTime,parDiff);
 		
 
 		scInfo = new GameLevelScoreInfo();
