@@ -68,7 +68,6 @@ public class DartsTarget : MonoBehaviour
             wPos1.x = 0f;
             Vector3 wPos2 = pos2;
             wPos2.x = 0f;
-            float wDist = (wPos2 - wPos1).magnitude;
-            return wDist;
+            return (wPos2 - wPos1).magnitude;
             }
         }

@@ -653,9 +653,7 @@ public class GameLevel : MonoBehaviour {
 	}
 
 	public int GetLocalBestScore(){
-		int ret =PlayerPrefs.GetInt(saveString+"_BstSc");
-
-		return ret;
+		return PlayerPrefs.GetInt(saveString+"_BstSc");
 	}
 
 	private void ShowEndScreen(){
