@@ -23,19 +23,19 @@ public class GameController : MonoBehaviour
 
     public static bool inputLock;
     public static bool gamePaused;
-    static float prevDT;
+    static float prevTimeScale;
 
     public static void TogglePause(bool st)
     {
         if (st)
         {
-            prevDT = Time.timeScale;
+            prevTimeScale = Time.timeScale;
             Time.timeScale = 0f;
             gamePaused = true;
         }
         else
         {
-            Time.timeScale = prevDT;
+            Time.timeScale = prevTimeScale;
             gamePaused = false;
         }
 
