@@ -352,9 +352,9 @@ public class DartsGameMode : MonoBehaviour
         GameGUIController.instance.DisplayScore(str, Color.green, hitPosition, new Action<float>(this.ScoreDisplayed), sc);
         }
 
-    private void KnightStateChange(KnightController.KnightState st)
+    private void KnightStateChange(KnightController.KnightState state)
         {
-        if (st == KnightController.KnightState.KnockedDown)
+        if (state == KnightController.KnightState.KnockedDown)
             {
             this.KnightLanded();
             if (this.actualKnight != null)
@@ -364,9 +364,9 @@ public class DartsGameMode : MonoBehaviour
             }
         }
 
-    private void KnightKilled(KnightController kn)
+    private void KnightKilled(KnightController knight)
         {
-        if (kn != this.actualKnight)
+        if (knight != this.actualKnight)
             {
             return;
             }
@@ -403,9 +403,9 @@ public class DartsGameMode : MonoBehaviour
             }
         }
 
-    private void KnightInWater(KnightController kn)
+    private void KnightInWater(KnightController knight)
         {
-        if (kn != this.actualKnight)
+        if (knight != this.actualKnight)
             {
             return;
             }
@@ -491,9 +491,9 @@ public class DartsGameMode : MonoBehaviour
             }
         }
 
-    private void ScoreDisplayed(float vl)
+    private void ScoreDisplayed(float score)
         {
-        GameGUIController.instance.AddScoreBarValue(vl);
+        GameGUIController.instance.AddScoreBarValue(score);
         GuiSoundController.PlayClip("Score2");
         }
 

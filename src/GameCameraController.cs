@@ -97,25 +97,25 @@ public class GameCameraController:MonoBehaviour
 		thisCamera.cullingMask = regularCameraLayerMask;
 	}
 	
-	public void TogglePositionLock( bool st )
+	public void TogglePositionLock( bool locked )
 	{
-		Debug.Log("GameCameraController TogglePositionLock("+st+")");
-		positionLock = st;
+		Debug.Log("GameCameraController TogglePositionLock("+locked+")");
+		positionLock = locked;
 	}
 	
-	public void ToggleRotationLock( bool st )
+	public void ToggleRotationLock( bool locked )
 	{
-		orbitRotLock = st;
+		orbitRotLock = locked;
 	}
 	
 	/// <summary>
 	/// Entering look-at mode puts the camera straight onto its spot in front of the target and then
 	/// moves it slowly; leaving it restores normal speed.
 	/// </summary>
-	public void ToggleSimpleLookAtMode( bool st )
+	public void ToggleSimpleLookAtMode( bool on )
 	{
-		lookAt = st;
-		if( st )
+		lookAt = on;
+		if( on )
 		{
 			//move directly towards target. Has to be done fast
 			
@@ -311,20 +311,20 @@ public class GameCameraController:MonoBehaviour
 		desiredDistance = defaultDistance;
 	}
 	
-	public void ToggleOrbitLock( bool st )
+	public void ToggleOrbitLock( bool locked )
 	{
-		lockOrbitInput = st;
+		lockOrbitInput = locked;
 		RestoreOrit();
 	}
 	
-	public void ToggleYNeutralize( bool st )
+	public void ToggleYNeutralize( bool neutralize )
 	{
 		if( Debug.isDebugBuild )
 		{
-			Debug.LogWarning("GameCameraController ToggleYNeutralize("+st+")");
+			Debug.LogWarning("GameCameraController ToggleYNeutralize("+neutralize+")");
 		}
 		
-		neutralizeYInDirection = st;
+		neutralizeYInDirection = neutralize;
 	}
 	
 	float xDeg = 0.0f;
@@ -539,14 +539,14 @@ public class GameCameraController:MonoBehaviour
 		}
 	}
 	
-	public void ToggleFlightRotationMode( bool st, Rigidbody rgd = null )
+	public void ToggleFlightRotationMode( bool on, Rigidbody rgd = null )
 	{		
 		targetRigidbody = rgd;
 	}
 	
-	public void ToggleLandedRotationMode( bool st )
+	public void ToggleLandedRotationMode( bool on )
 	{		
-		generalTargetRotationMode = st;
+		generalTargetRotationMode = on;
 	}
 		
 	/// <summary>

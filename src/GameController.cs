@@ -25,9 +25,9 @@ public class GameController : MonoBehaviour
     public static bool gamePaused;
     static float prevTimeScale;
 
-    public static void TogglePause(bool st)
+    public static void TogglePause(bool pause)
     {
-        if (st)
+        if (pause)
         {
             prevTimeScale = Time.timeScale;
             Time.timeScale = 0f;
@@ -39,7 +39,7 @@ public class GameController : MonoBehaviour
             gamePaused = false;
         }
 
-        if (onGamePause != null) onGamePause(st);
+        if (onGamePause != null) onGamePause(pause);
     }
     #endregion
 
@@ -218,19 +218,19 @@ public class GameController : MonoBehaviour
         public InAppInfo inApp;
 
         public LevelInfo() { }
-        public LevelInfo(LevelInfo lv)
+        public LevelInfo(LevelInfo level)
         {
-            name = lv.name;
-            id = lv.id;
-            levelRes = lv.levelRes;
-            imageRes = lv.imageRes;
-            saveName = lv.saveName;
-            noLock = lv.noLock;
-            isLocked = lv.isLocked;
-            iosScoreboardId = lv.iosScoreboardId;
-            androidScoreboardId = lv.androidScoreboardId;
-            globalBestScore = lv.globalBestScore;
-            localBestScore = lv.localBestScore;
+            name = level.name;
+            id = level.id;
+            levelRes = level.levelRes;
+            imageRes = level.imageRes;
+            saveName = level.saveName;
+            noLock = level.noLock;
+            isLocked = level.isLocked;
+            iosScoreboardId = level.iosScoreboardId;
+            androidScoreboardId = level.androidScoreboardId;
+            globalBestScore = level.globalBestScore;
+            localBestScore = level.localBestScore;
         }
 
         public bool CheckLevel()
@@ -816,17 +816,17 @@ public class GameController : MonoBehaviour
     public int debugBannerHeight = -1;
     public CAdBannerController cAdController;
 
-    void BannerLoadResult(bool st)
+    void BannerLoadResult(bool loaded)
     {
-        Debug.Log("GameController BannerLoadResult(" + st + ")");
+        Debug.Log("GameController BannerLoadResult(" + loaded + ")");
         if (cAdController)
         {
-            cAdController.ToggleCAd(!st);
+            cAdController.ToggleCAd(!loaded);
             ToggleBannerMode(true);
         }
         else
         {
-            ToggleBannerMode(st);
+            ToggleBannerMode(loaded);
         }
     }
 
@@ -840,14 +840,14 @@ public class GameController : MonoBehaviour
     {
         ToggleBannerMode(false);
     }
-    public void ToggleBannerMode(bool st)
+    public void ToggleBannerMode(bool on)
     {
         if (Debug.isDebugBuild)
         {
-            Debug.Log("ToggleBannerMode(" + st + ")");
+            Debug.Log("ToggleBannerMode(" + on + ")");
         }
 
-        if (st == false)
+        if (on == false)
         {
             for (int i = 0; i < toResizeGUI.Length; i++)
             {
@@ -871,20 +871,20 @@ public class GameController : MonoBehaviour
                 toResizeGUI[i].ResizeRootForAdsScreenNormalized(dv);
                 if (Debug.isDebugBuild)
                 {
-                    Debug.Log("ToggleBannerMode(" + st + ")  dv= " + dv + " Screen.height = " + Screen.height + " Screen.width= " + Screen.width + " FDeviceSetup.instance.actualDevice.bannerHeight =" + FDeviceSetup.instance.actualDevice.bannerHeight);
+                    Debug.Log("ToggleBannerMode(" + on + ")  dv= " + dv + " Screen.height = " + Screen.height + " Screen.width= " + Screen.width + " FDeviceSetup.instance.actualDevice.bannerHeight =" + FDeviceSetup.instance.actualDevice.bannerHeight);
                 }
             }
         }
-        bannerMode = st;
+        bannerMode = on;
     }
     #endregion
 
-    public void SetInFlightTimeScale(float vl)
+    public void SetInFlightTimeScale(float timeScale)
     {
-        inFlightTimeScale = vl;
+        inFlightTimeScale = timeScale;
         PlayerPrefs.SetFloat("InF_TS", inFlightTimeScale);
         UnlockTimeScale();
-        LerpTimeScale(vl);
+        LerpTimeScale(timeScale);
     }
 
     public float mainMenuTimeScale = 1f;
@@ -892,18 +892,18 @@ public class GameController : MonoBehaviour
     public float inFlightTimeScale = 1f;
     public float timeScaleLerpSpeed = 1f;
 
-    public void SetMainVolume(float vl)
+    public void SetMainVolume(float volume)
     {
-        wantedMainVolume = vl;
-        AudioListener.volume = vl;
-        PlayerPrefs.SetFloat("MainVol", vl);
+        wantedMainVolume = volume;
+        AudioListener.volume = volume;
+        PlayerPrefs.SetFloat("MainVol", volume);
     }
-    public void SetMusicVolume(float vl)
+    public void SetMusicVolume(float volume)
     {
-        wantedMusicVolume = vl;
-        PlayerPrefs.SetFloat("MusVol", vl);
+        wantedMusicVolume = volume;
+        PlayerPrefs.SetFloat("MusVol", volume);
         FMainAudioController.SetVolume(FAudioLayer.Music, wantedMusicVolume);
-        FMusicController.instance.ChangeVolume(vl);   
+        FMusicController.instance.ChangeVolume(volume);   
     }
 
     [NonSerialized]
@@ -914,13 +914,13 @@ public class GameController : MonoBehaviour
     [NonSerialized]
     public float wantedAccelSensibility = 1;
 
-    public void TogglePerformanceMode(bool st)
+    public void TogglePerformanceMode(bool on)
     {
-        fxPro.enabled = !st;
+        fxPro.enabled = !on;
         int perfModeSetting = 0;
-        if (st == true)
+        if (on == true)
             perfModeSetting = 1;
-        performanceMode = st;
+        performanceMode = on;
         PlayerPrefs.SetInt("PerfMode", perfModeSetting);
     }
 
@@ -1029,13 +1029,13 @@ public class GameController : MonoBehaviour
         MainController.gameCamera.gameObject.SendMessage("DOFTargetUpdateTR", mainMenuDOFTarget, SendMessageOptions.DontRequireReceiver);
     }
 
-    public void ToggleMenuObjects(bool st)
+    public void ToggleMenuObjects(bool active)
     {
         if (menuObjects != null)
         {
             for (int i = 0; i < menuObjects.Length; i++)
             {
-                menuObjects[i].SetActive(st);
+                menuObjects[i].SetActive(active);
             }
         }
     }
@@ -1346,10 +1346,10 @@ public class GameController : MonoBehaviour
     }
 
     public bool drawTrajectory = true;
-    public void ToggleMainTrajectoryDraw(bool st)
+    public void ToggleMainTrajectoryDraw(bool on)
     {
-        drawTrajectory = st;
-        if (st)
+        drawTrajectory = on;
+        if (on)
             PlayerPrefs.SetInt("TrajDraw", 1);
         else
             PlayerPrefs.SetInt("TrajDraw", 0);
@@ -1480,13 +1480,13 @@ public class GameController : MonoBehaviour
         SocialPlatformLogin(gameCenterAuthenticated);
     }
 
-    public static void SocialPlatformLogin(bool st)
+    public static void SocialPlatformLogin(bool succeeded)
     {
-        Debug.Log("Social PLatform login " + (st ? "SUCEEDED" : "FAILED"));
-        socialPlatformLoggedIn = st;
+        Debug.Log("Social PLatform login " + (succeeded ? "SUCEEDED" : "FAILED"));
+        socialPlatformLoggedIn = succeeded;
         if (onSocialPlatformLogin != null)
-            onSocialPlatformLogin(st);
-        if (st)
+            onSocialPlatformLogin(succeeded);
+        if (succeeded)
         {
             instance.UpdateAchievements();
             instance.LoadLeaderboards();

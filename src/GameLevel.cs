@@ -366,8 +366,8 @@ public class GameLevel : MonoBehaviour {
 	}
 	///\\\\\\\\\\\\\\\\\\\\\\\\The Golden Source Of All GUI Updating////\\\\\\\\\\\\\\\\\\\\\\\\\\\\\\\\\\\\\\\\\\\\\
 
-	public void AddScore(ScoreType tp, float vl){
-		AddScore(tp,vl,Vector3.zero);
+	public void AddScore(ScoreType type, float score){
+		AddScore(type,score,Vector3.zero);
 	}
 
 	public void DisplayChain(){
@@ -388,13 +388,13 @@ public class GameLevel : MonoBehaviour {
 		}
 	}
 
-	public void AddScore(ScoreType tp, float vl, Vector3 pos){
+	public void AddScore(ScoreType type, float score, Vector3 pos){
 		if(gameStarted==false){
 			return;
 		}
 
 		string str = string.Empty;
-		switch(tp){
+		switch(type){
 		case ScoreType.Apple:
 			GuiSoundController.PlayClip("Score");
 			str = "APPLE !";
@@ -454,14 +454,14 @@ public class GameLevel : MonoBehaviour {
 			// The multiplier grows by one for every score in the current chain, so later pickups
 			// are worth more. Values of 10, 10 and 10 give chain_pts of 10, 30 and 60.
 			chain_cache ++;
-			chain_pts +=vl * chain_cache;
+			chain_pts +=score * chain_cache;
 
 			// actualScore is overwritten with the running chain total, which also holds the
 			// perfect-launch points.
 			actualScore = chain_pts;
 		}else{
 			
-			actualScore+=vl;
+			actualScore+=score;
 		}
 
 		// The score is clamped at zero, so negative pickups cannot push the total below zero.
@@ -469,21 +469,21 @@ public class GameLevel : MonoBehaviour {
 
 		// The popup shows the raw value, not the chained value. A negative value still shows a "+"
 		// sign, followed by the minus sign of the number.
-		str +=  "+" + Mathf.RoundToInt(vl) +" pts";
-		if(vl > 0){
-			GameGUIController.instance.DisplayScore(str,Color.green, pos , ScoreDisplayed,vl);
+		str +=  "+" + Mathf.RoundToInt(score) +" pts";
+		if(score > 0){
+			GameGUIController.instance.DisplayScore(str,Color.green, pos , ScoreDisplayed,score);
 		}else{
-			GameGUIController.instance.DisplayScore(str,Color.red, pos , ScoreDisplayed,vl);
+			GameGUIController.instance.DisplayScore(str,Color.red, pos , ScoreDisplayed,score);
 		}
 	}
 
-	private void ScoreDisplayed(float vl){
-		GameGUIController.instance.AddScoreBarValue(vl);
+	private void ScoreDisplayed(float score){
+		GameGUIController.instance.AddScoreBarValue(score);
 		GuiSoundController.PlayClip("Score2");
 		DisplayChain();
 	}
 
-	private void ChainDisplayed(float vl){
+	private void ChainDisplayed(float score){
 		GameGUIController.instance.SetScoreBarValue(actualScore);
 		GuiSoundController.PlayClip("ChainFx1");
 		// The chain counter resets only after the chain popup has been shown. A score arriving
@@ -782,11 +782,11 @@ public class GameLevel : MonoBehaviour {
 		GameController.instance.LerpTimeScale(1,false,3);
 	}
 
-	public void PlayerLanded(Vector3 pos , HittableObject obj){
+	public void PlayerLanded(Vector3 pos , HittableObject groundObject){
 		
 		landed=true;
 		lastLandPosition = pos;
-		last_obj_cache = obj;
+		last_obj_cache = groundObject;
 		
 		MainController.gameCamera.ToggleFlightRotationMode(false);
 		MainController.gameCamera.ToggleLandedRotationMode(true);

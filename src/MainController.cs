@@ -52,19 +52,19 @@ public class MainController {
 		} else if (Debug.isDebugBuild) Debug.LogError("MainController SetActualKnight  FAILED("+knight.gameObject.name);
 	}
 
-	public static void PlayerReset(KnightController kn){
-		if(onPlayerReset != null) onPlayerReset(kn);
+	public static void PlayerReset(KnightController knight){
+		if(onPlayerReset != null) onPlayerReset(knight);
 		// The general event fires for every knight first; the actual-only event follows only when
-		// kn is the current knight.
-		if(kn == actualKnight && onActualPlayerReset != null) onActualPlayerReset();
+		// Only the current knight's reset raises onActualPlayerReset.
+		if(knight == actualKnight && onActualPlayerReset != null) onActualPlayerReset();
 	}
-	public static void PlayerKilled(KnightController kn){
-		if (Debug.isDebugBuild) Debug.Log("MainController PlayerKilled("+kn.gameObject.name);
-		if(onPlayerKilled != null) onPlayerKilled(kn);
+	public static void PlayerKilled(KnightController knight){
+		if (Debug.isDebugBuild) Debug.Log("MainController PlayerKilled("+knight.gameObject.name);
+		if(onPlayerKilled != null) onPlayerKilled(knight);
 		// Kills of non-current knights still reach onPlayerKilled but never onActualPlayerKilled.
-		if(kn == actualKnight) {
+		if(knight == actualKnight) {
 			if(onActualPlayerKilled != null) onActualPlayerKilled();
-		} else if (Debug.isDebugBuild && actualKnight != null) Debug.Log("MainController PlayerKilled ("+kn.gameObject.name+" NOT SET... " +
+		} else if (Debug.isDebugBuild && actualKnight != null) Debug.Log("MainController PlayerKilled ("+knight.gameObject.name+" NOT SET... " +
 		                                                                 "actualKnight is "+actualKnight.gameObject.name);
 	}
 
@@ -76,25 +76,25 @@ public class MainController {
 	/// <summary>
 	/// Hazard raisers just forward kn; they do not compare it to actualKnight.
 	/// </summary>
-	public static void KnightOnFire(KnightController kn){
-		if(onKnightOnFire != null) onKnightOnFire(kn);
+	public static void KnightOnFire(KnightController knight){
+		if(onKnightOnFire != null) onKnightOnFire(knight);
 	}
 
-	public static void KnightInSoup(KnightController kn){
-		if(onKnightInSoup != null) onKnightInSoup(kn);
+	public static void KnightInSoup(KnightController knight){
+		if(onKnightInSoup != null) onKnightInSoup(knight);
 	}
 
-	public static void KnightInWater(KnightController kn){
-		if(onKnightInWater != null) onKnightInWater(kn);
+	public static void KnightInWater(KnightController knight){
+		if(onKnightInWater != null) onKnightInWater(knight);
 	}
-	public static void KnightInSharkWater(KnightController kn){
-		if(onKnightInSharkWater != null) onKnightInSharkWater(kn);
+	public static void KnightInSharkWater(KnightController knight){
+		if(onKnightInSharkWater != null) onKnightInSharkWater(knight);
 	}
-	public static void KnightHitBlade(KnightController kn){
-		if(onKnightHitBlade != null) onKnightHitBlade(kn);
+	public static void KnightHitBlade(KnightController knight){
+		if(onKnightHitBlade != null) onKnightHitBlade(knight);
 	}
-	public static void KnightTnt(KnightController kn){
-		if(onKnightTnt != null) onKnightTnt(kn);
+	public static void KnightTnt(KnightController knight){
+		if(onKnightTnt != null) onKnightTnt(knight);
 	}
 
 
