@@ -861,11 +861,11 @@ public class GameController : MonoBehaviour
                 float dv = 0;
                 if (debugBannerHeight > 0 && Application.isEditor)
                 {
-                    dv = ((float)debugBannerHeight) / ((float)Screen.height);
+                    dv = (float)debugBannerHeight / Screen.height;
                 }
                 else
                 {
-                    dv = ((float)FDeviceSetup.instance.actualDevice.bannerHeight) / ((float)Screen.height);
+                    dv = (float)FDeviceSetup.instance.actualDevice.bannerHeight / Screen.height;
                 }
 
                 toResizeGUI[i].ResizeRootForAdsScreenNormalized(dv);
