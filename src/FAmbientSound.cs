@@ -161,31 +161,26 @@ public class FAmbientSound {
 	
 	void RandomizeTime()
 	{
-		float randomTime=UnityEngine.Random.Range(minTime,maxTime);
-		mytime=randomTime;
+		mytime=UnityEngine.Random.Range(minTime,maxTime);
 	}
 	
 	void RandomizeVolume()
 	{
-		float randomVolume=UnityEngine.Random.Range(minVolume,maxVolume);
-		volume=randomVolume;
+		volume=UnityEngine.Random.Range(minVolume,maxVolume);
 	}
 	
 	void RandomizePan()
 	{
-		float randomPan=UnityEngine.Random.Range(-1.0f,1.0f);
-		pan=randomPan;
+		pan=UnityEngine.Random.Range(-1.0f,1.0f);
 	}
 	
 	void RandomizeDuration()
 	{
-		float randomDuration=UnityEngine.Random.Range(min_duration,max_duration);
-		duration_time=randomDuration;
+		duration_time=UnityEngine.Random.Range(min_duration,max_duration);
 	}
 	private void RandomizePitch()
 	{
-		float randPitch=UnityEngine.Random.Range(minPitch,maxPitch);
-		pitch=randPitch;
+		pitch=UnityEngine.Random.Range(minPitch,maxPitch);
 	}
 	
 	

@@ -18,7 +18,7 @@ public class FInteractiveMusic : MonoBehaviour {
 		for(int i=0; i<clips.Length; i++)
 		{
 			// Measure length in seconds is 60 / bpm * beats: 120 bpm with 4 beats gives 2 s.
-			clips[i].timing = 1/((float)clips[i].bpm/60f)*clips[i].beats;
+			clips[i].timing = 1/(clips[i].bpm/60f)*clips[i].beats;
 		}
 	}
 	
