@@ -20,11 +20,11 @@ public class FAudioLayerObject {
         this.name = src.gameObject.name;
     }
 
-    public FAudioLayerObject(FAudioLayer ly, FSuperImposeTrack cmp) {
+    public FAudioLayerObject(FAudioLayer ly, FSuperImposeTrack track) {
         this.layer = ly;
         this.prototype = FMainAudioController.GetLayerPrototype(ly);
-        this.imposeObj = cmp;
-        this.name = cmp.gameObject.name;
+        this.imposeObj = track;
+        this.name = track.gameObject.name;
     }
     public FAudioLayerObject(FAudioLayer ly, AudioSource src, FGeneralSoundEmitter emt) {
         this.name = src.gameObject.name;

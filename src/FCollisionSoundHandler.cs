@@ -38,19 +38,19 @@ public class FCollisionSoundHandler : MonoBehaviour
         FMaterialCollisionSound mat = GetMaterial(matId);
         if (mat != null)
         {
-            FCollisionSound sounf = null;
+            FCollisionSound collisionSound = null;
             if (!randomSoundPickMode)
             {
-                sounf = mat.GetFromIntensity(intensity);
+                collisionSound = mat.GetFromIntensity(intensity);
             }
             else
             {
-                sounf = mat.GetRandom();
+                collisionSound = mat.GetRandom();
             }
 
-            if (sounf != null)
+            if (collisionSound != null)
             {
-                FMainAudioController.PlayClipAtPositionWithCustomProperties(new AudioSourceProps(sounf.sound,position,FAudioLayer.Effects,0f,intensity));
+                FMainAudioController.PlayClipAtPositionWithCustomProperties(new AudioSourceProps(collisionSound.sound,position,FAudioLayer.Effects,0f,intensity));
             }
         }
     }

@@ -105,19 +105,19 @@ public class FGeneralSoundEmitter : MonoBehaviour {
 		audioSource.volume = GetVolume();
 	}
 
-    public void Play(AudioClip cp, FAudioLayer l, bool  lp = false)
+    public void Play(AudioClip audioClip, FAudioLayer soundLayer, bool  loop = false)
     {
         FSound snd = new FSound();
-        snd.clip = cp;
+        snd.clip = audioClip;
         // Overwrites the emitter's layer, which affects later volume calculations too.
-        layer = l;
-        snd.loop = lp;
+        layer = soundLayer;
+        snd.loop = loop;
         Play(snd);
     }
 
-    public AudioSource PlayAndGetAudioSource(AudioClip cp, FAudioLayer l, bool lp = false)
+    public AudioSource PlayAndGetAudioSource(AudioClip audioClip, FAudioLayer soundLayer, bool loop = false)
     {
-        Play(cp, l, lp);
+        Play(audioClip, soundLayer, loop);
         return GetAudioSource();
     }
 

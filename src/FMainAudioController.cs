@@ -70,24 +70,24 @@ public class FMainAudioController : MonoBehaviour {
 	{ 
 		// The list is created lazily, so sources can register before any controller has woken.
 		if(audioObjects == null) audioObjects = new List<FAudioLayerObject>(); 
-		FAudioLayerObject ao = new FAudioLayerObject(ly, src); 
-		audioObjects.Add(ao); 
+		FAudioLayerObject layerObject = new FAudioLayerObject(ly, src); 
+		audioObjects.Add(layerObject); 
 		// A new source gets its layer volume applied at once. The FSuperImposeTrack overload does
 		// not do this.
 		UpdateVolumes(ly); 
 	}
-	public static void RegisterAudioSource(FAudioLayer ly, FSuperImposeTrack obj)
+	public static void RegisterAudioSource(FAudioLayer ly, FSuperImposeTrack track)
 	{ 
 		if(audioObjects == null) audioObjects = new List<FAudioLayerObject>(); 
-		FAudioLayerObject ao = new FAudioLayerObject(ly, obj); 
-		audioObjects.Add(ao); 
+		FAudioLayerObject layerObject = new FAudioLayerObject(ly, track); 
+		audioObjects.Add(layerObject); 
 	}
 
 	public static void RegisterAudioSource(FAudioLayer ly, AudioSource src, FGeneralSoundEmitter emt)
 	{ 
 		if(audioObjects == null) audioObjects = new List<FAudioLayerObject>(); 
-		FAudioLayerObject ao = new FAudioLayerObject(ly, src, emt); 
-		audioObjects.Add(ao); 
+		FAudioLayerObject layerObject = new FAudioLayerObject(ly, src, emt); 
+		audioObjects.Add(layerObject); 
 		UpdateVolumes(ly); 
 	}
 	public static void DeRegisterAudioSource(FAudioLayer ly, AudioSource src)
@@ -134,14 +134,14 @@ public class FMainAudioController : MonoBehaviour {
 
 	}
 	
-	public static void DeRegisterAudioSource(FAudioLayer ly, FSuperImposeTrack cmp)
+	public static void DeRegisterAudioSource(FAudioLayer ly, FSuperImposeTrack track)
 	{ 
 		if(audioObjects == null) return;
 		for(int i= 0; i < audioObjects.Count; ++i)
 		{
 			if (audioObjects[i] == null)
 				continue;
-			if (audioObjects[i].layer == ly && audioObjects[i].imposeObj == cmp)
+			if (audioObjects[i].layer == ly && audioObjects[i].imposeObj == track)
 			{
 				audioObjects.RemoveAt(i);
 				break;
@@ -373,14 +373,14 @@ public class FMainAudioController : MonoBehaviour {
 			} 
 		}
 		Debug.LogError("Inexistant audio layer prototype for layer: "+ly);
-		FAudioLayerPrototype np = new FAudioLayerPrototype(ly);
+		FAudioLayerPrototype prototype = new FAudioLayerPrototype(ly);
 
 		if(sharedController != null && sharedController.layerPrototypes != null)
 		{
 			Array.Resize<FAudioLayerPrototype>(ref sharedController.layerPrototypes, sharedController.layerPrototypes.Length+1);
-			sharedController.layerPrototypes[sharedController.layerPrototypes.Length-1] = np;
+			sharedController.layerPrototypes[sharedController.layerPrototypes.Length-1] = prototype;
 		}
-		return np;
+		return prototype;
 	}
 
 	public static void SetAllLayersVolumes(float vl)
@@ -447,14 +447,14 @@ public class FMainAudioController : MonoBehaviour {
 	/// Moves volume toward 0 by speed per second, then stops the source. With the default 2.5, a
 	/// full-volume source takes 0.4 s.
 	/// </summary>
-	public static IEnumerator SourceFade(AudioSource asrc, float speed = 2.5f)
+	public static IEnumerator SourceFade(AudioSource source, float speed = 2.5f)
 	{ 
-		while(asrc.volume > 0f)
+		while(source.volume > 0f)
 		{ 
-			asrc.volume = Mathf.MoveTowards(asrc.volume, 0f,  speed * Time.deltaTime); 
+			source.volume = Mathf.MoveTowards(source.volume, 0f,  speed * Time.deltaTime); 
 			yield return null; 
 		}
-			asrc.Stop();
+			source.Stop();
 		 
 	} 
 }

@@ -60,7 +60,7 @@ public class FMusicController : MonoBehaviour {
 		instance = this;
 	}
     
-	IEnumerator LoadTrackAsync (FMusicTrack trk)
+	IEnumerator LoadTrackAsync (FMusicTrack track)
 	{
 		// If a load is in progress, wait for its clip and unload it before starting another load.
 		if (loadingTrack)
@@ -73,7 +73,7 @@ public class FMusicController : MonoBehaviour {
 		}
 		loadingTrack = true;		
 
-		ResourceRequest trackRequest = Resources.LoadAsync(resources_root_folder +"/"+ trk.resource_name);
+		ResourceRequest trackRequest = Resources.LoadAsync(resources_root_folder +"/"+ track.resource_name);
 		yield return trackRequest; 
 
         actual_track = trackRequest.asset as AudioClip;

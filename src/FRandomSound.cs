@@ -26,9 +26,9 @@ public class FRandomSound : MonoBehaviour
 	{
 	}
 
-	public virtual void Play(GameObject obj)
+	public virtual void Play(GameObject other)
 	{
-		Collider collider = obj.GetComponent<Collider> ();
+		Collider collider = other.GetComponent<Collider> ();
 		// Trigger colliders make no sound.
 		if(collider.isTrigger) return;
 		
@@ -38,8 +38,8 @@ public class FRandomSound : MonoBehaviour
 		}
 		// The flag stays set until Unload runs after the clip's length in seconds.
 		isPlaying = true;
-		int value = Random.Range(0, soundArray.Length);
-		tmpSound = soundArray[value];
+		int index = Random.Range(0, soundArray.Length);
+		tmpSound = soundArray[index];
 
 		FMainAudioController.PlayClipAtPositionWithCustomProperties(new AudioSourceProps(tmpSound, gameObject.transform.position, FAudioLayer.Effects, 0, 1));
 		
@@ -52,9 +52,9 @@ public class FRandomSound : MonoBehaviour
 			return;
 		}
 		isPlaying = true;
-		int value = Random.Range(0, soundArray.Length);
-		tmpSound = soundArray[value];
-		tmpSound.clip = soundArray[value].clip;
+		int index = Random.Range(0, soundArray.Length);
+		tmpSound = soundArray[index];
+		tmpSound.clip = soundArray[index].clip;
 		
 		FMainAudioController.PlayClipAtPositionWithCustomProperties(new AudioSourceProps(tmpSound, gameObject.transform.position, FAudioLayer.Effects, 0, tmpSound.volume));
 		

@@ -43,17 +43,17 @@ public class GuiSoundController : MonoBehaviour
 	
 	public int PlayClipRuntime(string name)
 	{
-		FSound cs = null;
+		FSound sound = null;
 		AudioSource src = null;
 			
 		for(int i=0; i<cliplist.Length; i++)
 		{
-			cs = cliplist[i];
-			if(cs!=null && name == cs.name)
+			sound = cliplist[i];
+			if(sound!=null && name == sound.name)
 			{
-				if(cs.single_play_at_once)
+				if(sound.single_play_at_once)
 				{
-					if(cs.refCount>0)
+					if(sound.refCount>0)
 					{
 						return -1;
 					}
@@ -64,9 +64,9 @@ public class GuiSoundController : MonoBehaviour
 				
 					if (src != null && !src.isPlaying  && src.clip==null)
 					{
-						LoadClip(cs);
-						src.clip = cs.clip;
-						src.loop = cs.loop;
+						LoadClip(sound);
+						src.clip = sound.clip;
+						src.loop = sound.loop;
 						src.volume = FMainAudioController.GetLayerPrototype(FAudioLayer.GUI).GetVolume();
 						src.Play();
 						return j;
@@ -82,7 +82,7 @@ public class GuiSoundController : MonoBehaviour
 	public void StopClipRuntime(string name, int id = -1)
 	{
 		AudioSource src = null;
-		FSound cs = null;
+		FSound sound = null;
 		
 		if(id!=-1)
 		{
@@ -96,10 +96,10 @@ public class GuiSoundController : MonoBehaviour
 					src.Stop();
 					for(int i=0; i<cliplist.Length; i++)
 					{
-						cs = cliplist[i];
-						if(cs!=null && src.clip == cs.clip)
+						sound = cliplist[i];
+						if(sound!=null && src.clip == sound.clip)
 						{
-							UnLoadClip(cs);
+							UnLoadClip(sound);
 							break;
 						}
 					}
@@ -121,10 +121,10 @@ public class GuiSoundController : MonoBehaviour
 				src.Stop();
 				for(int i=0; i<cliplist.Length; i++)
 				{
-					cs = cliplist[i];
-					if(cs!=null && src.clip == cs.clip)
+					sound = cliplist[i];
+					if(sound!=null && src.clip == sound.clip)
 					{
-						UnLoadClip(cs);
+						UnLoadClip(sound);
 						break;
 					}
 				}
@@ -178,7 +178,7 @@ public class GuiSoundController : MonoBehaviour
 	void Update () 
 	{
 		AudioSource src;
-		FSound cs;
+		FSound sound;
 		for (int i=0; i < audio_sources.Length; i++)
 		{
 			src = audio_sources[i];
@@ -189,12 +189,12 @@ public class GuiSoundController : MonoBehaviour
 				
 				for(int j=0; j<cliplist.Length; j++)
 				{
-					cs = cliplist[j];
-					if(cs!=null && src.clip == cs.clip)
+					sound = cliplist[j];
+					if(sound!=null && src.clip == sound.clip)
 					{
 						src.Stop();
 						src.clip = null;
-						UnLoadClip(cs);
+						UnLoadClip(sound);
 						break;
 					}
 				}
