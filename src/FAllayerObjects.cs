@@ -13,31 +13,31 @@ public class FAudioLayerObject {
 
     }
 
-    public FAudioLayerObject(FAudioLayer ly, AudioSource src) {
-        this.layer = ly;
+    public FAudioLayerObject(FAudioLayer layer, AudioSource src) {
+        this.layer = layer;
         this.source = src;
-        this.prototype = FMainAudioController.GetLayerPrototype(ly);
+        this.prototype = FMainAudioController.GetLayerPrototype(layer);
         this.name = src.gameObject.name;
     }
 
-    public FAudioLayerObject(FAudioLayer ly, FSuperImposeTrack track) {
-        this.layer = ly;
-        this.prototype = FMainAudioController.GetLayerPrototype(ly);
+    public FAudioLayerObject(FAudioLayer layer, FSuperImposeTrack track) {
+        this.layer = layer;
+        this.prototype = FMainAudioController.GetLayerPrototype(layer);
         this.imposeObj = track;
         this.name = track.gameObject.name;
     }
-    public FAudioLayerObject(FAudioLayer ly, AudioSource src, FGeneralSoundEmitter emt) {
+    public FAudioLayerObject(FAudioLayer layer, AudioSource src, FGeneralSoundEmitter emitter) {
         this.name = src.gameObject.name;
-        this.layer = ly;
+        this.layer = layer;
         this.source = src;
-        this.prototype = FMainAudioController.GetLayerPrototype(ly);
-        this.emitter = emt;
+        this.prototype = FMainAudioController.GetLayerPrototype(layer);
+        this.emitter = emitter;
     }
 
-    public FAudioLayerObject(FAudioLayer ly, AudioSource src, FAudioLayerPrototype pr) {
-        this.layer = ly;
+    public FAudioLayerObject(FAudioLayer layer, AudioSource src, FAudioLayerPrototype prototype) {
+        this.layer = layer;
         this.source = src;
-        this.prototype = pr;
+        this.prototype = prototype;
         this.name = src.gameObject.name;
     }
 
@@ -46,8 +46,8 @@ public class FAudioLayerObject {
     /// Writes into the shared prototype, so every object using this prototype gets the new volume
     /// once it is updated.
     /// </summary>
-    public void SetVolume(float vl) {
-        prototype.layerVolume = vl;
+    public void SetVolume(float volume) {
+        prototype.layerVolume = volume;
         UpdateVolume();
     }
     /// <summary>

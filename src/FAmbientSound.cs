@@ -98,12 +98,12 @@ public class FAmbientSound {
 		loading=true;
 		ClipLoaded(Resources.LoadAsync("Sounds/" + name).asset);
 	}
-	public void ClipLoaded(UnityEngine.Object cl)
+	public void ClipLoaded(UnityEngine.Object asset)
 	{
 		
 		// An already assigned clip is kept over the loaded object.
 		if(clip==null)
-			clip=cl as AudioClip;
+			clip=asset as AudioClip;
 		
 		loading=false;
 			

@@ -68,8 +68,8 @@ public class FAudioLayerPrototype {
             scriptableVolume = startScriptableVolume;
     }
 
-    public void SetScriptableVolume(float vl)
+    public void SetScriptableVolume(float volume)
     {
-        scriptableVolume = vl;
+        scriptableVolume = volume;
     }
 }

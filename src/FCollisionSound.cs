@@ -13,8 +13,8 @@ public class FCollisionSound {
     /// The lower bound is exclusive and the upper bound inclusive, so with the default range a
     /// value of 0 is out of range.
     /// </summary>
-    public bool IsInRange(float vl) {
-        if (vl >valueRange.x && vl <= valueRange.y) {
+    public bool IsInRange(float intensity) {
+        if (intensity >valueRange.x && intensity <= valueRange.y) {
             return true;
         } else {
             return false;
@@ -22,13 +22,13 @@ public class FCollisionSound {
     }
 
     /// <summary>
-    /// Example with min 0.1 and max 1: vl 0.5 gives 0.4/0.9 + 0.1 ≈ 0.54, clamped to [0.1, 1].
+    /// Example with min 0.1 and max 1: intensity 0.5 gives 0.4/0.9 + 0.1 ≈ 0.54, clamped to [0.1, 1].
     /// Exactly 0 returns silence.
     /// </summary>
-    public float GetVol(float vl) {
+    public float GetVol(float intensity) {
         float dif = maxVol - minVol;
-        float volRange = (vl - minVol) / dif;
-        if (vl != 0) {
+        float volRange = (intensity - minVol) / dif;
+        if (intensity != 0) {
             return Mathf.Clamp( volRange + minVol, minVol, maxVol);
         } else {
             return 0f;

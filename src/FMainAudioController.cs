@@ -66,31 +66,31 @@ public class FMainAudioController : MonoBehaviour {
 
 
 
-	public static void RegisterAudioSource(FAudioLayer ly, AudioSource src)
+	public static void RegisterAudioSource(FAudioLayer layer, AudioSource src)
 	{ 
 		// The list is created lazily, so sources can register before any controller has woken.
 		if(audioObjects == null) audioObjects = new List<FAudioLayerObject>(); 
-		FAudioLayerObject layerObject = new FAudioLayerObject(ly, src); 
+		FAudioLayerObject layerObject = new FAudioLayerObject(layer, src); 
 		audioObjects.Add(layerObject); 
 		// A new source gets its layer volume applied at once. The FSuperImposeTrack overload does
 		// not do this.
-		UpdateVolumes(ly); 
+		UpdateVolumes(layer); 
 	}
-	public static void RegisterAudioSource(FAudioLayer ly, FSuperImposeTrack track)
+	public static void RegisterAudioSource(FAudioLayer layer, FSuperImposeTrack track)
 	{ 
 		if(audioObjects == null) audioObjects = new List<FAudioLayerObject>(); 
-		FAudioLayerObject layerObject = new FAudioLayerObject(ly, track); 
+		FAudioLayerObject layerObject = new FAudioLayerObject(layer, track); 
 		audioObjects.Add(layerObject); 
 	}
 
-	public static void RegisterAudioSource(FAudioLayer ly, AudioSource src, FGeneralSoundEmitter emt)
+	public static void RegisterAudioSource(FAudioLayer layer, AudioSource src, FGeneralSoundEmitter emitter)
 	{ 
 		if(audioObjects == null) audioObjects = new List<FAudioLayerObject>(); 
-		FAudioLayerObject layerObject = new FAudioLayerObject(ly, src, emt); 
+		FAudioLayerObject layerObject = new FAudioLayerObject(layer, src, emitter); 
 		audioObjects.Add(layerObject); 
-		UpdateVolumes(ly); 
+		UpdateVolumes(layer); 
 	}
-	public static void DeRegisterAudioSource(FAudioLayer ly, AudioSource src)
+	public static void DeRegisterAudioSource(FAudioLayer layer, AudioSource src)
 	{ 
 		if(audioObjects == null) return;
 		// Only the first matching entry is removed. Breaking right after RemoveAt means the
@@ -99,7 +99,7 @@ public class FMainAudioController : MonoBehaviour {
 		{
 			if (audioObjects[i] == null)
 				continue;
-			if (audioObjects[i].layer == ly && audioObjects[i].source == src)
+			if (audioObjects[i].layer == layer && audioObjects[i].source == src)
 			{
 				audioObjects[i].source = null;
 				audioObjects.RemoveAt(i);
@@ -108,7 +108,7 @@ public class FMainAudioController : MonoBehaviour {
 		}
 	}
 
-	public static void DeRegisterLayer(FAudioLayer ly)
+	public static void DeRegisterLayer(FAudioLayer layer)
 	{
 		if (audioObjects == null)
 			return;
@@ -123,7 +123,7 @@ public class FMainAudioController : MonoBehaviour {
                 continue;
 
 
-            if (audioObjects[i].layer == ly)
+            if (audioObjects[i].layer == layer)
             {
                 audioObjects.RemoveAt(i);
                 // Step back after RemoveAt so the element that shifted into slot i is still
@@ -134,14 +134,14 @@ public class FMainAudioController : MonoBehaviour {
 
 	}
 	
-	public static void DeRegisterAudioSource(FAudioLayer ly, FSuperImposeTrack track)
+	public static void DeRegisterAudioSource(FAudioLayer layer, FSuperImposeTrack track)
 	{ 
 		if(audioObjects == null) return;
 		for(int i= 0; i < audioObjects.Count; ++i)
 		{
 			if (audioObjects[i] == null)
 				continue;
-			if (audioObjects[i].layer == ly && audioObjects[i].imposeObj == track)
+			if (audioObjects[i].layer == layer && audioObjects[i].imposeObj == track)
 			{
 				audioObjects.RemoveAt(i);
 				break;
@@ -155,16 +155,16 @@ public class FMainAudioController : MonoBehaviour {
 
 	}
 
-	public static void SetMasterVolume(float vl)
+	public static void SetMasterVolume(float volume)
 	{ 
-		generalVolume = vl; 
+		generalVolume = volume; 
 		// AudioListener.volume scales all output, so layer volumes multiply underneath this value.
 		AudioListener.volume = generalVolume;
 	}
 
-	public static void SetVolume(FAudioLayer ly, float vl)
+	public static void SetVolume(FAudioLayer layer, float volume)
 	{ 
-		GetLayerPrototype(ly).layerVolume = vl;
+		GetLayerPrototype(layer).layerVolume = volume;
 
 		UpdateVolumes();
 
@@ -190,14 +190,14 @@ public class FMainAudioController : MonoBehaviour {
 		}
 	}
 	
-	public static void UpdateVolumes(FAudioLayer ly)
+	public static void UpdateVolumes(FAudioLayer layer)
 	{ 
 		if(audioObjects == null || audioObjects.Count == 0) return;
 		for(int i= 0; i < audioObjects.Count; ++i)
 		{ 
 			if (audioObjects[i] == null)
 				continue;
-			if (audioObjects[i].layer == ly)
+			if (audioObjects[i].layer == layer)
 			{
 				audioObjects[i].UpdateVolume();
 			}
@@ -308,18 +308,18 @@ public class FMainAudioController : MonoBehaviour {
 	}
 
 
-	public static void ToggleLayer (FAudioLayer ly, bool state)
+	public static void ToggleLayer (FAudioLayer layer, bool state)
 	{
 		if(!state)
 		{
-			GetLayerPrototype(ly).ToggleZeroMode(true);
+			GetLayerPrototype(layer).ToggleZeroMode(true);
 		}
 		else
 		{
-			GetLayerPrototype(ly).ToggleZeroMode(false);
+			GetLayerPrototype(layer).ToggleZeroMode(false);
 		}
 
-		UpdateVolumes(ly);
+		UpdateVolumes(layer);
 	}
 
 	public static void TogglePlayerSounds (bool state)
@@ -363,17 +363,17 @@ public class FMainAudioController : MonoBehaviour {
 	/// An unknown layer logs an error and gets a new prototype appended to the array, so the next
 	/// lookup finds it. With no shared controller, the new prototype is returned but not stored.
 	/// </summary>
-	public static FAudioLayerPrototype GetLayerPrototype(FAudioLayer ly)
+	public static FAudioLayerPrototype GetLayerPrototype(FAudioLayer layer)
 	{ 
 		if(sharedController != null)
 		{
 			for(int i = 0; i < sharedController.layerPrototypes.Length; ++i)
 			{ 
-				if(sharedController.layerPrototypes[i].layer == ly) return sharedController.layerPrototypes[i]; 
+				if(sharedController.layerPrototypes[i].layer == layer) return sharedController.layerPrototypes[i]; 
 			} 
 		}
-		Debug.LogError("Inexistant audio layer prototype for layer: "+ly);
-		FAudioLayerPrototype prototype = new FAudioLayerPrototype(ly);
+		Debug.LogError("Inexistant audio layer prototype for layer: "+layer);
+		FAudioLayerPrototype prototype = new FAudioLayerPrototype(layer);
 
 		if(sharedController != null && sharedController.layerPrototypes != null)
 		{
@@ -383,17 +383,17 @@ public class FMainAudioController : MonoBehaviour {
 		return prototype;
 	}
 
-	public static void SetAllLayersVolumes(float vl)
+	public static void SetAllLayersVolumes(float volume)
 	{
-		SetVolume(FAudioLayer.Engines , vl);
-		SetVolume(FAudioLayer.Effects , vl);
-		SetVolume(FAudioLayer.GUI , vl);
-		SetVolume(FAudioLayer.Ambiental , vl);
-		SetVolume(FAudioLayer.Wind, vl);
-        SetVolume(FAudioLayer.DirectWind, vl);
-        SetVolume(FAudioLayer.Voip, vl);
-        SetVolume(FAudioLayer.AiEngines, vl);
-        SetVolume(FAudioLayer.ServoMotors, vl);
+		SetVolume(FAudioLayer.Engines , volume);
+		SetVolume(FAudioLayer.Effects , volume);
+		SetVolume(FAudioLayer.GUI , volume);
+		SetVolume(FAudioLayer.Ambiental , volume);
+		SetVolume(FAudioLayer.Wind, volume);
+        SetVolume(FAudioLayer.DirectWind, volume);
+        SetVolume(FAudioLayer.Voip, volume);
+        SetVolume(FAudioLayer.AiEngines, volume);
+        SetVolume(FAudioLayer.ServoMotors, volume);
  
 
 	}
