@@ -93,7 +93,7 @@ public class DoublePortalAnimator : MonoBehaviour
 		started = true;
 	}
 
-	public void MainResetK(KnightController kn)
+	public void MainResetK(KnightController knight)
 	{
 		if(needsResetOnPlayerDeath)
 		MainReset();

@@ -109,24 +109,24 @@ public class GuiScoreDynamic : MonoBehaviour {
 		Show (message, Color.red, surviveTime, wPos, dCbk, rScore);
 	}
 
-	public void Show(string message, Color cl,  System.Action<float> dCbk = null, float rScore = 0){
-		Show (message, cl, surviveTime, defaultPosition, dCbk, rScore);
+	public void Show(string message, Color color,  System.Action<float> dCbk = null, float rScore = 0){
+		Show (message, color, surviveTime, defaultPosition, dCbk, rScore);
 	}
 
-	public void Show(string message, Color cl, Vector3 wPos, System.Action<float> dCbk = null, float rScore = 0){
-		Show (message, cl, surviveTime, wPos, dCbk, rScore);
+	public void Show(string message, Color color, Vector3 wPos, System.Action<float> dCbk = null, float rScore = 0){
+		Show (message, color, surviveTime, wPos, dCbk, rScore);
 	}
 
-	public void Show(string message, Color cl, float wTime, System.Action<float> dCbk = null, float rScore = 0){
-		Show (message, cl, wTime, defaultPosition, dCbk, rScore);
+	public void Show(string message, Color color, float wTime, System.Action<float> dCbk = null, float rScore = 0){
+		Show (message, color, wTime, defaultPosition, dCbk, rScore);
 	}
 
-	public void Show(string message, Color cl, float wTime, Vector3 wPos, System.Action<float> dCbk = null, float rScore = 0){
+	public void Show(string message, Color color, float wTime, Vector3 wPos, System.Action<float> dCbk = null, float rScore = 0){
 		inUse = true;
 		done = false;
 		doneCallback = dCbk;
 		
-		tmpColor = cl;
+		tmpColor = color;
 
 		lastScore = rScore;
 		actualOpacity = 0;
@@ -138,7 +138,7 @@ public class GuiScoreDynamic : MonoBehaviour {
 		}
 		
 		text.text = message;
-		text.color = cl;
+		text.color = color;
 
 		// Vector3.zero means no position was given, so the pop-up goes to the screen centre; a
 		// real target at the world origin gets the same treatment.
@@ -164,7 +164,7 @@ public class GuiScoreDynamic : MonoBehaviour {
 			this.gameObject.SetActive(true);
 		}
 		
-		tmpColor = cl;
+		tmpColor = color;
 		
 		if(breakOnShow){
 			Debug.Break();
@@ -175,16 +175,16 @@ public class GuiScoreDynamic : MonoBehaviour {
 	}
 
 	// Show chain combo
-    public void ShowChain(string message, Color cl, System.Action<float> dCbk, float rScore = 0){
+    public void ShowChain(string message, Color color, System.Action<float> dCbk, float rScore = 0){
 		inUse = true;
 		doneCallback = dCbk;
 		
-		tmpColor = cl;
+		tmpColor = color;
 		
 		lastScore = rScore;
 		actualOpacity = 0;
 		text.text = message;
-		text.color = cl;
+		text.color = color;
 
 		// Chain pop-ups always sit at chainHolder, whatever position earlier pop-ups used.
 		tgtPos = chainHolder.position;
@@ -202,7 +202,7 @@ public class GuiScoreDynamic : MonoBehaviour {
             this.gameObject.SetActive(true);
 		}
 		
-		tmpColor = cl;
+		tmpColor = color;
 		
 		if(breakOnShow){
 			Debug.Break();

@@ -78,7 +78,7 @@ public class Portal : MonoBehaviour
 		RegisterPositions();
 	}
     
-	public void Activate(GameObject obj)
+	public void Activate(GameObject triggerer)
 	{
 		// triggered blocks re-entry until a level reset or player death clears it.
 		if(triggered)
